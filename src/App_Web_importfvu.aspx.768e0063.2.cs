@@ -11,11 +11,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using Jalsano.Framework;
 using Jalsano.TDS.BusinessObjects;
-using Jalsano.TDS.Facade;
-using Jalsano.TDS.DataObjects;
-using Jalsano.Framework.SqlServer;
 using System.Data.SqlClient;
-using Jalsano.TDS.BusinessObjects.PDF;
 using Ionic.Zip;
 public partial class ImportExport_ImportFVU : BasePage, System.Web.SessionState.IRequiresSessionState
 {

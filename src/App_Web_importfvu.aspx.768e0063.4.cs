@@ -115,7 +115,7 @@ public partial class ImportExport_ImportFVU : BasePage, global::System.Web.Sessi
 
       // The section code comes from deductee field 33 in the new file format, and from challan
       // field 20 otherwise. Both go through the same lookup against the loaded sections.
-      var sectionId = aqr.aql.GetSectionID(section: aqr._newFVU ? c.ded.Split('^')[33] : challans.Split('^')[20], sectionMasterID: (int)(aqr.aql._formType), use206ABForNRI: false, sections: aqr.sections);
+      var sectionId = aqr.aql.GetSectionID(aqr._newFVU ? c.ded.Split('^')[33] : challans.Split('^')[20], (int)(aqr.aql._formType), false, aqr.sections);
       double amount25;
       if (c.ded.Split('^')[25] != "")
       {

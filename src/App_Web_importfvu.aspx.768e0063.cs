@@ -15,7 +15,6 @@ using Jalsano.TDS.BusinessLayer.Facade;
 using System.Data.SqlClient;
 using Jalsano.TDS.DataLayer.DataObjects;
 using Jalsano.Framework;
-using Jalsano.TDS.BusinessObjects.Lists;
 
 public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
 {
@@ -28,7 +27,7 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
         bool newFVU5_4 = Common.ConvertToInt(FinYear) >= 2016;
         ok = true;
         WriteToFile("Before GetTaxSections() Method");
-        List<TaxSection> sections = new TaxSectionFacade().GetTaxSections();
+        List<TaxSections> sections = new TaxSectionFacade().GetTaxSections();
         WriteToFile("After GetTaxSections() Method and Before GetBanksDetail() Method");
         List<Bank> banks = new BankFacade().GetBanksDetail();
         WriteToFile("After GetBanksDetail() Method");

@@ -13,7 +13,6 @@ using Jalsano.Framework;
 using Ionic.Zip;
 
 using Jalsano.TDS.BusinessObjects;
-using AppLogic;
 
 public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
 {

@@ -3,18 +3,13 @@ using System;
 using System.Web.UI.WebControls;
 using System.Data;
 using System.Collections.Generic;
-using Jalsano.Common;
-using Jalsano.TDS.BusinessObjects.ImportExports;
-using Jalsano.TDS.DataObjects;
 using Jalsano.Framework;
-using Jalsano.TDS.Facade;
 
 using System.Xml.Schema;
 using System.Data.SqlClient;
 using System.Collections;
 using System.Security.Cryptography;
 
-using Jalsano.Security;
 
 public partial class ImportExport_ImportFVU : BasePage
 {

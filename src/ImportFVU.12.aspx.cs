@@ -5,11 +5,8 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.Data;
 
-using Jalsano.TDS.Facade;
 using Jalsano.TDS.BusinessObjects;
-using Jalsano.Utilities;
 using Jalsano.Framework;
-using Jalsano.TDS.DataObjects;
 public partial class ImportExport_ImportFVU : BasePage
 {
     private sealed partial class bi

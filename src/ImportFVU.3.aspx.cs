@@ -11,8 +11,6 @@ using Jalsano.Framework;
 using Jalsano.TDS.BusinessObjects.EReturn;
 using Ionic.Zip;
 using System.Collections.Generic;
-using Jalsano.TDS.DataObjects;
-using Jalsano.TDS.BusinessLayer.Proxy;
 
 public partial class ImportExport_ImportFVU : BasePage
 {

@@ -15,7 +15,6 @@ using Jalsano.TDS.BusinessLayer.Facade;
 using System.Linq;
 using Jalsano.TDS.BusinessObjects.EReturn;
 using System.Data.SqlClient;
-using Jalsano.Security;
 using Ionic.Zip;
 using System.ComponentModel;
 using System.Reflection;
@@ -530,7 +529,7 @@ public partial class ImportExport_ImportFVU : BasePage
         for (int i = 0; i < props.Count; i++)
         {
             PropertyDescriptor prop = props[i];
-            table.Columns.Add(prop.Name, prop.PropertyType);
+            table.Columns.Add(prop.Name, Nullable.GetUnderlyingType(prop.PropertyType) ?? prop.PropertyType);
         }
         // One array is reused for every item. Each row is filled completely before it is added.
         object[] values = new object[props.Count];

@@ -3,15 +3,12 @@ using Jalsano.TDS.BusinessLayer;
 using Jalsano.TDS.BusinessLayer.Facade;
 using Jalsano.TDS.BusinessObjects;
 using Jalsano.TDS.BusinessObjects.EReturn;
-using Jalsano.TDS.BusinessObjects.Import;
-using Jalsano.TDS.Configuration;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Web.UI.WebControls;
 using Ionic.Zip;
-using Jalsano.TDS.Validations;
 using System.Web.UI;
 
 public partial class ImportExport_ImportFVU : BasePage

@@ -32,8 +32,8 @@ public partial class ImportExport_ImportFVU : BasePage
         bool val = true;
         // Both flags are passed unchanged to every deduction row builder. The first is set for
         // financial years after 2012, the second for 2016 and later.
-        bool boVersionStatus = Common.ConvertToInt(SessionHelper.Current.FinYear) > 2012;
-        bool boVersionStatus5_4 = Common.ConvertToInt(SessionHelper.Current.FinYear) >= 2016;
+        bool boVersionStatus = _newFVU = Common.ConvertToInt(SessionHelper.Current.FinYear) > 2012;
+        bool boVersionStatus5_4 = _newFVU5_4 = Common.ConvertToInt(SessionHelper.Current.FinYear) >= 2016;
       
         #region Variable Initialisation
         WriteToFile("*******Inside ImportFile********");
@@ -438,21 +438,21 @@ public partial class ImportExport_ImportFVU : BasePage
                                 // challan.
                                 var deductionList = (from c in deducteeDeductions
                                                      join challans in enumerable3 on c.ded.Split('^')[3] equals challans.Split('^')[3]
-                                                     select CreateDeductionRowFor2010(c.ded, c.deds, challans, sections, objChallanSerialNo, objDeductionSerialNo, lngPartPaymentId, boVersionStatus, boVersionStatus5_4)).ToList();
+                                                     select CreateDeductionRow(c.ded, c.deds, challans, sections, objChallanSerialNo, objDeductionSerialNo, lngPartPaymentId, boVersionStatus, boVersionStatus5_4)).ToList();
                                 table = ToNullDataTable(deductionList);
                             }
                             else if (Common.ConvertToInt(SessionHelper.Current.FinYear) == 2011)
                             {
                                 var deductionList = (from c in deducteeDeductions
                                                      join challans in enumerable3 on c.ded.Split('^')[3] equals challans.Split('^')[3]
-                                                     select CreateDeductionRowFor2011(c.ded, c.deds, challans, sections, objChallanSerialNo, objDeductionSerialNo, lngPartPaymentId, boVersionStatus, boVersionStatus5_4)).ToList();
+                                                     select CreateDeductionRow(c.ded, c.deds, challans, sections, objChallanSerialNo, objDeductionSerialNo, lngPartPaymentId, boVersionStatus, boVersionStatus5_4)).ToList();
                                 table = ToNullDataTable(deductionList);
                             }
                             else if (Common.ConvertToInt(SessionHelper.Current.FinYear) == 2012)
                             {
                                 var deductionList = (from c in deducteeDeductions
                                                      join challans in enumerable3 on c.ded.Split('^')[3] equals challans.Split('^')[3]
-                                                     select CreateDeductionRowFor2012(c.ded, c.deds, challans, sections, objChallanSerialNo, objDeductionSerialNo, lngPartPaymentId, boVersionStatus, boVersionStatus5_4)).ToList();
+                                                     select CreateDeductionRow(c.ded, c.deds, challans, sections, objChallanSerialNo, objDeductionSerialNo, lngPartPaymentId, boVersionStatus, boVersionStatus5_4)).ToList();
                                 table = ToNullDataTable(deductionList);
                             }
                             table.TableName = "DEDUCTIONDETAIL";
@@ -472,7 +472,7 @@ public partial class ImportExport_ImportFVU : BasePage
                             {
                                 var headDeduction16Department = (from c in deducteeDeductions
                                                                  join challans in enumerable3 on c.ded.Split('^')[3] equals challans.Split('^')[3]
-                                                                 select CreateDeductionRowWithoutSequence(c.ded, c.deds, challans, sections, objChallanSerialNo, objDeductionSerialNo, lngPartPaymentId, boVersionStatus, boVersionStatus5_4)).ToList();
+                                                                 select CreateDeductionRow(c.ded, c.deds, challans, sections, objChallanSerialNo, objDeductionSerialNo, lngPartPaymentId, boVersionStatus, boVersionStatus5_4)).ToList();
                                 table = ToNullDataTable(headDeduction16Department);
                             }
                             table.TableName = "DEDUCTIONDETAIL";

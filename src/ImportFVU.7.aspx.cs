@@ -75,22 +75,22 @@ public partial class ImportExport_ImportFVU : BasePage
         return SalarySectionID;
     }
 
-    private DateTime? GetNullableDate(DateTime? date)
+    private DateTime? GetNullableDate(DateTime? date = null)
     {
         return date != null ? Convert.ToDateTime(date) : (DateTime?)null;
     }
 
-    private int? GetNullableInt(int? value)
+    private int? GetNullableInt(int? value = null)
     {
         return value != null ? Convert.ToInt32(value) : (int?)null;
     }
 
-    private bool? GetNullableBool(bool? value)
+    private bool? GetNullableBool(bool? value = null)
     {
         return value != null ? Convert.ToBoolean(value) : (bool?)null;
     }
 
-    private double? GetNullableDouble(double? value)
+    private double? GetNullableDouble(double? value = null)
     {
         return value != null ? Convert.ToDouble(value) : (double?)null;
     }

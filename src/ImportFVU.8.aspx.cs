@@ -2,9 +2,7 @@ using System;
 using System.Data;
 
 using Jalsano.Framework;
-using Jalsano.TDS.DataObjects;
 using Jalsano.TDS.BusinessObjects;
-using Jalsano.TDS.Facade;
 
 
 public partial class ImportExport_ImportFVU : BasePage

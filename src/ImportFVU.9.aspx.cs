@@ -3,10 +3,7 @@ using System.Data;
 
 using Jalsano.TDS.BusinessObjects;
 using Jalsano.Framework;
-using Jalsano.TDS.DataObjects.dsFormDataTableAdapters;
-using Jalsano.TDS.DataObjects;
 
-using Jalsano.TDS.Facade;
 
 public partial class ImportExport_ImportFVU : BasePage {
 

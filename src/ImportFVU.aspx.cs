@@ -10,8 +10,6 @@ using Ionic.Zip;
 
 using Jalsano.Framework;
 using Jalsano.TDS.BusinessObjects;
-using Jalsano.TDS.Facade;
-using Jalsano.Security;
 
 public partial class ImportExport_ImportFVU : BasePage, System.Web.SessionState.IRequiresSessionState
 {
