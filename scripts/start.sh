@@ -10,6 +10,17 @@ RUN_DIR="${RUN_DIR:-/tmp/importfvu-site}"
 SOCKET="$RUN_DIR/fastcgi.sock"
 export RUN_DIR
 
+missing=()
+command -v mono >/dev/null || missing+=(mono-complete)
+command -v fastcgi-mono-server4 >/dev/null || missing+=(mono-fastcgi-server4)
+command -v nginx >/dev/null || missing+=(nginx-light)
+command -v pg_ctlcluster >/dev/null || missing+=(postgresql)
+command -v curl >/dev/null || missing+=(curl)
+if [ ${#missing[@]} -gt 0 ]; then
+    apt-get update
+    DEBIAN_FRONTEND=noninteractive apt-get install -y "${missing[@]}"
+fi
+
 bash scripts/stop.sh
 
 if [ -f scripts/db.sh ]; then
@@ -44,16 +55,10 @@ http {
 }
 EOF
 
-MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:"$ROOT/site/" /socket=unix:"$SOCKET" \
+# 666@: the socket is open to nginx's workers, which run as nobody.
+MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:"$ROOT/site/" /socket="unix://666@localhost$SOCKET" \
     /logfile="$RUN_DIR/fastcgi.log" /loglevels=Standard > "$RUN_DIR/fastcgi.out" 2>&1 &
 echo $! > "$RUN_DIR/fastcgi.pid"
-
-# nginx's workers run as nobody: let them reach the socket once it is there.
-for i in $(seq 1 60); do
-    [ -S "$SOCKET" ] && break
-    sleep 1
-done
-chmod 666 "$SOCKET"
 
 nginx -p "$RUN_DIR" -e "$RUN_DIR/nginx-error.log" -c "$RUN_DIR/nginx.conf"
 
