@@ -1,3 +1,4 @@
+using System.IO;
 using Xunit;
 
 public class ImportTests
@@ -11,7 +12,12 @@ public class ImportTests
     public static void ImportIn()
     {
         Db.Reset();
+        if (Directory.Exists(UploadTests.Folder))
+            Directory.Delete(UploadTests.Folder, true);
         Assert.Equal("Data Imported Successfully.", Web.Upload("26Q_Q1.tds", Tds.File()));
+        // Saved and read in the branch's folder (its import log is there), then deleted.
+        Assert.True(File.Exists(Path.Combine(UploadTests.Folder, "TDSUpload.log")));
+        Assert.False(File.Exists(Path.Combine(UploadTests.Folder, "26Q_Q1.tds")));
         Assert.Equal(1L, Db.Scalar("SELECT count(*) FROM deductee WHERE pan = 'ABCPK1234F'"));
         Assert.Equal(1L, Db.Scalar("SELECT count(*) FROM nonemployee"));
         Assert.Equal(1L, Db.Scalar("SELECT count(*) FROM challandetail WHERE challanno = '1'"));

@@ -32,4 +32,18 @@ public static class Tds
         }
         return text;
     }
+
+    /// <summary>The file text with field `field` of each `record` line set to value.</summary>
+    public static string Set(string file, string record, int field, string value)
+    {
+        string text = "";
+        foreach (string line in file.TrimEnd('\n').Split('\n'))
+        {
+            string[] fields = line.Split('^');
+            if (fields[1] == record)
+                fields[field] = value;
+            text += string.Join("^", fields) + "\n";
+        }
+        return text;
+    }
 }
