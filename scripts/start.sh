@@ -23,9 +23,7 @@ fi
 
 bash scripts/stop.sh
 
-if [ -f scripts/db.sh ]; then
-    bash scripts/db.sh
-fi
+bash scripts/db.sh
 
 dotnet build code/Site.csproj
 
