@@ -157,7 +157,7 @@ public class RegularImportTests
     static bool Import(int form, int quarter, params string[] lines)
     {
         var page = Web.NewPage(form, quarter);
-        Web.Set(page, "BranchFolder", Path.Combine(HttpRuntime.AppDomainAppPath, "UserFiles"));
+        Web.Set(page, "BranchFolder", Directory.CreateDirectory(Path.Combine(HttpRuntime.AppDomainAppPath, "UserFiles")).FullName);
         return (bool)Web.Call(page, "Import", new object[] { new[] { Tds.FH }.Concat(lines).ToArray() });
     }
 
