@@ -175,21 +175,22 @@ namespace Jalsano.TDS.BusinessLayer.Facade
         }
 
         /// <summary>
-        /// The highest challan serial number stored for the branch, form and quarter; 0 when none.
+        /// The next challan serial number of the branch, form and quarter: the highest stored + 1;
+        /// 1 when none.
         /// </summary>
         public int GetChallanSNo(int branchId, int formId, int quarterId)
         {
-            return Convert.ToInt32(DB.Query("SELECT coalesce(max(challanserialno::int), 0) FROM challandetail"
+            return Convert.ToInt32(DB.Query("SELECT coalesce(max(challanserialno::int), 0) + 1 FROM challandetail"
                 + " WHERE branchid = @p0 AND formtype = @p1 AND quarter = @p2", branchId, formId, quarterId).Rows[0][0]);
         }
 
         /// <summary>
-        /// The highest deduction serial number and part-payment ID stored for the branch, form and
-        /// quarter; 0 when none.
+        /// The highest deduction serial number stored for the branch, form and quarter (0 when none),
+        /// and the next part-payment ID: the highest stored + 1; 1 when none.
         /// </summary>
         public Deduction GetDeductionSNo(int branchId, int formId, int quarterId)
         {
-            DataRow row = DB.Query("SELECT coalesce(max(serialno), 0), coalesce(max(split_status_fvu7), 0) FROM deductiondetail"
+            DataRow row = DB.Query("SELECT coalesce(max(serialno), 0), coalesce(max(split_status_fvu7), 0) + 1 FROM deductiondetail"
                 + " WHERE branchid = @p0 AND formtype = @p1 AND quarter = @p2", branchId, formId, quarterId).Rows[0];
             return new Deduction { DeductionSerialNo = Convert.ToInt32(row[0]), PartPaymentID = Convert.ToInt32(row[1]) };
         }

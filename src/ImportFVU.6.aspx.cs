@@ -318,8 +318,8 @@ public partial class ImportExport_ImportFVU : BasePage
                         // also the set of challans that deduction lines are joined against.
                         IEnumerable<string> enumerable3 = from challan in arrTempStringArray where challan.Split('^')[1] == "CD" select challan;
 
-                        // The challan serial base is read before anything in this batch is
-                        // inserted, and every challan row built from it in this batch shares it.
+                        // The next challan serial is read before anything in this batch is
+                        // inserted; the challan rows built in this batch count on from it.
                         object objChallanSerialNo = new ImportFVUFacade().GetChallanSNo(SessionHelper.Current.SelectedBranchID, (int)_formType, (int)_quarter);
 
                         var bankCodes = (from row in enumerable3 select new { BANKCODE = row.Split('^')[15].Trim() }).Distinct();
@@ -392,8 +392,8 @@ public partial class ImportExport_ImportFVU : BasePage
                         dt = new ImportFVUFacade().GetDeducteeID(SessionHelper.Current.SelectedBranchID, booIsSalaryDeduction, strPanList);
 
                         #region Getting Maximum of Deduction Serial No
-                        // The deduction serial number and the part payment ID are read once per
-                        // batch and given to every deduction row built in it.
+                        // The last deduction serial number and the next part payment ID are read
+                        // once per batch; the deduction rows built in it count on from them.
                         Deduction deductionSNo = new ImportFVUFacade().GetDeductionSNo(SessionHelper.Current.SelectedBranchID, (int)_formType, (int)_quarter);
                         var objDeductionSerialNo = deductionSNo.DeductionSerialNo;
                         var lngPartPaymentId = deductionSNo.PartPaymentID;

@@ -100,15 +100,20 @@ public class RegularImportTests
     public static void BatchBoundaryIn()
     {
         Db.Reset();
-        // records: the challan and 4999 deductions fill the first batch of 5000; the next starts with a deduction
-        var lines = new List<string> { Tds.BH, Cd("1", "0510308", "07072019", "50000.00", "50000.00", "N") };
-        lines.AddRange(Enumerable.Range(1, 4999).Select(i => Dd("1", "2", Ravi, "RAVI KUMAR", "10.00", "1000.00", "15062019", "94C", "")));
-        lines.Add(Dd("1", "1", Beta, "BETA LTD", "10.00", "1000.00", "20062019", "94C", ""));
+        // records: two challans and 4998 deductions fill the first batch of 5000; the next starts with a
+        // deduction of the second challan, then has a challan of its own
+        var lines = new List<string> { Tds.BH, Cd("1", "0510308", "07072019", "50000.00", "50000.00", "N"),
+            Cd("2", "0510308", "08072019", "50000.00", "50000.00", "N") };
+        lines.AddRange(Enumerable.Range(1, 4998).Select(i => Dd(i % 2 == 0 ? "2" : "1", "2", Ravi, "RAVI KUMAR", "10.00", "1000.00", "15062019", "94C", "")));
+        lines.Add(Dd("2", "1", Beta, "BETA LTD", "10.00", "1000.00", "20062019", "94C", ""));
+        lines.Add(Cd("3", "0510308", "09072019", "10.00", "10.00", "N"));
+        lines.Add(Dd("3", "1", Beta, "BETA LTD", "10.00", "1000.00", "21062019", "94C", ""));
         Assert.True(Import(2, 1, lines.ToArray()));
-        Assert.Equal(1L, Db.Scalar("SELECT count(*) FROM challandetail"));
-        Assert.Equal(new[] { "5000|5000|5000|5000" }, Q("SELECT count(*), count(DISTINCT serialno), max(serialno), count(challanid) FROM deductiondetail"));
-        Assert.Equal(new[] { "1" }, Q("SELECT c.challanno FROM deductiondetail d JOIN deductee e USING (deducteeid)"
-            + " JOIN challandetail c ON c.challanid = d.challanid WHERE e.pan = '" + Beta + "'"));
+        Assert.Equal(new[] { "1|1", "2|2", "3|3" }, Q("SELECT challanno, challanserialno FROM challandetail ORDER BY challanno"));
+        Assert.Equal(new[] { "5000|5000|5000|5000|5000|1|5000" }, Q("SELECT count(*), count(DISTINCT serialno), max(serialno), count(challanid),"
+            + " count(DISTINCT split_status_fvu7), min(split_status_fvu7), max(split_status_fvu7) FROM deductiondetail"));
+        Assert.Equal(new[] { "2", "3" }, Q("SELECT c.challanno FROM deductiondetail d JOIN deductee e USING (deducteeid)"
+            + " JOIN challandetail c ON c.challanid = d.challanid WHERE e.pan = '" + Beta + "' ORDER BY d.serialno"));
     }
 
     public static void NewDeducteesIn()
