@@ -125,7 +125,7 @@ namespace Jalsano.TDS.BusinessLayer.Facade
             }
             int serialNo = GetSerialNo(header.BranchID, !employee);
             int deducteeId = Convert.ToInt32(DB.Query("INSERT INTO deductee (deductorid, branchid, deducteecode, name, pan, panrefno, stateid, creationdate)"
-                + " VALUES (1, @p0, 0, @p1, @p2, @p3, @p4, @p5) RETURNING deducteeid",
+                + " VALUES (1, @p0, @p5, @p1, @p2, @p3, @p4, current_date) RETURNING deducteeid",
                 header.BranchID, name, pan, panReference, header.StateID, code).Rows[0][0]);
             DB.Execute("INSERT INTO " + (employee ? "employee" : "nonemployee") + " (serialno, deductorid, deducteeid) VALUES (@p0, 1, @p1)",
                 serialNo, deducteeId);
@@ -147,7 +147,7 @@ namespace Jalsano.TDS.BusinessLayer.Facade
             string linked = "EXISTS (SELECT 1 FROM " + (isNonEmployee ? "nonemployee" : "employee") + " l WHERE l.deducteeid = d.deducteeid)";
             string notLinked = "NOT EXISTS (SELECT 1 FROM nonemployee l WHERE l.deducteeid = d.deducteeid)"
                 + " AND NOT EXISTS (SELECT 1 FROM employee l WHERE l.deducteeid = d.deducteeid)";
-            string sql = "SELECT coalesce(d.name, '') AS \"NAME\", coalesce(d.pan, '') AS \"PAN\", coalesce(d.creationdate, 0) AS \"CODE\","
+            string sql = "SELECT coalesce(d.name, '') AS \"NAME\", coalesce(d.pan, '') AS \"PAN\", coalesce(d.deducteecode, 0) AS \"CODE\","
                 + " coalesce(d.panrefno, '') AS \"PANREFERENCE\", d.deducteeid AS \"DEDUCTEEID\""
                 + " FROM deductee d WHERE d.branchid = @p0 AND (" + linked + (existing ? "" : " OR " + notLinked) + ")";
             if (panList == null)

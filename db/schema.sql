@@ -3,7 +3,7 @@
 -- DB.BulkInsert. Where ImportFileForOthers and ImportFileForObc write different row shapes into
 -- one table, the table has the columns of both; a name both use with different types is text.
 
--- Deductees (CreateDeducteeTable). creationdate holds the file's deductee code.
+-- Deductees (CreateDeducteeTable). deducteecode holds the file's deductee code.
 CREATE TABLE deductee (
     deducteeid    integer GENERATED ALWAYS AS IDENTITY PRIMARY KEY,
     deductorid    integer,
@@ -26,7 +26,7 @@ CREATE TABLE deductee (
     buildingname1 text,
     noofrecords   integer,
     reserved      timestamp,
-    creationdate  integer
+    creationdate  timestamp
 );
 
 -- A deductee of a non-salary form.

@@ -85,9 +85,8 @@ public partial class ImportExport_ImportFVU : BasePage, global::System.Web.Sessi
       }
 
       global::System.Nullable<global::System.DateTime> date22;
-      // This check has no Trim, unlike fields 23 and 28. A field holding only spaces reaches the
-      // date parsing and fails there.
-      if (c.ded.Split('^')[22] != "")
+      // Like fields 23 and 28, a field holding only spaces counts as empty.
+      if (c.ded.Split('^')[22].Trim() != "")
       {
         // The field is read as ddMMyyyy: characters 0-1 are the day, 2-3 the month, and the rest
         // the year. For example, "15082019" gives day 15, month 8, year 2019. An impossible day or

@@ -51,7 +51,7 @@ public partial class ImportExport_ImportFVU : BasePage
                 aqr.aql.GetNullableDate(null),
                 "",                     // transferFlag
                 "",                     // timestamp
-                (c.anh().ane().lines.Split('^')[36] == "" && c.anh().ane().lines.Split('^')[13] != "" ? Convert.ToDouble(c.anh().ane().lines.Split('^')[15]) : (c.anh().ane().lines.Split('^')[36] == "Y" ? Convert.ToDouble(c.anh().ane().lines.Split('^')[15]) : 0)),
+                (c.anh().ane().lines.Split('^')[36] == "" && c.anh().ane().lines.Split('^')[13] != "" ? Common.ConvertToDouble(c.anh().ane().lines.Split('^')[15]) : (c.anh().ane().lines.Split('^')[36] == "Y" ? Common.ConvertToDouble(c.anh().ane().lines.Split('^')[15]) : 0)),
                 0,
                 0,
                 aqr.aql.GetNullableDate(null),
@@ -89,7 +89,7 @@ public partial class ImportExport_ImportFVU : BasePage
                 c.ded.Split('^')[15] != "" ? Convert.ToDouble(c.ded.Split('^')[15]) : 0,  //finalInterest
                 Convert.ToDouble(c.ded.Split('^')[16] != "" ? c.ded.Split('^')[16] : "0"),  // finalTeaTraderPenalty
                 c.ded.Split('^')[21] != "" ? Convert.ToDouble(c.ded.Split('^')[21]) : 0, // finalOthers
-                c.ded.Split('^')[22] != "" ? aqr.aql.GetNullableDate(new DateTime(Common.ConvertToInt(c.ded.Split('^')[22].Substring(4)), Common.ConvertToInt(c.ded.Split('^')[22].Substring(2, 2)), Common.ConvertToInt(c.ded.Split('^')[22].Substring(0, 2)))) : null,                                           // bankChallanDate
+                c.ded.Split('^')[22].Trim() != "" ? aqr.aql.GetNullableDate(new DateTime(Common.ConvertToInt(c.ded.Split('^')[22].Substring(4)), Common.ConvertToInt(c.ded.Split('^')[22].Substring(2, 2)), Common.ConvertToInt(c.ded.Split('^')[22].Substring(0, 2)))) : null,                                           // bankChallanDate
                 c.ded.Split('^')[23].Trim() != "" ? aqr.aql.GetNullableDate(new DateTime(Common.ConvertToInt(c.ded.Split('^')[23].Substring(4)), Common.ConvertToInt(c.ded.Split('^')[23].Substring(2, 2)), Common.ConvertToInt(c.ded.Split('^')[23].Substring(0, 2)))) : null,                                            // chequeDate
                 aqr.aql.GetSectionID(aqr._newFVU ? c.ded.Split('^')[33] : challans.Split('^')[20], (int)aqr.aql._formType, false, aqr.sections),      //sectionCode
                 c.ded.Split('^')[25] != "" ? Convert.ToDouble(c.ded.Split('^')[25]) : 0, //incomeTaxAmount

@@ -142,13 +142,14 @@ public partial class ImportExport_ImportFVU : BasePage
         CreateFolder(BranchFolder);
 
         filename = (BranchFolder + "\\" + fupFvuFile.FileName);
-        fupFvuFile.SaveAs(filename);
+        if (fupFvuFile.HasFile)
+            fupFvuFile.SaveAs(filename);
         #endregion
         if (fupFvuFile.HasFile)
         {
             if (rdbZip.Checked)
             {
-                if (Path.GetExtension(fupFvuFile.FileName).Equals(".zip"))
+                if (Path.GetExtension(fupFvuFile.FileName).Equals(".zip", StringComparison.OrdinalIgnoreCase))
                 {
                     string sourceFile = string.Empty;
                     string result = UnZipFiles(BranchFolder + "\\" + fupFvuFile.FileName, BranchFolder + "\\", "", false, out sourceFile);
@@ -207,17 +208,17 @@ public partial class ImportExport_ImportFVU : BasePage
                         }
                     }
                 }
-                reader = reader.Substring(0, (reader.Length) - 1);
+                reader = reader.EndsWith("\n") ? reader.Substring(0, (reader.Length) - 1) : reader;
                 string[] defaultFileRows = reader.Split('\n');
                 reader = "";
                 string[] contents = null;
-                contents = new string[] { defaultFileRows[2] };
+                contents = new string[] { defaultFileRows.Length > 2 ? defaultFileRows[2].TrimEnd('\r') : "" };
                 if (contents[0] == "<SAMSTART>")
                 {
                     ShowAlertMessage("File is encrypted.\\n fuv cannot be imported");
                     return;
                 }
-                if (defaultFileRows.Length > 0)
+                if (defaultFileRows.Length > 2)
                 {
                     IEnumerable<string> challanrow = defaultFileRows.Where(rows => rows.Split('^')[1] == "CD");
                     deductorDetail = new string[] { defaultFileRows[0], defaultFileRows[1] };

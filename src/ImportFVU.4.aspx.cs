@@ -226,9 +226,9 @@ public partial class ImportExport_ImportFVU : BasePage
                         columnIndex++; //Record Hash
                         salary16.RecordHash = columns[columnIndex];
 
-                        // The section name must match a SalarySections entry exactly, including
-                        // case and spacing.
-                        salary16.Section16SectionID = salarySectionsList[salarySectionsList.FindIndex(item => item.SectionName == salary16.Section16SectionName)].SectionID;
+                        // The section name must match a SalarySections entry, ignoring case and
+                        // surrounding spaces.
+                        salary16.Section16SectionID = salarySectionsList[salarySectionsList.FindIndex(item => item.SectionName.Trim().ToUpper() == salary16.Section16SectionName.Trim().ToUpper())].SectionID;
 
                         salary16List.Add(salary16);
                     }
@@ -489,10 +489,8 @@ public partial class ImportExport_ImportFVU : BasePage
                     string[] zipFileName=zip.Entries.ElementAt(0).FileName.Split('.');
                     int zipFileNameCount = zipFileName.Length;
 
-                    // fileName keeps only the first two parts. "a.b.fvu" gives "a.b", and "x.fvu"
-                    // gives "x.fvu". A name with no dot throws here, and the empty catch then
-                    // returns false.
-                    fileName = zipFileName[0].ToString()+"."+zipFileName[1].ToString();
+                    // fileName is the entry's whole name, so "a.b.fvu" gives "a.b.fvu".
+                    fileName = zip.Entries.ElementAt(0).FileName;
 
                     // Only the last part is checked, and the check ignores case, so ".FVU" and
                     // ".tds" both pass.

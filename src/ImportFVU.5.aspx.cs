@@ -51,12 +51,12 @@ public partial class ImportExport_ImportFVU : BasePage
                 // A header with fewer fields marks the shorter layout. This flag later remaps
                 // deductor type codes and decides whether the alternate contact fields and AIN are
                 // read.
-                if (Detail[totalRow] == "FH" && Detail.Length <= 16)
+                if (Detail[1] == "FH" && Detail.Length <= 16)
                 {
                     isCsiValid = true;
 
                 }
-                else if (Detail[totalRow] == "BH" && Detail.Length < 69)
+                else if (Detail[1] == "BH" && Detail.Length < 69)
                 {
                     isCsiValid = true;
                 }
@@ -430,6 +430,8 @@ public partial class ImportExport_ImportFVU : BasePage
 
                         // Every imported batch header is given return type 1.
                         batchHeader.ReturnType = 1;
+                        // Resets the field position, as after the "FH" parse.
+                        numberOfAttributes = 0;
 
                         #endregion
                         break;

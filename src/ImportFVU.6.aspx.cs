@@ -604,9 +604,9 @@ public partial class ImportExport_ImportFVU : BasePage
                                 double secondaryHeadEducationReported = (salaryColumns[24] != "") ? Convert.ToDouble(salaryColumns[24].Trim()) : 0;
                                 double totaltaxReported = (salaryColumns[25] != "") ? Convert.ToDouble(salaryColumns[25].Trim()) : 0;
                                 double totalTCSTaxReported = (salaryColumns[23] != ""
-                                                              && Convert.ToDouble(salaryColumns[23].Trim()) + salaryColumns[24] != ""
-                                                              && Convert.ToDouble(salaryColumns[24].Trim()) + salaryColumns[25] != "")
-                                                              ? Convert.ToDouble(salaryColumns[25].Trim()) : 0;
+                                                              ? Convert.ToDouble(salaryColumns[23].Trim()) : 0) + (salaryColumns[24] != ""
+                                                              ? Convert.ToDouble(salaryColumns[24].Trim()) : 0) + (salaryColumns[25] != ""
+                                                              ? Convert.ToDouble(salaryColumns[25].Trim()) : 0);
                                 double column26Amount = (salaryColumns[26] != "") ? Convert.ToDouble(salaryColumns[26].Trim()) : 0;
                                 double column27Amount = (salaryColumns[27] != "") ? Convert.ToDouble(salaryColumns[27].Trim()) : 0;
                                 double travelConcessionReported = 0;
@@ -776,10 +776,10 @@ public partial class ImportExport_ImportFVU : BasePage
                         
                         #region Section04
                         #region 4(i)
-                        // One exemption row is made per salary row and per field 70 to 75 whose
-                        // amount is above zero. Each field is inserted separately into the same
-                        // table. These joins match on name and PAN only, without the PAN
-                        // reference.
+                        // From financial year 2018, one exemption row is made per salary row and
+                        // per field 70 to 75 whose amount is above zero. Each field is inserted
+                        // separately into the same table. These joins match on name and PAN only,
+                        // without the PAN reference.
                         var section04 = (from row in enumerable2
                                          join salaryDetail in dtSalaryDetail.AsEnumerable()
                                          on new
@@ -792,7 +792,7 @@ public partial class ImportExport_ImportFVU : BasePage
                                              DeducteeName = salaryDetail.Field<string>("NAME").Trim().ToUpper(),
                                              PAN = salaryDetail.Field<string>("PAN").Trim().ToUpper()
                                          }
-                                         where (row.Split('^')[70] == "" ? 0 : Common.ConvertToDouble(row.Split('^')[70].Trim())) > 0
+                                         where Common.ConvertToInt(SessionHelper.Current.FinYear) >= 2018 && (row.Split('^')[70] == "" ? 0 : Common.ConvertToDouble(row.Split('^')[70].Trim())) > 0
                                          select CreateSection10Row(row, salaryDetail, salarySections, 70)).ToList();
 
                         dttemp = ToNullDataTable(section04);
@@ -816,7 +816,7 @@ public partial class ImportExport_ImportFVU : BasePage
                                                DeducteeName = salaryDetail.Field<string>("NAME").Trim().ToUpper(),
                                                PAN = salaryDetail.Field<string>("PAN").Trim().ToUpper()
                                            }
-                                           where (row.Split('^')[71] == "" ? 0 : Common.ConvertToDouble(row.Split('^')[71].Trim())) > 0
+                                           where Common.ConvertToInt(SessionHelper.Current.FinYear) >= 2018 && (row.Split('^')[71] == "" ? 0 : Common.ConvertToDouble(row.Split('^')[71].Trim())) > 0
                                            select CreateSection10Row(row, salaryDetail, salarySections, 71)).ToList();
 
                         dttemp = GetTableFromList(section04_2);
@@ -840,7 +840,7 @@ public partial class ImportExport_ImportFVU : BasePage
                                                DeducteeName = salaryDetail.Field<string>("NAME").Trim().ToUpper(),
                                                PAN = salaryDetail.Field<string>("PAN").Trim().ToUpper()
                                            }
-                                           where (row.Split('^')[72] == "" ? 0 : Common.ConvertToDouble(row.Split('^')[72].Trim())) > 0
+                                           where Common.ConvertToInt(SessionHelper.Current.FinYear) >= 2018 && (row.Split('^')[72] == "" ? 0 : Common.ConvertToDouble(row.Split('^')[72].Trim())) > 0
                                            select CreateSection10Row(row, salaryDetail, salarySections, 72)).ToList();
 
                         dttemp = GetTableFromList(section04_3);
@@ -864,7 +864,7 @@ public partial class ImportExport_ImportFVU : BasePage
                                                DeducteeName = salaryDetail.Field<string>("NAME").Trim().ToUpper(),
                                                PAN = salaryDetail.Field<string>("PAN").Trim().ToUpper()
                                            }
-                                           where (row.Split('^')[73] == "" ? 0 : Common.ConvertToDouble(row.Split('^')[73].Trim())) > 0
+                                           where Common.ConvertToInt(SessionHelper.Current.FinYear) >= 2018 && (row.Split('^')[73] == "" ? 0 : Common.ConvertToDouble(row.Split('^')[73].Trim())) > 0
                                            select CreateSection10Row(row, salaryDetail, salarySections, 73)).ToList();
 
                         dttemp = GetTableFromList(section04_4);
@@ -888,7 +888,7 @@ public partial class ImportExport_ImportFVU : BasePage
                                                DeducteeName = salaryDetail.Field<string>("NAME").Trim().ToUpper(),
                                                PAN = salaryDetail.Field<string>("PAN").Trim().ToUpper()
                                            }
-                                           where (row.Split('^')[74] == "" ? 0 : Common.ConvertToDouble(row.Split('^')[74].Trim())) > 0
+                                           where Common.ConvertToInt(SessionHelper.Current.FinYear) >= 2018 && (row.Split('^')[74] == "" ? 0 : Common.ConvertToDouble(row.Split('^')[74].Trim())) > 0
                                            select CreateSection10Row(row, salaryDetail, salarySections, 74)).ToList();
 
                         dttemp = GetTableFromList(section04_5);
@@ -912,7 +912,7 @@ public partial class ImportExport_ImportFVU : BasePage
                                                DeducteeName = salaryDetail.Field<string>("NAME").Trim().ToUpper(),
                                                PAN = salaryDetail.Field<string>("PAN").Trim().ToUpper()
                                            }
-                                           where (row.Split('^')[75] == "" ? 0 : Common.ConvertToDouble(row.Split('^')[75].Trim())) > 0
+                                           where Common.ConvertToInt(SessionHelper.Current.FinYear) >= 2018 && (row.Split('^')[75] == "" ? 0 : Common.ConvertToDouble(row.Split('^')[75].Trim())) > 0
                                            select CreateSection10Row(row, salaryDetail, salarySections, 75)).ToList();
 
                         dttemp = GetTableFromList(section04_6);

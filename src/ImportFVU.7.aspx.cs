@@ -14,12 +14,11 @@ using Jalsano.TDS.DataLayer.DataObjects;
 public partial class ImportExport_ImportFVU : BasePage
 {
     private string BranchFolder = "";
-    private static string filePath = "";
+    private string filePath = "";
     /// <summary>
-    /// Static, so every request and every user of this page shares this one counter. It is cleared
-    /// at the start of each deductee import.
+    /// The counter of this request's page. It is cleared at the start of each deductee import.
     /// </summary>
-    private static string panRef = "";
+    private string panRef = "";
     private int GetSectionID(string taxName, int formID, bool IsChallan, List<TaxSections> sections)
     {
         int SectionID = 0;
@@ -111,13 +110,13 @@ public partial class ImportExport_ImportFVU : BasePage
         panRef = "";
         DataTable deducteeTable = new DataTable();
         // Distinct works on all fields of the anonymous type, so two payees differing in any
-        // field, including CreationDate, both get inserted.
+        // field, including DeducteeCode, both get inserted.
         var DeducteeList = remainDeductee.AsEnumerable().Select(deductee =>
                                    new
                                    {
                                        DeductorID = 1,
                                        BranchID = SessionHelper.Current.SelectedBranchID,
-                                       DeducteeCode = 0,
+                                       DeducteeCode = deductee.DeducteeCode,
                                        Name = deductee.DeducteeName,
                                        Pan = deductee.PAN.Trim(),
                                        PanRefNo = deductee.PanReference,
@@ -135,7 +134,7 @@ public partial class ImportExport_ImportFVU : BasePage
                                        BuildingName1 = "",
                                        NoOfRecords = GetNullableInt(null),
                                        Reserved = GetNullableDate(null),
-                                       CreationDate = deductee.DeducteeCode
+                                       CreationDate = DateTime.Today
                                    }
                            ).Distinct().ToList();
 
@@ -159,10 +158,10 @@ public partial class ImportExport_ImportFVU : BasePage
         }
         else
         {
-            // Drops the five-character prefix and keeps the numeric tail, e.g. "NOPAN00041"
+            // Drops the prefix ("NOPAN" or "NPAN") and keeps the numeric tail, e.g. "NOPAN00041"
             // becomes "00041" and then 42. A stored value whose tail is not numeric makes
             // Convert.ToInt32 throw.
-            panRef = panRef.Substring(5);
+            panRef = panRef.Substring(panRef.StartsWith("NOPAN") ? 5 : 4);
             panRef = (Convert.ToInt32(panRef) + 1).ToString();
             while (panRef.Length < 5)
             {

@@ -43,7 +43,7 @@ public partial class ImportExport_ImportFVU : BasePage
             double totalTaxDeducted = Convert.ToDouble(fields[16] != "" ? fields[16] : "0");
             double amountPaid = ToAmount(fields[21]);
 
-            System.Nullable<System.DateTime> paymentDate = fields[22] != "" ? ToFvuDate(fields[22]) : noDate;
+            System.Nullable<System.DateTime> paymentDate = fields[22].Trim() != "" ? ToFvuDate(fields[22]) : noDate;
             System.Nullable<System.DateTime> deductionDate = fields[23].Trim() != "" ? ToFvuDate(fields[23]) : noDate;
 
             // Newer file versions carry the section on the deductee line at index 33. Older ones

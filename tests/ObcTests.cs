@@ -50,13 +50,14 @@ public class ObcTests
     {
         Db.Reset();
         Assert.True(Import(2, 1, Obc(Tds.File())));
-        Assert.Equal(new object[] { "RAVI KUMAR", 2, 1, 2, 1 }, Row("SELECT d.name, d.creationdate, n.serialno, n.formid, n.quarterid"
+        Assert.Equal(new object[] { "RAVI KUMAR", 2, 1, 2, 1 }, Row("SELECT d.name, d.deducteecode, n.serialno, n.formid, n.quarterid"
             + " FROM deductee d JOIN nonemployee n ON n.deducteeid = d.deducteeid WHERE d.pan = 'ABCPK1234F'"));
-        // Challan columns are CD fields 0..15: 0 serial, 3 record no (also the total), 15 BSR code.
-        Assert.Equal(new object[] { 1, "3", "1", "0510308", 1.0 },
-            Row("SELECT bankid, challanserialno, taxdeposited, incometaxpaid, challantotal FROM challandetail"));
-        Assert.Equal(new object[] { true, "1", "1000.00", "100000.00", "1.0000" }, Row("SELECT dd.deducteeid = n.deducteeid, dd.challanserno,"
-            + " dd.totaltaxdeducted, dd.taxdeductedonfee, dd.totaltaxdepositedontaxdeductedonparty FROM deductiondetail dd, nonemployee n"));
+        // Challan columns: CD 3 record no, 11 challan no, 17 date, 26 total deposited, 21 income tax.
+        Assert.Equal(new object[] { 1, "1", "12345", "07072019", "1000.00", "1000.00", 1000.0 }, Row("SELECT bankid, challanserno,"
+            + " challanno, tdsdate, taxdeposited, incometaxpaid, challantotal FROM challandetail"));
+        Assert.Equal(new object[] { true, "1", "100000.00", "1000.00", "100000.00", "1.0000" }, Row("SELECT dd.deducteeid = n.deducteeid,"
+            + " dd.challanserno, dd.totalamountcredited, dd.totaltaxdeducted, dd.taxdeductedonfee, dd.totaltaxdepositedontaxdeductedonparty"
+            + " FROM deductiondetail dd, nonemployee n"));
         Assert.Equal(new object[] { 2, 1, true }, Row("SELECT formid, quarterid, isvalid FROM acknowledgement WHERE branchid = 1"));
     }
 
@@ -72,7 +73,7 @@ public class ObcTests
         string file = Obc(Tds.Set(Tds.Set(Tds.File("DD", 33, "92B"), "BH", 4, "24Q"), "BH", 17, "Q4"))
             + Pad(SD, 79) + "\n" + S16 + "\n" + C6A + "\n";
         Assert.True(Import(1, 4, file));
-        Assert.Equal(new object[] { 0, "RAVI KUMAR", "ABCPK1234F", true }, Row("SELECT d.creationdate, e.deducteename, e.panno, e.isresident"
+        Assert.Equal(new object[] { 0, "RAVI KUMAR", "ABCPK1234F", true }, Row("SELECT d.deducteecode, e.deducteename, e.panno, e.isresident"
             + " FROM deductee d JOIN employee e ON e.deducteeid = d.deducteeid"));
         Assert.Equal(0L, Db.Scalar("SELECT count(*) FROM nonemployee"));
         Assert.Equal(1L, Db.Scalar("SELECT count(*) FROM deductiondetail dd JOIN employee e ON e.deducteeid = dd.deducteeid"));

@@ -24,6 +24,7 @@ public class RegularImportTests
     [Fact] public void ABatchStartingWithADeductionJoinsTheChallanCarriedFromThePreviousBatch() { Run(nameof(BatchBoundaryIn)); }
     [Fact] public void NewDeducteesAreFoundByPanWithTheirCodes() { Run(nameof(NewDeducteesIn)); }
     [Fact] public void ChapterVIANamesMapToTheirSalarySections() { Run(nameof(SalarySectionIn)); }
+    [Fact] public void A24QReturnBefore2018HasShorterSalaryLinesAndNoSection10() { Run(nameof(Return24QBefore2018In)); }
 
     [Theory] // category C of the short layout is G (government); an unknown one is K (company)
     [InlineData(62, "C", "G", 5, 1)]
@@ -40,7 +41,7 @@ public class RegularImportTests
         Assert.Equal(new[] { "MUMA12345B|AAACA1234A|ACME LTD|2|1|2019|9|2" },
             Q("SELECT tan, pan, deductorname, formid, quarterid, financialyear, deductortypeid, statusid FROM deductor"));
         Assert.Equal(new[] { "RAVI KUMAR|ABCPK1234F|2", "BETA LTD|AAACB5678K|1" },
-            Q("SELECT name, pan, creationdate FROM deductee ORDER BY deducteeid"));
+            Q("SELECT name, pan, deducteecode FROM deductee ORDER BY deducteeid"));
         Assert.Equal(new[] { "1|ABCPK1234F|2", "2|AAACB5678K|1" },
             Q("SELECT n.serialno, e.pan, n.employeecode FROM nonemployee n JOIN deductee e USING (deducteeid) ORDER BY n.serialno"));
         // challanno, bankid, mode (1 cash, 4 book entry), cheque no, transfer voucher, date, section, tax, interest, total
@@ -77,8 +78,8 @@ public class RegularImportTests
         Db.Reset();
         Assert.True(Import(1, 4, Line(Tds.BH, 4, "24Q", 17, "Q4"), Cd("1", "0510308", "07022020", "30000.00", "30000.00", "N"),
             Dd("1", "", Sunil, "SUNIL SHARMA", "30000.00", "900000.00", "31012020", "92B", ""),
-            Sd("1", Sunil, "SUNIL SHARMA", "900000.00", "80000.00", 70, "20000.00", 71, "0.00", 74, "60000.00"),
-            Sd("2", Meera, "MEERA NAIR", "450000.00", "5000.00", 75, "5000.00"),
+            Sd("1", Sunil, "SUNIL SHARMA", "900000.00", "80000.00", 70, "20000.00", 71, "0.00", 74, "60000.00", 23, "100.00", 25, "900.00"),
+            Sd("2", Meera, "MEERA NAIR", "450000.00", "5000.00", 75, "5000.00", 23, "10.00", 24, "20.00", 25, "30.00"),
             S16("1", "16(ia)", "50000.00"), S16("1", "16(iii)", "2500.00"), S16("2", "16(ia)", "50000.00"),
             C6A("1", "80CCE", "180000.00", "150000.00", "150000.00"), C6A("1", "80D", "30000.00", "25000.00", "25000.00"),
             C6A("2", "OTHERS", "10000.00", "10000.00", "5000.00")));
@@ -86,8 +87,8 @@ public class RegularImportTests
         Assert.Equal(new[] { "1|AFKPS1234C|2019-04-01|2020-03-31", "2|BGLPM5678D|2019-04-01|2020-03-31" },
             Q("SELECT m.serialno, e.pan, m.doj, m.dol FROM employee m JOIN deductee e USING (deducteeid) ORDER BY m.serialno"));
         Assert.Equal(0L, Db.Scalar("SELECT count(*) FROM nonemployee"));
-        Assert.Equal(new[] { "AFKPS1234C|900000|80000|820000", "BGLPM5678D|450000|5000|445000" },
-            Q("SELECT e.pan, s.allemp, s.amountdeductorother, s.totaltaxableincome FROM salarydetail s JOIN deductee e USING (deducteeid) ORDER BY e.pan"));
+        Assert.Equal(new[] { "AFKPS1234C|900000|80000|820000|1000", "BGLPM5678D|450000|5000|445000|60" }, Q("SELECT e.pan, s.allemp,"
+            + " s.amountdeductorother, s.totaltaxableincome, s.totaltcstaxreported FROM salarydetail s JOIN deductee e USING (deducteeid) ORDER BY e.pan"));
         string bySalary = " t JOIN salarydetail s USING (salarydetailid) JOIN deductee e USING (deducteeid) ORDER BY 1, 2";
         Assert.Equal(new[] { "AFKPS1234C|1|20000", "AFKPS1234C|5|60000", "BGLPM5678D|6|5000" },
             Q("SELECT e.pan, t.sectionwiseid, t.salaryamount FROM section10detail" + bySalary));
@@ -132,6 +133,19 @@ public class RegularImportTests
             facade.GetDeducteeDetailForTdsImport(1, true, false, Ravi + ",PANNOTAVBL").AsEnumerable()
                 .Select(r => Text(r["NAME"], r["PAN"], r["CODE"], r["PANREFERENCE"])).OrderBy(s => s));
         Assert.Equal(2L, Db.Scalar("SELECT count(*) FROM deductee WHERE branchid = 1 AND stateid = 19"));
+        Web.Call(page, "GetMaxPanReference", "NPAN123456"); // past 99999 the prefix is NPAN
+        Assert.Equal("NPAN123457", Web.Call(page, "GetMaxPanReference", ""));
+    }
+
+    public static void Return24QBefore2018In()
+    {
+        Db.Reset();
+        // salary lines of FY 2017-18 end after field 66
+        Assert.True(ImportOfYear("2017", 1, 4, Line(Tds.BH, 4, "24Q", 17, "Q4"), Cd("1", "0510308", "07022020", "300.00", "300.00", "N"),
+            Dd("1", "", Sunil, "SUNIL SHARMA", "300.00", "90000.00", "31012020", "92B", ""),
+            string.Join("^", Sd("1", Sunil, "SUNIL SHARMA", "900000.00", "80000.00").Split('^').Take(67))));
+        Assert.Equal(new[] { "AFKPS1234C|820000" }, Q("SELECT e.pan, s.totaltaxableincome FROM salarydetail s JOIN deductee e USING (deducteeid)"));
+        Assert.Equal(0L, Db.Scalar("SELECT count(*) FROM section10detail"));
     }
 
     public static void DeductorTypeIn(int fields, string category, string type, int typeId, int status)
@@ -161,7 +175,12 @@ public class RegularImportTests
     /// <summary>Import(FH + lines) on the page of that form and quarter, its log in UserFiles.</summary>
     static bool Import(int form, int quarter, params string[] lines)
     {
-        var page = Web.NewPage(form, quarter);
+        return ImportOfYear("2019", form, quarter, lines);
+    }
+
+    static bool ImportOfYear(string finYear, int form, int quarter, params string[] lines)
+    {
+        var page = Web.NewPage(form, quarter, finYear);
         Web.Set(page, "BranchFolder", Directory.CreateDirectory(Path.Combine(HttpRuntime.AppDomainAppPath, "UserFiles")).FullName);
         return (bool)Web.Call(page, "Import", new object[] { new[] { Tds.FH }.Concat(lines).ToArray() });
     }

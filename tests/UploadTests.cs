@@ -80,6 +80,10 @@ public class UploadTests
         Assert.Equal("File is encrypted.\\n fuv cannot be imported", Web.Upload("26Q_Q1.fvu", file));
         Assert.Equal(0L, Challans());
         Assert.False(File.Exists(Path.Combine(Folder, "26Q_Q1.fvu")));
+        Assert.Equal("Data is not available", Web.Upload("26Q_Q1.fvu", Tds.FH + "\n" + Tds.BH + "\n"));
+        var page = Web.NewPage(); // Upload pressed with no file chosen
+        Web.Call(page, "btnUpload_Click", page, EventArgs.Empty);
+        Assert.Null(Web.Alert(page));
     }
 
     [Fact] // CheckForBSRCode: a book-entry challan (CD field 36 "Y") names no bank
@@ -94,6 +98,8 @@ public class UploadTests
         string file = Tds.Set(Tds.File("CD", 15, "9999999"), "CD", 36, "Y");
         Assert.Equal("Data Imported Successfully.", Web.Upload("26Q_Q1.tds", file));
         Assert.Equal(1L, Challans());
+        Db.Reset(); // no BSR code at all
+        Assert.Equal("Data Imported Successfully.", Web.Upload("26Q_Q1.tds", Tds.Set(Tds.File("CD", 15, ""), "CD", 36, "Y")));
     }
 
     [Fact] // GetSectionID: the section of a name; the fallbacks for an unknown one
