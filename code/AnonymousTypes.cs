@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// The compiler's anonymous types of the import, under the names the decompiled code gives them.
-/// A row's public properties become the columns of its DataTable, and so of its database table;
-/// two rows are equal when every slot is equal, as with anonymous types.
+/// The small row and pair types of the import. A row's public properties become the columns of its
+/// DataTable, and so of its database table; two rows are equal when every slot is equal.
 /// </summary>
 public abstract class AnonymousType
 {
@@ -42,9 +41,9 @@ public abstract class AnonymousType
 /// <summary>
 /// A deductee read back from the database with its ID.
 /// </summary>
-public sealed class n<T1, T2, T3, T4, T5> : AnonymousType
+public sealed class StoredDeductee<T1, T2, T3, T4, T5> : AnonymousType
 {
-    public n(T1 DeducteeName, T2 PAN, T3 DeducteeCode, T4 PANReference, T5 DeducteeID)
+    public StoredDeductee(T1 DeducteeName, T2 PAN, T3 DeducteeCode, T4 PANReference, T5 DeducteeID)
     {
         this.DeducteeName = DeducteeName;
         this.PAN = PAN;
@@ -72,9 +71,9 @@ public sealed class n<T1, T2, T3, T4, T5> : AnonymousType
 /// <summary>
 /// A deductee as a deduction line names it.
 /// </summary>
-public sealed class o<T1, T2, T3, T4> : AnonymousType
+public sealed class LineDeductee<T1, T2, T3, T4> : AnonymousType
 {
-    public o(T1 DeducteeName, T2 PAN, T3 DEDUCTEECODE, T4 PANRReference)
+    public LineDeductee(T1 DeducteeName, T2 PAN, T3 DEDUCTEECODE, T4 PANRReference)
     {
         this.DeducteeName = DeducteeName;
         this.PAN = PAN;
@@ -99,9 +98,9 @@ public sealed class o<T1, T2, T3, T4> : AnonymousType
 /// <summary>
 /// A deduction line's deductee joined to the deductee found missing.
 /// </summary>
-public sealed class q<T1, T2> : AnonymousType
+public sealed class DeducteeMatch<T1, T2> : AnonymousType
 {
-    public q(T1 row, T2 c)
+    public DeducteeMatch(T1 row, T2 c)
     {
         this.row = row;
         this.c = c;
@@ -120,9 +119,9 @@ public sealed class q<T1, T2> : AnonymousType
 /// <summary>
 /// A NONEMPLOYEE row.
 /// </summary>
-public sealed class r<T1, T2, T3, T4, T5, T6, T7> : AnonymousType
+public sealed class NonEmployeeRow<T1, T2, T3, T4, T5, T6, T7> : AnonymousType
 {
-    public r(T1 SerialNo, T2 DeductorID, T3 DeducteeID, T4 EmployeeCode, T5 FormID, T6 QuarterID, T7 BatchNo)
+    public NonEmployeeRow(T1 SerialNo, T2 DeductorID, T3 DeducteeID, T4 EmployeeCode, T5 FormID, T6 QuarterID, T7 BatchNo)
     {
         this.SerialNo = SerialNo;
         this.DeductorID = DeductorID;
@@ -156,9 +155,9 @@ public sealed class r<T1, T2, T3, T4, T5, T6, T7> : AnonymousType
 /// <summary>
 /// An EMPLOYEE row.
 /// </summary>
-public sealed class u<T1, T2, T3, T4, T5, T6, T7, T8> : AnonymousType
+public sealed class EmployeeRow<T1, T2, T3, T4, T5, T6, T7, T8> : AnonymousType
 {
-    public u(T1 SerialNo, T2 DeductorID, T3 DeducteeID, T4 EmployeeCode, T5 DOJ, T6 DOL, T7 GENDER, T8 ISRESIDENT)
+    public EmployeeRow(T1 SerialNo, T2 DeductorID, T3 DeducteeID, T4 EmployeeCode, T5 DOJ, T6 DOL, T7 GENDER, T8 ISRESIDENT)
     {
         this.SerialNo = SerialNo;
         this.DeductorID = DeductorID;
@@ -195,9 +194,9 @@ public sealed class u<T1, T2, T3, T4, T5, T6, T7, T8> : AnonymousType
 /// <summary>
 /// A bank code with its bank's ID.
 /// </summary>
-public sealed class x<T1, T2> : AnonymousType
+public sealed class BankByCode<T1, T2> : AnonymousType
 {
-    public x(T1 BANKID, T2 BANKCODE)
+    public BankByCode(T1 BANKID, T2 BANKCODE)
     {
         this.BANKID = BANKID;
         this.BANKCODE = BANKCODE;
@@ -216,9 +215,9 @@ public sealed class x<T1, T2> : AnonymousType
 /// <summary>
 /// A deduction line's challan record number with its section.
 /// </summary>
-public sealed class y<T1, T2> : AnonymousType
+public sealed class DeducteeSection<T1, T2> : AnonymousType
 {
-    public y(T1 eReturnID, T2 TaxName)
+    public DeducteeSection(T1 eReturnID, T2 TaxName)
     {
         this.eReturnID = eReturnID;
         this.TaxName = TaxName;
@@ -237,9 +236,9 @@ public sealed class y<T1, T2> : AnonymousType
 /// <summary>
 /// The section chosen for a challan record number.
 /// </summary>
-public sealed class z<T1, T2> : AnonymousType
+public sealed class ChallanSection<T1, T2> : AnonymousType
 {
-    public z(T1 TaxName, T2 eReturnID)
+    public ChallanSection(T1 TaxName, T2 eReturnID)
     {
         this.TaxName = TaxName;
         this.eReturnID = eReturnID;
@@ -258,9 +257,9 @@ public sealed class z<T1, T2> : AnonymousType
 /// <summary>
 /// A challan line with the banks of its BSR code.
 /// </summary>
-public sealed class aa<T1, T2> : AnonymousType
+public sealed class ChallanLineBanks<T1, T2> : AnonymousType
 {
-    public aa(T1 lines, T2 bankGroup)
+    public ChallanLineBanks(T1 lines, T2 bankGroup)
     {
         this.lines = lines;
         this.bankGroup = bankGroup;
@@ -279,9 +278,9 @@ public sealed class aa<T1, T2> : AnonymousType
 /// <summary>
 /// A CHALLANDETAIL row.
 /// </summary>
-public sealed class ae<T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15, T16, T17, T18, T19, T20, T21, T22, T23, T24, T25, T26, T27, T28, T29, T30, T31, T32, T33, T34, T35, T36, T37, T38, T39, T40, T41, T42, T43, T44> : AnonymousType
+public sealed class ChallanRow<T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15, T16, T17, T18, T19, T20, T21, T22, T23, T24, T25, T26, T27, T28, T29, T30, T31, T32, T33, T34, T35, T36, T37, T38, T39, T40, T41, T42, T43, T44> : AnonymousType
 {
-    public ae(T1 challanSerialNo, T2 branchID, T3 count, T4 quarter, T5 formType, T6 challanNo, T7 dspNo, T8 counterNo, T9 isMinor, T10 modeOfPayment, T11 chequeNo, T12 chequeBankBSR, T13 transferVoucherNo, T14 lastTransferVoucherNo, T15 bankID, T16 chequeBankID, T17 bankChallanDate, T18 chequeDate, T19 dateOfDeposit, T20 sectionCode, T21 incomeTax, T22 surcharge, T23 educationCess, T24 interest, T25 zeroAmount, T26 others, T27 CHALLANTOTAL, T28 lastChallanTotal, T29 zeroValue1, T30 parentChallanNo, T31 nullDate1, T32 transferFlag, T33 timestamp, T34 bookEntryAmount, T35 zeroValue2, T36 zeroValue3, T37 nullDate2, T38 zeroValue4, T39 zeroValue5, T40 zeroValue6, T41 emptyText, T42 nullDate3, T43 field39Amount, T44 field40Amount)
+    public ChallanRow(T1 challanSerialNo, T2 branchID, T3 count, T4 quarter, T5 formType, T6 challanNo, T7 dspNo, T8 counterNo, T9 isMinor, T10 modeOfPayment, T11 chequeNo, T12 chequeBankBSR, T13 transferVoucherNo, T14 lastTransferVoucherNo, T15 bankID, T16 chequeBankID, T17 bankChallanDate, T18 chequeDate, T19 dateOfDeposit, T20 sectionCode, T21 incomeTax, T22 surcharge, T23 educationCess, T24 interest, T25 zeroAmount, T26 others, T27 CHALLANTOTAL, T28 lastChallanTotal, T29 zeroValue1, T30 parentChallanNo, T31 nullDate1, T32 transferFlag, T33 timestamp, T34 bookEntryAmount, T35 zeroValue2, T36 zeroValue3, T37 nullDate2, T38 zeroValue4, T39 zeroValue5, T40 zeroValue6, T41 emptyText, T42 nullDate3, T43 field39Amount, T44 field40Amount)
     {
         this.challanSerialNo = challanSerialNo;
         this.branchID = branchID;
@@ -426,9 +425,9 @@ public sealed class ae<T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T
 /// <summary>
 /// A deduction line with its deductee's row.
 /// </summary>
-public sealed class ag<T1, T2> : AnonymousType
+public sealed class DeductionLine<T1, T2> : AnonymousType
 {
-    public ag(T1 ded, T2 deds)
+    public DeductionLine(T1 ded, T2 deds)
     {
         this.ded = ded;
         this.deds = deds;
@@ -445,33 +444,11 @@ public sealed class ag<T1, T2> : AnonymousType
 }
 
 /// <summary>
-/// Another name of the DEDUCTIONDETAIL row that aj describes.
-/// </summary>
-public sealed class ah<T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15, T16, T17, T18, T19, T20, T21, T22, T23, T24, T25, T26, T27, T28, T29, T30, T31, T32, T33, T34, T35, T36, T37, T38, T39, T40, T41, T42, T43, T44, T45, T46, T47, T48, T49, T50, T51, T52, T53, T54, T55, T56, T57, T58, T59, T60, T61, T62, T63, T64, T65, T66, T67, T68, T69, T70, T71, T72, T73> : aj<T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15, T16, T17, T18, T19, T20, T21, T22, T23, T24, T25, T26, T27, T28, T29, T30, T31, T32, T33, T34, T35, T36, T37, T38, T39, T40, T41, T42, T43, T44, T45, T46, T47, T48, T49, T50, T51, T52, T53, T54, T55, T56, T57, T58, T59, T60, T61, T62, T63, T64, T65, T66, T67, T68, T69, T70, T71, T72, T73>
-{
-    public ah(T1 serialNo, T2 count, T3 Quarter, T4 branchID, T5 FormType, T6 deducteeID, T7 PanJurISDCode, T8 deducteeCode, T9 panPANExemptionReferenceNumber, T10 panPANHolderReferenceNumber, T11 deducteeName, T12 remarks, T13 totalPaymentAmount, T14 amountOfPayment, T15 tds, T16 excessTDSDeposited, T17 representativeAssesseeAmountOfPayment, T18 representativeAssesseeBookingDate, T19 representativeAssesseeDatePaid, T20 SectionCode, T21 amountPaidCredited, T22 surchargeAmount, T23 educationCess, T24 oTPSAmountPaid, T25 employerCategory, T26 isUnemployee, T27 isTDSCeiling, T28 clientsRemarks, T29 rRR, T30 tdsReversalStatus, T31 amountPaidCreditedTotal, T32 totalSurchargeAmount, T33 totalEducationCess, T34 totalTDSDeposited, T35 split_status_fvu7, T36 advanceTds, T37 lowerDeducteeCode, T38 lowerDeducteeRateIndicator, T39 accNoUnavailable, T40 highTaxRateIndicator, T41 wrongPANIndicator, T42 nilFlagIndicator, T43 surChargeByPassIndicator, T44 edCessApplyIndicator, T45 deducteeTypeIndicator, T46 isEmployerLiableIndicator, T47 deducteeStdRate, T48 deducteeDateDeducted, T49 certificateNosDateWithdrawal, T50 limitUtilisedForSection194UIndicator, T51 isPanApplicable, T52 isStructureUsedIndicator, T53 reasonforNoPanAdvanceTdsId, T54 dummyIndicator, T55 totalWorkValue, T56 totalPaymentMade, T57 remarksForDeductee, T58 representativeAssesseeBillDate, T59 samePanIndicator, T60 monetaryAmountFlag, T61 poNo, T62 startDate, T63 endDate, T64 isTdsNetoffApplicable, T65 rate15g15H, T66 relevantProvisionForNonDedcutionIndicator, T67 natureOfRemittance, T68 totalValueOfWhatsoever, T69 amountOfTaxWhatsoever, T70 fveBsrCode, T71 acknowledgementNoOfFVEForm15CA, T72 nameOfEndUser, T73 placeOfEndUsage)
-        : base(serialNo, count, Quarter, branchID, FormType, deducteeID, PanJurISDCode, deducteeCode, panPANExemptionReferenceNumber, panPANHolderReferenceNumber, deducteeName, remarks, totalPaymentAmount, amountOfPayment, tds, excessTDSDeposited, representativeAssesseeAmountOfPayment, representativeAssesseeBookingDate, representativeAssesseeDatePaid, SectionCode, amountPaidCredited, surchargeAmount, educationCess, oTPSAmountPaid, employerCategory, isUnemployee, isTDSCeiling, clientsRemarks, rRR, tdsReversalStatus, amountPaidCreditedTotal, totalSurchargeAmount, totalEducationCess, totalTDSDeposited, split_status_fvu7, advanceTds, lowerDeducteeCode, lowerDeducteeRateIndicator, accNoUnavailable, highTaxRateIndicator, wrongPANIndicator, nilFlagIndicator, surChargeByPassIndicator, edCessApplyIndicator, deducteeTypeIndicator, isEmployerLiableIndicator, deducteeStdRate, deducteeDateDeducted, certificateNosDateWithdrawal, limitUtilisedForSection194UIndicator, isPanApplicable, isStructureUsedIndicator, reasonforNoPanAdvanceTdsId, dummyIndicator, totalWorkValue, totalPaymentMade, remarksForDeductee, representativeAssesseeBillDate, samePanIndicator, monetaryAmountFlag, poNo, startDate, endDate, isTdsNetoffApplicable, rate15g15H, relevantProvisionForNonDedcutionIndicator, natureOfRemittance, totalValueOfWhatsoever, amountOfTaxWhatsoever, fveBsrCode, acknowledgementNoOfFVEForm15CA, nameOfEndUser, placeOfEndUsage)
-    {
-    }
-}
-
-/// <summary>
-/// Another name of the DEDUCTIONDETAIL row that aj describes.
-/// </summary>
-public sealed class ai<T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15, T16, T17, T18, T19, T20, T21, T22, T23, T24, T25, T26, T27, T28, T29, T30, T31, T32, T33, T34, T35, T36, T37, T38, T39, T40, T41, T42, T43, T44, T45, T46, T47, T48, T49, T50, T51, T52, T53, T54, T55, T56, T57, T58, T59, T60, T61, T62, T63, T64, T65, T66, T67, T68, T69, T70, T71, T72, T73> : aj<T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15, T16, T17, T18, T19, T20, T21, T22, T23, T24, T25, T26, T27, T28, T29, T30, T31, T32, T33, T34, T35, T36, T37, T38, T39, T40, T41, T42, T43, T44, T45, T46, T47, T48, T49, T50, T51, T52, T53, T54, T55, T56, T57, T58, T59, T60, T61, T62, T63, T64, T65, T66, T67, T68, T69, T70, T71, T72, T73>
-{
-    public ai(T1 serialNo, T2 count, T3 Quarter, T4 branchID, T5 FormType, T6 deducteeID, T7 PanJurISDCode, T8 deducteeCode, T9 panPANExemptionReferenceNumber, T10 panPANHolderReferenceNumber, T11 deducteeName, T12 remarks, T13 totalPaymentAmount, T14 amountOfPayment, T15 tds, T16 excessTDSDeposited, T17 representativeAssesseeAmountOfPayment, T18 representativeAssesseeBookingDate, T19 representativeAssesseeDatePaid, T20 SectionCode, T21 amountPaidCredited, T22 surchargeAmount, T23 educationCess, T24 oTPSAmountPaid, T25 employerCategory, T26 isUnemployee, T27 isTDSCeiling, T28 clientsRemarks, T29 rRR, T30 tdsReversalStatus, T31 amountPaidCreditedTotal, T32 totalSurchargeAmount, T33 totalEducationCess, T34 totalTDSDeposited, T35 split_status_fvu7, T36 advanceTds, T37 lowerDeducteeCode, T38 lowerDeducteeRateIndicator, T39 accNoUnavailable, T40 highTaxRateIndicator, T41 wrongPANIndicator, T42 nilFlagIndicator, T43 surChargeByPassIndicator, T44 edCessApplyIndicator, T45 deducteeTypeIndicator, T46 isEmployerLiableIndicator, T47 deducteeStdRate, T48 deducteeDateDeducted, T49 certificateNosDateWithdrawal, T50 limitUtilisedForSection194UIndicator, T51 isPanApplicable, T52 isStructureUsedIndicator, T53 reasonforNoPanAdvanceTdsId, T54 dummyIndicator, T55 totalWorkValue, T56 totalPaymentMade, T57 remarksForDeductee, T58 representativeAssesseeBillDate, T59 samePanIndicator, T60 monetaryAmountFlag, T61 poNo, T62 startDate, T63 endDate, T64 isTdsNetoffApplicable, T65 rate15g15H, T66 relevantProvisionForNonDedcutionIndicator, T67 natureOfRemittance, T68 totalValueOfWhatsoever, T69 amountOfTaxWhatsoever, T70 fveBsrCode, T71 acknowledgementNoOfFVEForm15CA, T72 nameOfEndUser, T73 placeOfEndUsage)
-        : base(serialNo, count, Quarter, branchID, FormType, deducteeID, PanJurISDCode, deducteeCode, panPANExemptionReferenceNumber, panPANHolderReferenceNumber, deducteeName, remarks, totalPaymentAmount, amountOfPayment, tds, excessTDSDeposited, representativeAssesseeAmountOfPayment, representativeAssesseeBookingDate, representativeAssesseeDatePaid, SectionCode, amountPaidCredited, surchargeAmount, educationCess, oTPSAmountPaid, employerCategory, isUnemployee, isTDSCeiling, clientsRemarks, rRR, tdsReversalStatus, amountPaidCreditedTotal, totalSurchargeAmount, totalEducationCess, totalTDSDeposited, split_status_fvu7, advanceTds, lowerDeducteeCode, lowerDeducteeRateIndicator, accNoUnavailable, highTaxRateIndicator, wrongPANIndicator, nilFlagIndicator, surChargeByPassIndicator, edCessApplyIndicator, deducteeTypeIndicator, isEmployerLiableIndicator, deducteeStdRate, deducteeDateDeducted, certificateNosDateWithdrawal, limitUtilisedForSection194UIndicator, isPanApplicable, isStructureUsedIndicator, reasonforNoPanAdvanceTdsId, dummyIndicator, totalWorkValue, totalPaymentMade, remarksForDeductee, representativeAssesseeBillDate, samePanIndicator, monetaryAmountFlag, poNo, startDate, endDate, isTdsNetoffApplicable, rate15g15H, relevantProvisionForNonDedcutionIndicator, natureOfRemittance, totalValueOfWhatsoever, amountOfTaxWhatsoever, fveBsrCode, acknowledgementNoOfFVEForm15CA, nameOfEndUser, placeOfEndUsage)
-    {
-    }
-}
-
-/// <summary>
 /// A DEDUCTIONDETAIL row.
 /// </summary>
-public class aj<T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15, T16, T17, T18, T19, T20, T21, T22, T23, T24, T25, T26, T27, T28, T29, T30, T31, T32, T33, T34, T35, T36, T37, T38, T39, T40, T41, T42, T43, T44, T45, T46, T47, T48, T49, T50, T51, T52, T53, T54, T55, T56, T57, T58, T59, T60, T61, T62, T63, T64, T65, T66, T67, T68, T69, T70, T71, T72, T73> : AnonymousType
+public sealed class DeductionRow<T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15, T16, T17, T18, T19, T20, T21, T22, T23, T24, T25, T26, T27, T28, T29, T30, T31, T32, T33, T34, T35, T36, T37, T38, T39, T40, T41, T42, T43, T44, T45, T46, T47, T48, T49, T50, T51, T52, T53, T54, T55, T56, T57, T58, T59, T60, T61, T62, T63, T64, T65, T66, T67, T68, T69, T70, T71, T72, T73> : AnonymousType
 {
-    public aj(T1 serialNo, T2 count, T3 Quarter, T4 branchID, T5 FormType, T6 deducteeID, T7 PanJurISDCode, T8 deducteeCode, T9 panPANExemptionReferenceNumber, T10 panPANHolderReferenceNumber, T11 deducteeName, T12 remarks, T13 totalPaymentAmount, T14 amountOfPayment, T15 tds, T16 excessTDSDeposited, T17 representativeAssesseeAmountOfPayment, T18 representativeAssesseeBookingDate, T19 representativeAssesseeDatePaid, T20 SectionCode, T21 amountPaidCredited, T22 surchargeAmount, T23 educationCess, T24 oTPSAmountPaid, T25 employerCategory, T26 isUnemployee, T27 isTDSCeiling, T28 clientsRemarks, T29 rRR, T30 tdsReversalStatus, T31 amountPaidCreditedTotal, T32 totalSurchargeAmount, T33 totalEducationCess, T34 totalTDSDeposited, T35 split_status_fvu7, T36 advanceTds, T37 lowerDeducteeCode, T38 lowerDeducteeRateIndicator, T39 accNoUnavailable, T40 highTaxRateIndicator, T41 wrongPANIndicator, T42 nilFlagIndicator, T43 surChargeByPassIndicator, T44 edCessApplyIndicator, T45 deducteeTypeIndicator, T46 isEmployerLiableIndicator, T47 deducteeStdRate, T48 deducteeDateDeducted, T49 certificateNosDateWithdrawal, T50 limitUtilisedForSection194UIndicator, T51 isPanApplicable, T52 isStructureUsedIndicator, T53 reasonforNoPanAdvanceTdsId, T54 dummyIndicator, T55 totalWorkValue, T56 totalPaymentMade, T57 remarksForDeductee, T58 representativeAssesseeBillDate, T59 samePanIndicator, T60 monetaryAmountFlag, T61 poNo, T62 startDate, T63 endDate, T64 isTdsNetoffApplicable, T65 rate15g15H, T66 relevantProvisionForNonDedcutionIndicator, T67 natureOfRemittance, T68 totalValueOfWhatsoever, T69 amountOfTaxWhatsoever, T70 fveBsrCode, T71 acknowledgementNoOfFVEForm15CA, T72 nameOfEndUser, T73 placeOfEndUsage)
+    public DeductionRow(T1 serialNo, T2 count, T3 Quarter, T4 branchID, T5 FormType, T6 deducteeID, T7 PanJurISDCode, T8 deducteeCode, T9 panPANExemptionReferenceNumber, T10 panPANHolderReferenceNumber, T11 deducteeName, T12 remarks, T13 totalPaymentAmount, T14 amountOfPayment, T15 tds, T16 excessTDSDeposited, T17 representativeAssesseeAmountOfPayment, T18 representativeAssesseeBookingDate, T19 representativeAssesseeDatePaid, T20 SectionCode, T21 amountPaidCredited, T22 surchargeAmount, T23 educationCess, T24 oTPSAmountPaid, T25 employerCategory, T26 isUnemployee, T27 isTDSCeiling, T28 clientsRemarks, T29 rRR, T30 tdsReversalStatus, T31 amountPaidCreditedTotal, T32 totalSurchargeAmount, T33 totalEducationCess, T34 totalTDSDeposited, T35 split_status_fvu7, T36 advanceTds, T37 lowerDeducteeCode, T38 lowerDeducteeRateIndicator, T39 accNoUnavailable, T40 highTaxRateIndicator, T41 wrongPANIndicator, T42 nilFlagIndicator, T43 surChargeByPassIndicator, T44 edCessApplyIndicator, T45 deducteeTypeIndicator, T46 isEmployerLiableIndicator, T47 deducteeStdRate, T48 deducteeDateDeducted, T49 certificateNosDateWithdrawal, T50 limitUtilisedForSection194UIndicator, T51 isPanApplicable, T52 isStructureUsedIndicator, T53 reasonforNoPanAdvanceTdsId, T54 dummyIndicator, T55 totalWorkValue, T56 totalPaymentMade, T57 remarksForDeductee, T58 representativeAssesseeBillDate, T59 samePanIndicator, T60 monetaryAmountFlag, T61 poNo, T62 startDate, T63 endDate, T64 isTdsNetoffApplicable, T65 rate15g15H, T66 relevantProvisionForNonDedcutionIndicator, T67 natureOfRemittance, T68 totalValueOfWhatsoever, T69 amountOfTaxWhatsoever, T70 fveBsrCode, T71 acknowledgementNoOfFVEForm15CA, T72 nameOfEndUser, T73 placeOfEndUsage)
     {
         this.serialNo = serialNo;
         this.count = count;
@@ -701,22 +678,11 @@ public class aj<T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15
 }
 
 /// <summary>
-/// Another name of the DEDUCTIONDETAIL row that aj describes.
-/// </summary>
-public sealed class ak<T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15, T16, T17, T18, T19, T20, T21, T22, T23, T24, T25, T26, T27, T28, T29, T30, T31, T32, T33, T34, T35, T36, T37, T38, T39, T40, T41, T42, T43, T44, T45, T46, T47, T48, T49, T50, T51, T52, T53, T54, T55, T56, T57, T58, T59, T60, T61, T62, T63, T64, T65, T66, T67, T68, T69, T70, T71, T72, T73> : aj<T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15, T16, T17, T18, T19, T20, T21, T22, T23, T24, T25, T26, T27, T28, T29, T30, T31, T32, T33, T34, T35, T36, T37, T38, T39, T40, T41, T42, T43, T44, T45, T46, T47, T48, T49, T50, T51, T52, T53, T54, T55, T56, T57, T58, T59, T60, T61, T62, T63, T64, T65, T66, T67, T68, T69, T70, T71, T72, T73>
-{
-    public ak(T1 serialNo, T2 count, T3 Quarter, T4 branchID, T5 FormType, T6 deducteeID, T7 PanJurISDCode, T8 deducteeCode, T9 panPANExemptionReferenceNumber, T10 panPANHolderReferenceNumber, T11 deducteeName, T12 remarks, T13 totalPaymentAmount, T14 amountOfPayment, T15 tds, T16 excessTDSDeposited, T17 representativeAssesseeAmountOfPayment, T18 representativeAssesseeBookingDate, T19 representativeAssesseeDatePaid, T20 SectionCode, T21 amountPaidCredited, T22 surchargeAmount, T23 educationCess, T24 oTPSAmountPaid, T25 employerCategory, T26 isUnemployee, T27 isTDSCeiling, T28 clientsRemarks, T29 rRR, T30 tdsReversalStatus, T31 amountPaidCreditedTotal, T32 totalSurchargeAmount, T33 totalEducationCess, T34 totalTDSDeposited, T35 split_status_fvu7, T36 advanceTds, T37 lowerDeducteeCode, T38 lowerDeducteeRateIndicator, T39 accNoUnavailable, T40 highTaxRateIndicator, T41 wrongPANIndicator, T42 nilFlagIndicator, T43 surChargeByPassIndicator, T44 edCessApplyIndicator, T45 deducteeTypeIndicator, T46 isEmployerLiableIndicator, T47 deducteeStdRate, T48 deducteeDateDeducted, T49 certificateNosDateWithdrawal, T50 limitUtilisedForSection194UIndicator, T51 isPanApplicable, T52 isStructureUsedIndicator, T53 reasonforNoPanAdvanceTdsId, T54 dummyIndicator, T55 totalWorkValue, T56 totalPaymentMade, T57 remarksForDeductee, T58 representativeAssesseeBillDate, T59 samePanIndicator, T60 monetaryAmountFlag, T61 poNo, T62 startDate, T63 endDate, T64 isTdsNetoffApplicable, T65 rate15g15H, T66 relevantProvisionForNonDedcutionIndicator, T67 natureOfRemittance, T68 totalValueOfWhatsoever, T69 amountOfTaxWhatsoever, T70 fveBsrCode, T71 acknowledgementNoOfFVEForm15CA, T72 nameOfEndUser, T73 placeOfEndUsage)
-        : base(serialNo, count, Quarter, branchID, FormType, deducteeID, PanJurISDCode, deducteeCode, panPANExemptionReferenceNumber, panPANHolderReferenceNumber, deducteeName, remarks, totalPaymentAmount, amountOfPayment, tds, excessTDSDeposited, representativeAssesseeAmountOfPayment, representativeAssesseeBookingDate, representativeAssesseeDatePaid, SectionCode, amountPaidCredited, surchargeAmount, educationCess, oTPSAmountPaid, employerCategory, isUnemployee, isTDSCeiling, clientsRemarks, rRR, tdsReversalStatus, amountPaidCreditedTotal, totalSurchargeAmount, totalEducationCess, totalTDSDeposited, split_status_fvu7, advanceTds, lowerDeducteeCode, lowerDeducteeRateIndicator, accNoUnavailable, highTaxRateIndicator, wrongPANIndicator, nilFlagIndicator, surChargeByPassIndicator, edCessApplyIndicator, deducteeTypeIndicator, isEmployerLiableIndicator, deducteeStdRate, deducteeDateDeducted, certificateNosDateWithdrawal, limitUtilisedForSection194UIndicator, isPanApplicable, isStructureUsedIndicator, reasonforNoPanAdvanceTdsId, dummyIndicator, totalWorkValue, totalPaymentMade, remarksForDeductee, representativeAssesseeBillDate, samePanIndicator, monetaryAmountFlag, poNo, startDate, endDate, isTdsNetoffApplicable, rate15g15H, relevantProvisionForNonDedcutionIndicator, natureOfRemittance, totalValueOfWhatsoever, amountOfTaxWhatsoever, fveBsrCode, acknowledgementNoOfFVEForm15CA, nameOfEndUser, placeOfEndUsage)
-    {
-    }
-}
-
-/// <summary>
 /// A salary line with its salary detail's row.
 /// </summary>
-public sealed class aq<T1, T2> : AnonymousType
+public sealed class SalaryLine<T1, T2> : AnonymousType
 {
-    public aq(T1 row, T2 salaryDetail)
+    public SalaryLine(T1 row, T2 salaryDetail)
     {
         this.row = row;
         this.salaryDetail = salaryDetail;
@@ -735,9 +701,9 @@ public sealed class aq<T1, T2> : AnonymousType
 /// <summary>
 /// A SECTION10DETAIL row.
 /// </summary>
-public sealed class ar<T1, T2, T3, T4, T5> : AnonymousType
+public sealed class Section10Row<T1, T2, T3, T4, T5> : AnonymousType
 {
-    public ar(T1 Section10ID, T2 SalaryDetailID, T3 SectionWiseID, T4 SalaryAmount, T5 Description)
+    public Section10Row(T1 Section10ID, T2 SalaryDetailID, T3 SectionWiseID, T4 SalaryAmount, T5 Description)
     {
         this.Section10ID = Section10ID;
         this.SalaryDetailID = SalaryDetailID;
@@ -765,9 +731,9 @@ public sealed class ar<T1, T2, T3, T4, T5> : AnonymousType
 /// <summary>
 /// A salary line's serial number with its salary detail's ID.
 /// </summary>
-public sealed class at<T1, T2> : AnonymousType
+public sealed class SalaryDetailKey<T1, T2> : AnonymousType
 {
-    public at(T1 EMPSO, T2 SALARYDETAILID)
+    public SalaryDetailKey(T1 EMPSO, T2 SALARYDETAILID)
     {
         this.EMPSO = EMPSO;
         this.SALARYDETAILID = SALARYDETAILID;
@@ -786,9 +752,9 @@ public sealed class at<T1, T2> : AnonymousType
 /// <summary>
 /// A SECTION16DETAIL row.
 /// </summary>
-public sealed class av<T1, T2, T3, T4> : AnonymousType
+public sealed class Section16Row<T1, T2, T3, T4> : AnonymousType
 {
-    public av(T1 SerialNo, T2 SalaryDetailID, T3 SectionWiseID, T4 SalaryAmount)
+    public Section16Row(T1 SerialNo, T2 SalaryDetailID, T3 SectionWiseID, T4 SalaryAmount)
     {
         this.SerialNo = SerialNo;
         this.SalaryDetailID = SalaryDetailID;
@@ -813,9 +779,9 @@ public sealed class av<T1, T2, T3, T4> : AnonymousType
 /// <summary>
 /// A CHAPTERVIADETAIL row.
 /// </summary>
-public sealed class aw<T1, T2, T3, T4, T5, T6> : AnonymousType
+public sealed class ChapterVIARow<T1, T2, T3, T4, T5, T6> : AnonymousType
 {
-    public aw(T1 SerialNo, T2 SalaryDetailID, T3 SALARYSECTIONID, T4 QualifyingAmount, T5 ViADeductionAmount, T6 GrossAmount)
+    public ChapterVIARow(T1 SerialNo, T2 SalaryDetailID, T3 SALARYSECTIONID, T4 QualifyingAmount, T5 ViADeductionAmount, T6 GrossAmount)
     {
         this.SerialNo = SerialNo;
         this.SalaryDetailID = SalaryDetailID;
@@ -846,17 +812,17 @@ public sealed class aw<T1, T2, T3, T4, T5, T6> : AnonymousType
 /// <summary>
 /// A challan line's banks joined to the sections of its record number.
 /// </summary>
-public sealed class bd<T1, T2> : AnonymousType
+public sealed class ChallanLineSections<T1, T2> : AnonymousType
 {
     private readonly T1 line;
 
-    public bd(T1 line, T2 sectionGroup)
+    public ChallanLineSections(T1 line, T2 sectionGroup)
     {
         this.line = line;
         this.sectionGroup = sectionGroup;
     }
 
-    public T1 ane()
+    public T1 Line()
     {
         return line;
     }
@@ -872,17 +838,17 @@ public sealed class bd<T1, T2> : AnonymousType
 /// <summary>
 /// A challan line's joins with the section chosen for it.
 /// </summary>
-public sealed class be<T1, T2> : AnonymousType
+public sealed class ChallanLineSection<T1, T2> : AnonymousType
 {
     private readonly T1 joins;
 
-    public be(T1 joins, T2 def)
+    public ChallanLineSection(T1 joins, T2 def)
     {
         this.joins = joins;
         this.def = def;
     }
 
-    public T1 anh()
+    public T1 Joins()
     {
         return joins;
     }

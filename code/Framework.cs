@@ -67,23 +67,20 @@ namespace Jalsano.Framework
         }
     }
 
-    /// <summary>
-    /// Return forms; the names the page's files use for one form are aliases of its value.
-    /// </summary>
     public enum FormType
     {
-        Form024Q = 1, Form24Q = 1, QUARTERLYSALARY = 1, ThirteenAPartB = 1,
-        Form026Q = 2, Form26Q = 2,
-        Form027Q = 3, Form27Q = 3, NONSALARY_DIRECTORS = 3, Form16B = 3, ThreeC = 3, FormType27 = 3, F24Q = 3, Salary = 3, ForeignVendor = 3,
-        Form027EQ = 4, Form27EQ = 4
+        Form24Q = 1,
+        Form26Q = 2,
+        Form27Q = 3,
+        Form27EQ = 4
     }
 
     public enum Quarter
     {
-        Q1 = 1, Quarter1 = 1, First = 1,
-        Q2 = 2, Quarter2 = 2, Second = 2,
-        Q3 = 3, Quarter3 = 3, Third = 3,
-        Q4 = 4, Quarter4 = 4, Fourth = 4
+        Q1 = 1,
+        Q2 = 2,
+        Q3 = 3,
+        Q4 = 4
     }
 
     public enum ModeOfPayment

@@ -113,12 +113,12 @@ public partial class ImportExport_ImportFVU : BasePage {
         string samePanIndicator = _newFVU ? ded.Split('^')[34].Trim() : "";
         // Convert.ToChar(string) throws unless the trimmed field is exactly one character. ' '
         // means the flag is absent or does not apply.
-        char monetaryAmountFlag = _newFVU && _formType == FormType.ForeignVendor && ded.Split('^')[35].Trim().Length > 0 ? Convert.ToChar(ded.Split('^')[35].Trim()) : ' ';
-        string poNo = _newFVU && _formType == FormType.ForeignVendor ? ded.Split('^')[37].Trim() : string.Empty;
+        char monetaryAmountFlag = _newFVU && _formType == FormType.Form27Q && ded.Split('^')[35].Trim().Length > 0 ? Convert.ToChar(ded.Split('^')[35].Trim()) : ' ';
+        string poNo = _newFVU && _formType == FormType.Form27Q ? ded.Split('^')[37].Trim() : string.Empty;
         // -1 marks a start or end period that does not apply outside the new foreign-vendor
         // layout.
-        int startDate = _newFVU && _formType == FormType.ForeignVendor ? Common.ConvertToInt(ded.Split('^')[36].Trim()) : -1;
-        int endDate = _newFVU && _formType == FormType.ForeignVendor ? Common.ConvertToInt(ded.Split('^')[38].Trim()) : -1;
+        int startDate = _newFVU && _formType == FormType.Form27Q ? Common.ConvertToInt(ded.Split('^')[36].Trim()) : -1;
+        int endDate = _newFVU && _formType == FormType.Form27Q ? Common.ConvertToInt(ded.Split('^')[38].Trim()) : -1;
         int? isTdsNetoffApplicable = this.GetNullableInt(null);
         int rate15g15H = Common.ConvertToInt(ded.Split('^')[3]);
         char relevantProvisionForNonDedcutionIndicator = '0';
@@ -127,10 +127,10 @@ public partial class ImportExport_ImportFVU : BasePage {
         double? amountOfTaxWhatsoever = this.GetNullableDouble(null);
         // Fields 39 to 42 exist only in the 5.4 layout for foreign-vendor returns; otherwise they
         // are left empty.
-        string fveBsrCode = _newFVU5_4 && _formType == FormType.ForeignVendor ? ded.Split('^')[39].Trim() : string.Empty;
-        string acknowledgementNoOfFVEForm15CA = _newFVU5_4 && _formType == FormType.ForeignVendor ? ded.Split('^')[40].Trim() : string.Empty;
-        string nameOfEndUser = _newFVU5_4 && _formType == FormType.ForeignVendor ? ded.Split('^')[41].Trim() : string.Empty;
-        string placeOfEndUsage = _newFVU5_4 && _formType == FormType.ForeignVendor ? ded.Split('^')[42].Trim() : string.Empty;
+        string fveBsrCode = _newFVU5_4 && _formType == FormType.Form27Q ? ded.Split('^')[39].Trim() : string.Empty;
+        string acknowledgementNoOfFVEForm15CA = _newFVU5_4 && _formType == FormType.Form27Q ? ded.Split('^')[40].Trim() : string.Empty;
+        string nameOfEndUser = _newFVU5_4 && _formType == FormType.Form27Q ? ded.Split('^')[41].Trim() : string.Empty;
+        string placeOfEndUsage = _newFVU5_4 && _formType == FormType.Form27Q ? ded.Split('^')[42].Trim() : string.Empty;
 
         // The anonymous type's member names and order are what the caller sees. Renaming a local
         // renames the property it produces.

@@ -5,7 +5,7 @@ using System.Data;
 
 public partial class ImportExport_ImportFVU : global::BasePage, global::System.Web.SessionState.IRequiresSessionState {
 
-    private sealed partial class az {
+    private sealed partial class DeductionRowBuilder {
         #region Methods
 
         /// <summary>
@@ -13,21 +13,21 @@ public partial class ImportExport_ImportFVU : global::BasePage, global::System.W
         /// matching DataRow in c.deds; every field index below counts from zero after splitting on
         /// '^', so a line with fewer fields throws IndexOutOfRangeException.
         /// </summary>
-        internal aj<int, int, int, int, int, int, int, string, string, string, string, string, decimal, decimal, decimal, decimal, decimal, System.Nullable<System.DateTime>, System.Nullable<System.DateTime>, int, decimal, double, double, decimal, int, int, int, string, int, int, decimal, decimal, decimal, decimal, int, decimal, string, int, System.Nullable<System.Boolean>, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<double>, System.Nullable<System.DateTime>, System.Nullable<System.DateTime>, System.Nullable<int>, int, int, System.Nullable<int>, int, System.Nullable<double>, System.Nullable<double>, string, System.Nullable<System.DateTime>, string, char, string, int, int, System.Nullable<int>, int, char, string, System.Nullable<double>, System.Nullable<double>, string, string, string, string> aly(ag<string, System.Data.DataRow> c, string challans) {
+        internal DeductionRow<int, int, int, int, int, int, int, string, string, string, string, string, decimal, decimal, decimal, decimal, decimal, System.Nullable<System.DateTime>, System.Nullable<System.DateTime>, int, decimal, double, double, decimal, int, int, int, string, int, int, decimal, decimal, decimal, decimal, int, decimal, string, int, System.Nullable<System.Boolean>, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<double>, System.Nullable<System.DateTime>, System.Nullable<System.DateTime>, System.Nullable<int>, int, int, System.Nullable<int>, int, System.Nullable<double>, System.Nullable<double>, string, System.Nullable<System.DateTime>, string, char, string, int, int, System.Nullable<int>, int, char, string, System.Nullable<double>, System.Nullable<double>, string, string, string, string> CreateDecimalDeductionRow(DeductionLine<string, System.Data.DataRow> c, string challans) {
             // The serial number is raised before use, so the first record imported gets one more
             // than the starting value.
             int fvuDedCounter = this.deductionSerialNo = this.deductionSerialNo + 1;
-            ImportExport_ImportFVU importFvu = this.alu.alo;
-            int currentCount = this.alu.count;
+            ImportExport_ImportFVU importFvu = this.context.page;
+            int currentCount = this.context.count;
 
             // Row numbers are taken before the count is raised, so they start at the count's
             // initial value while the serial starts one above its own.
-            this.alu.count = currentCount + 1;
+            this.context.count = currentCount + 1;
 
             int rowNumber = currentCount;
-            Jalsano.Framework.Quarter quarter = this.alu.alo._quarter;
+            Jalsano.Framework.Quarter quarter = this.context.page._quarter;
             int branchID = SessionHelper.Current.SelectedBranchID;
-            Jalsano.Framework.FormType formType = this.alu.alo._formType;
+            Jalsano.Framework.FormType formType = this.context.page._formType;
             int deducteeID = c.deds.Field<int>("DEDUCTEEID");
             string deducteeRecordText = c.ded.Split('^')[4];
             int deducteeRecordNo = Jalsano.Framework.Common.ConvertToInt(deducteeRecordText);
@@ -56,7 +56,7 @@ public partial class ImportExport_ImportFVU : global::BasePage, global::System.W
             // Newer file layouts carry the section on the deductee line at index 33; older ones
             // take it from index 20 of the challan line passed in, so challans must be supplied
             // for the old layout.
-            int sectionID = this.alu.alo.GetSectionID(this.alu._newFVU ? c.ded.Split('^')[33] : challans.Split('^')[20], (int)this.alu.alo._formType, false, this.alu.sections);
+            int sectionID = this.context.page.GetSectionID(this.context._newFVU ? c.ded.Split('^')[33] : challans.Split('^')[20], (int)this.context.page._formType, false, this.context.sections);
             decimal rate = (!(c.ded.Split('^')[25] != "") ? new decimal() : Convert.ToDecimal(c.ded.Split('^')[25]));
             double zeroAmount1 = 0.0;
             double zeroAmount2 = 0.0;
@@ -106,14 +106,14 @@ public partial class ImportExport_ImportFVU : global::BasePage, global::System.W
             System.Nullable<System.DateTime> emptyDate2 = importFvu.GetNullableDate(null);
             // The certificate number exists only in the new layout; older files store an empty
             // string.
-            string certificateNo = (!this.alu._newFVU ? "" : c.ded.Split('^')[34].Trim());
+            string certificateNo = (!this.context._newFVU ? "" : c.ded.Split('^')[34].Trim());
             // The Form 16B fields at indexes 35 to 38 are read only for the new layout; otherwise
             // they default to a space, an empty string or -1, so lines of other forms need not
             // contain them.
-            char field35Code = (!this.alu._newFVU || this.alu.alo._formType != Jalsano.Framework.FormType.Form16B ? ' ' : (c.ded.Split('^')[35].Trim().Length <= 0 ? ' ' : Convert.ToChar(c.ded.Split('^')[35].Trim())));
-            string field37Text = (!this.alu._newFVU || this.alu.alo._formType != Jalsano.Framework.FormType.Form16B ? string.Empty : c.ded.Split('^')[37].Trim());
-            int field36Value = (!this.alu._newFVU || this.alu.alo._formType != Jalsano.Framework.FormType.Form16B ? -1 : Jalsano.Framework.Common.ConvertToInt(c.ded.Split('^')[36].Trim()));
-            int field38Value = (!this.alu._newFVU || this.alu.alo._formType != Jalsano.Framework.FormType.Form16B ? -1 : Jalsano.Framework.Common.ConvertToInt(c.ded.Split('^')[38].Trim()));
+            char field35Code = (!this.context._newFVU || this.context.page._formType != Jalsano.Framework.FormType.Form27Q ? ' ' : (c.ded.Split('^')[35].Trim().Length <= 0 ? ' ' : Convert.ToChar(c.ded.Split('^')[35].Trim())));
+            string field37Text = (!this.context._newFVU || this.context.page._formType != Jalsano.Framework.FormType.Form27Q ? string.Empty : c.ded.Split('^')[37].Trim());
+            int field36Value = (!this.context._newFVU || this.context.page._formType != Jalsano.Framework.FormType.Form27Q ? -1 : Jalsano.Framework.Common.ConvertToInt(c.ded.Split('^')[36].Trim()));
+            int field38Value = (!this.context._newFVU || this.context.page._formType != Jalsano.Framework.FormType.Form27Q ? -1 : Jalsano.Framework.Common.ConvertToInt(c.ded.Split('^')[38].Trim()));
             System.Nullable<int> emptyInt10 = importFvu.GetNullableInt(null);
             int challanRecordNo = Jalsano.Framework.Common.ConvertToInt(c.ded.Split('^')[3]);
             // Character code 48 is '0', passed as the char value of its position in the record.
@@ -123,15 +123,15 @@ public partial class ImportExport_ImportFVU : global::BasePage, global::System.W
             System.Nullable<double> emptyDouble4 = importFvu.GetNullableDouble(null);
             // Indexes 39 to 42 need the separate 5.4 layout flag as well as Form 16B; a line that
             // sets the flag but stops short of index 42 throws.
-            string field39Text = !this.alu._newFVU5_4 || this.alu.alo._formType != Jalsano.Framework.FormType.Form16B ? string.Empty : c.ded.Split('^')[39].Trim();
-            string field40Text = !this.alu._newFVU5_4 || this.alu.alo._formType != Jalsano.Framework.FormType.Form16B ? string.Empty : c.ded.Split('^')[40].Trim();
-            string field41Text = !this.alu._newFVU5_4 || this.alu.alo._formType != Jalsano.Framework.FormType.Form16B ? string.Empty : c.ded.Split('^')[41].Trim();
-            string field42Text = !this.alu._newFVU5_4 || this.alu.alo._formType != Jalsano.Framework.FormType.Form16B ? string.Empty : c.ded.Split('^')[42].Trim();
+            string field39Text = !this.context._newFVU5_4 || this.context.page._formType != Jalsano.Framework.FormType.Form27Q ? string.Empty : c.ded.Split('^')[39].Trim();
+            string field40Text = !this.context._newFVU5_4 || this.context.page._formType != Jalsano.Framework.FormType.Form27Q ? string.Empty : c.ded.Split('^')[40].Trim();
+            string field41Text = !this.context._newFVU5_4 || this.context.page._formType != Jalsano.Framework.FormType.Form27Q ? string.Empty : c.ded.Split('^')[41].Trim();
+            string field42Text = !this.context._newFVU5_4 || this.context.page._formType != Jalsano.Framework.FormType.Form27Q ? string.Empty : c.ded.Split('^')[42].Trim();
             
             // Argument order must match the positions the record type expects; the counts,
             // quarter, branch and form come first, followed by the deductee fields in the order
             // read above.
-            return new aj<int, int, int, int, int, int, int, string, string, string, string, string, decimal, decimal, decimal, decimal, decimal, System.Nullable<System.DateTime>, System.Nullable<System.DateTime>, int, decimal, double, double, decimal, int, int, int, string, int, int, decimal, decimal, decimal, decimal, int, decimal, string, int, System.Nullable<System.Boolean>, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<double>, System.Nullable<System.DateTime>, System.Nullable<System.DateTime>, System.Nullable<int>, int, int, System.Nullable<int>, int, System.Nullable<double>, System.Nullable<double>, string, System.Nullable<System.DateTime>, string, char, string, int, int, System.Nullable<int>, int, char, string, System.Nullable<double>, System.Nullable<double>, string, string, string, string>(fvuDedCounter, rowNumber, (int)quarter, branchID, (int)formType, deducteeID, deducteeRecordNo, blankText1, pan, blankText2, blankText3, blankText4, incomeTax, surcharge, cess, totalTax, amountPaid, paymentDate, deductionDate, sectionID, rate, zeroAmount1, zeroAmount2, appliedRate, remarkCode, bookEntry, grossingUp, blankText5, zeroValue1, oneValue, partIncomeTax, partSurcharge, partCess, partTotalTax, partPaymentNo, partAmountPaid, blankText6, twoValue1, emptyBool, emptyInt1, emptyInt2, emptyInt3, emptyInt4, emptyInt5, emptyInt6, emptyInt7, purchaseValue, certificateDate, emptyDate1, emptyInt8, twoValue2, zeroValue2, emptyInt9, zeroValue3, emptyDouble1, emptyDouble2, blankText7, emptyDate2, certificateNo, field35Code, field37Text, field36Value, field38Value, emptyInt10, challanRecordNo, (char)zeroCharCode, blankText8, emptyDouble3, emptyDouble4, field39Text, field40Text, field41Text, field42Text);
+            return new DeductionRow<int, int, int, int, int, int, int, string, string, string, string, string, decimal, decimal, decimal, decimal, decimal, System.Nullable<System.DateTime>, System.Nullable<System.DateTime>, int, decimal, double, double, decimal, int, int, int, string, int, int, decimal, decimal, decimal, decimal, int, decimal, string, int, System.Nullable<System.Boolean>, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<double>, System.Nullable<System.DateTime>, System.Nullable<System.DateTime>, System.Nullable<int>, int, int, System.Nullable<int>, int, System.Nullable<double>, System.Nullable<double>, string, System.Nullable<System.DateTime>, string, char, string, int, int, System.Nullable<int>, int, char, string, System.Nullable<double>, System.Nullable<double>, string, string, string, string>(fvuDedCounter, rowNumber, (int)quarter, branchID, (int)formType, deducteeID, deducteeRecordNo, blankText1, pan, blankText2, blankText3, blankText4, incomeTax, surcharge, cess, totalTax, amountPaid, paymentDate, deductionDate, sectionID, rate, zeroAmount1, zeroAmount2, appliedRate, remarkCode, bookEntry, grossingUp, blankText5, zeroValue1, oneValue, partIncomeTax, partSurcharge, partCess, partTotalTax, partPaymentNo, partAmountPaid, blankText6, twoValue1, emptyBool, emptyInt1, emptyInt2, emptyInt3, emptyInt4, emptyInt5, emptyInt6, emptyInt7, purchaseValue, certificateDate, emptyDate1, emptyInt8, twoValue2, zeroValue2, emptyInt9, zeroValue3, emptyDouble1, emptyDouble2, blankText7, emptyDate2, certificateNo, field35Code, field37Text, field36Value, field38Value, emptyInt10, challanRecordNo, (char)zeroCharCode, blankText8, emptyDouble3, emptyDouble4, field39Text, field40Text, field41Text, field42Text);
         }
 
         #endregion

@@ -7,18 +7,18 @@ using Jalsano.TDS.BusinessObjects;
 
 public partial class ImportExport_ImportFVU : BasePage
 {
-    private sealed partial class az
+    private sealed partial class DeductionRowBuilder
     {
-        public ai<int, int, int, int, int, int, int, string, string, string, string, string, double, double, double, double, double, System.Nullable<System.DateTime>, System.Nullable<System.DateTime>, int, double, double, double, double, int, int, int, string, int, int, double, double, double, double, int, double, string, int, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<bool>, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<double>, System.Nullable<System.DateTime>, System.Nullable<System.DateTime>, System.Nullable<int>, int, int, System.Nullable<int>, int, System.Nullable<double>, System.Nullable<double>, string, System.Nullable<System.DateTime>, string, char, string, int, int, System.Nullable<int>, int, char, string, System.Nullable<double>, System.Nullable<double>, string, string, string, string> CreateDeductionRecord(ag<string, DataRow> c, string challans)
+        public DeductionRow<int, int, int, int, int, int, int, string, string, string, string, string, double, double, double, double, double, System.Nullable<System.DateTime>, System.Nullable<System.DateTime>, int, double, double, double, double, int, int, int, string, int, int, double, double, double, double, int, double, string, int, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<bool>, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<double>, System.Nullable<System.DateTime>, System.Nullable<System.DateTime>, System.Nullable<int>, int, int, System.Nullable<int>, int, System.Nullable<double>, System.Nullable<double>, string, System.Nullable<System.DateTime>, string, char, string, int, int, System.Nullable<int>, int, char, string, System.Nullable<double>, System.Nullable<double>, string, string, string, string> CreateDeductionRecord(DeductionLine<string, DataRow> c, string challans)
         {
             // Both the serial number and the part-payment counter advance on every call, so each
             // deductee line gets distinct values. A line that throws partway still uses up the
             // serial and record numbers taken before the failure.
             int serialNo = ++deductionSerialNo;
-            int recordNo = alu.count++;
-            int quarter = (int)alu.alo._quarter;
+            int recordNo = context.count++;
+            int quarter = (int)context.page._quarter;
             int branchID = SessionHelper.Current.SelectedBranchID;
-            int formType = (int)alu.alo._formType;
+            int formType = (int)context.page._formType;
             int deducteeID = c.deds.Field<int>("DEDUCTEEID");
 
             // Fields are positional. Each index below assumes the caret layout of the file version
@@ -49,7 +49,7 @@ public partial class ImportExport_ImportFVU : BasePage
             // Newer file versions carry the section on the deductee line at index 33. Older ones
             // take it from index 20 of the matching challan line, so the challan string must be
             // passed even though the rest of the record ignores it.
-            int sectionID = alu.alo.GetSectionID(alu._newFVU ? fields[33] : challans.Split(new char[] { '^' })[20], (int)alu.alo._formType, false, alu.sections);
+            int sectionID = context.page.GetSectionID(context._newFVU ? fields[33] : challans.Split(new char[] { '^' })[20], (int)context.page._formType, false, context.sections);
 
             double rate = ToAmount(fields[25]);
 
@@ -84,19 +84,19 @@ public partial class ImportExport_ImportFVU : BasePage
 
             int partPaymentNo = partPaymentID++;
 
-            System.Nullable<double> purchaseAmount = fields[20] != "" ? alu.alo.GetNullableDouble(Convert.ToDouble(fields[20])) : noDouble;
+            System.Nullable<double> purchaseAmount = fields[20] != "" ? context.page.GetNullableDouble(Convert.ToDouble(fields[20])) : noDouble;
             System.Nullable<System.DateTime> certificateDate = fields[28].Trim() != "" ? ToFvuDate(fields[28]) : noDate;
 
             // Indexes 35 to 38 exist only on newer Form 27Q lines. For other forms or older
             // versions these fields take placeholders (blank char, empty string, -1) and are never
             // read from the array.
-            bool isForm27Q = alu._newFVU && alu.alo._formType == FormType.Form27Q;
+            bool isForm27Q = context._newFVU && context.page._formType == FormType.Form27Q;
             // Email, contact number, address and tax identification number, at indexes 39 to 42,
             // are read only for version 5.4 Form 27Q files. A shorter line of that version throws
             // IndexOutOfRangeException.
-            bool isForm27QVersion54 = alu._newFVU5_4 && alu.alo._formType == FormType.Form27Q;
+            bool isForm27QVersion54 = context._newFVU5_4 && context.page._formType == FormType.Form27Q;
 
-            string certificateNo = alu._newFVU ? fields[34].Trim() : "";
+            string certificateNo = context._newFVU ? fields[34].Trim() : "";
 
             char taxRateType = ' ';
             if (isForm27Q && fields[35].Trim().Length > 0)
@@ -113,7 +113,7 @@ public partial class ImportExport_ImportFVU : BasePage
             string address = isForm27QVersion54 ? fields[41].Trim() : string.Empty;
             string taxIdentificationNo = isForm27QVersion54 ? fields[42].Trim() : string.Empty;
 
-            return new ai<int, int, int, int, int, int, int, string, string, string, string, string, double, double, double, double, double, System.Nullable<System.DateTime>, System.Nullable<System.DateTime>, int, double, double, double, double, int, int, int, string, int, int, double, double, double, double, int, double, string, int, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<bool>, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<double>, System.Nullable<System.DateTime>, System.Nullable<System.DateTime>, System.Nullable<int>, int, int, System.Nullable<int>, int, System.Nullable<double>, System.Nullable<double>, string, System.Nullable<System.DateTime>, string, char, string, int, int, System.Nullable<int>, int, char, string, System.Nullable<double>, System.Nullable<double>, string, string, string, string>(
+            return new DeductionRow<int, int, int, int, int, int, int, string, string, string, string, string, double, double, double, double, double, System.Nullable<System.DateTime>, System.Nullable<System.DateTime>, int, double, double, double, double, int, int, int, string, int, int, double, double, double, double, int, double, string, int, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<bool>, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<int>, System.Nullable<double>, System.Nullable<System.DateTime>, System.Nullable<System.DateTime>, System.Nullable<int>, int, int, System.Nullable<int>, int, System.Nullable<double>, System.Nullable<double>, string, System.Nullable<System.DateTime>, string, char, string, int, int, System.Nullable<int>, int, char, string, System.Nullable<double>, System.Nullable<double>, string, string, string, string>(
                 serialNo, recordNo, quarter, branchID, formType, deducteeID, deducteeRecordNo,
                 "", pan, "", "", "",
                 tds, surcharge, educationCess, totalTaxDeducted, amountPaid,
@@ -122,16 +122,16 @@ public partial class ImportExport_ImportFVU : BasePage
                 reasonCode, bookEntry, grossingUp, "", 0, 1,
                 tds, surcharge, educationCess, totalTaxDeducted,
                 partPaymentNo, amountPaid, "", 2,
-                alu.alo.GetNullableInt(noInt), alu.alo.GetNullableInt(noInt), alu.alo.GetNullableInt(noInt),
-                alu.alo.GetNullableBool(noBool),
-                alu.alo.GetNullableInt(noInt), alu.alo.GetNullableInt(noInt), alu.alo.GetNullableInt(noInt), alu.alo.GetNullableInt(noInt),
-                purchaseAmount, certificateDate, alu.alo.GetNullableDate(noDate),
-                alu.alo.GetNullableInt(noInt), 2, 0, alu.alo.GetNullableInt(noInt), 0,
-                alu.alo.GetNullableDouble(noDouble), alu.alo.GetNullableDouble(noDouble),
-                string.Empty, alu.alo.GetNullableDate(noDate),
+                context.page.GetNullableInt(noInt), context.page.GetNullableInt(noInt), context.page.GetNullableInt(noInt),
+                context.page.GetNullableBool(noBool),
+                context.page.GetNullableInt(noInt), context.page.GetNullableInt(noInt), context.page.GetNullableInt(noInt), context.page.GetNullableInt(noInt),
+                purchaseAmount, certificateDate, context.page.GetNullableDate(noDate),
+                context.page.GetNullableInt(noInt), 2, 0, context.page.GetNullableInt(noInt), 0,
+                context.page.GetNullableDouble(noDouble), context.page.GetNullableDouble(noDouble),
+                string.Empty, context.page.GetNullableDate(noDate),
                 certificateNo, taxRateType, acknowledgementNo, remittanceNature, countryCode,
-                alu.alo.GetNullableInt(noInt), challanRecordNo, '0', string.Empty,
-                alu.alo.GetNullableDouble(noDouble), alu.alo.GetNullableDouble(noDouble),
+                context.page.GetNullableInt(noInt), challanRecordNo, '0', string.Empty,
+                context.page.GetNullableDouble(noDouble), context.page.GetNullableDouble(noDouble),
                 email, contactNo, address, taxIdentificationNo);
         }
 
@@ -143,7 +143,7 @@ public partial class ImportExport_ImportFVU : BasePage
             int year = Common.ConvertToInt((object)value.Substring(4));
             int month = Common.ConvertToInt((object)value.Substring(2, 2));
             int day = Common.ConvertToInt((object)value.Substring(0, 2));
-            return alu.alo.GetNullableDate(new System.Nullable<System.DateTime>(new DateTime(year, month, day)));
+            return context.page.GetNullableDate(new System.Nullable<System.DateTime>(new DateTime(year, month, day)));
         }
 
         private static double ToAmount(string value)

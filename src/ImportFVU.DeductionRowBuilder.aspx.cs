@@ -16,7 +16,7 @@ using Ionic.Zip;
 public partial class ImportExport_ImportFVU : BasePage, System.Web.SessionState.IRequiresSessionState
 {
         
-        private sealed partial class az    {
+        private sealed partial class DeductionRowBuilder    {
         
                 /// <summary>
                 /// Builds one return row from a deductee record. c.ded is the record as a
@@ -27,7 +27,7 @@ public partial class ImportExport_ImportFVU : BasePage, System.Web.SessionState.
                 /// its type parameters exactly, because several neighbouring slots share a type and
                 /// a swap would still compile.
                 /// </summary>
-                public ah<int, int, int, int, int, int, int, string, string, string, string, string, double, double, double, double, double, Nullable<DateTime>, Nullable<DateTime>, int, double, double, double, double, int, int, int, string, int, int, double, double, double, double, double, int, string, int, Nullable<int>, Nullable<int>, Nullable<int>, Nullable<bool>, Nullable<int>, Nullable<int>, Nullable<int>, Nullable<int>, Nullable<double>, Nullable<DateTime>, Nullable<DateTime>, Nullable<int>, int, int, Nullable<int>, int, Nullable<double>, Nullable<double>, string, Nullable<DateTime>, string, char, string, int, int, Nullable<int>, int, char, string, Nullable<double>, Nullable<double>, string, string, string, string> alw(ag<string, DataRow> c, string challans)
+                public DeductionRow<int, int, int, int, int, int, int, string, string, string, string, string, double, double, double, double, double, Nullable<DateTime>, Nullable<DateTime>, int, double, double, double, double, int, int, int, string, int, int, double, double, double, double, double, int, string, int, Nullable<int>, Nullable<int>, Nullable<int>, Nullable<bool>, Nullable<int>, Nullable<int>, Nullable<int>, Nullable<int>, Nullable<double>, Nullable<DateTime>, Nullable<DateTime>, Nullable<int>, int, int, Nullable<int>, int, Nullable<double>, Nullable<double>, string, Nullable<DateTime>, string, char, string, int, int, Nullable<int>, int, char, string, Nullable<double>, Nullable<double>, string, string, string, string> CreateDeductionRow(DeductionLine<string, DataRow> c, string challans)
                 {
                     // Pre-increments the per-instance counter, so serial numbers start at one more
                     // than its starting value and rise by one per record.
@@ -35,10 +35,10 @@ public partial class ImportExport_ImportFVU : BasePage, System.Web.SessionState.
                     // Post-increments a shared counter, so this row gets the count before the
                     // increment. For example, if count is 0 the row index is 0 and count becomes
                     // 1.
-                    int rowIndex = this.alu.count++;
-                    Quarter quarter = this.alu.alo._quarter;
+                    int rowIndex = this.context.count++;
+                    Quarter quarter = this.context.page._quarter;
                     int selectedBranchID = SessionHelper.Current.SelectedBranchID;
-                    FormType formType = this.alu.alo._formType;
+                    FormType formType = this.context.page._formType;
                     int deducteeID = c.deds.Field<int>("DEDUCTEEID");
                     string record = c.ded;
                     // Field 4 of the record is the deductee record number. Common.ConvertToInt
@@ -144,7 +144,7 @@ public partial class ImportExport_ImportFVU : BasePage, System.Web.SessionState.
                         '^'
                     })[22] != "")
                     {
-                        ImportExport_ImportFVU page = this.alu.alo;
+                        ImportExport_ImportFVU page = this.context.page;
                         int year = Common.ConvertToInt(c.ded.Split(new char[]
                         {
                             '^'
@@ -171,7 +171,7 @@ public partial class ImportExport_ImportFVU : BasePage, System.Web.SessionState.
                         '^'
                     })[23].Trim() != "")
                     {
-                        ImportExport_ImportFVU page2 = this.alu.alo;
+                        ImportExport_ImportFVU page2 = this.context.page;
                         int year2 = Common.ConvertToInt(c.ded.Split(new char[]
                         {
                             '^'
@@ -192,13 +192,13 @@ public partial class ImportExport_ImportFVU : BasePage, System.Web.SessionState.
                     // Newer files carry the section code on the deductee record at field 33. Older
                     // files take it from field 20 of the challan record, so challans must be a
                     // '^'-delimited challan line whenever _newFVU is false.
-                    int sectionID = this.alu.alo.GetSectionID(this.alu._newFVU ? c.ded.Split(new char[]
+                    int sectionID = this.context.page.GetSectionID(this.context._newFVU ? c.ded.Split(new char[]
                     {
                         '^'
                     })[33] : challans.Split(new char[]
                     {
                         '^'
-                    })[20], (int)this.alu.alo._formType, false, this.alu.sections);
+                    })[20], (int)this.context.page._formType, false, this.context.sections);
                     double rate;
                     if (c.ded.Split(new char[]
                     {
@@ -401,14 +401,14 @@ public partial class ImportExport_ImportFVU : BasePage, System.Web.SessionState.
                     int partPaymentNo = this.partPaymentID++;
                     string blankText6 = "";
                     int twoValue = 2;
-                    int? nullableInt = this.alu.alo.GetNullableInt(default(int?));
-                    int? nullableInt2 = this.alu.alo.GetNullableInt(default(int?));
-                    int? nullableInt3 = this.alu.alo.GetNullableInt(default(int?));
-                    bool? nullableBool = this.alu.alo.GetNullableBool(default(bool?));
-                    int? nullableInt4 = this.alu.alo.GetNullableInt(default(int?));
-                    int? nullableInt5 = this.alu.alo.GetNullableInt(default(int?));
-                    int? nullableInt6 = this.alu.alo.GetNullableInt(default(int?));
-                    int? nullableInt10 = this.alu.alo.GetNullableInt(default(int?));
+                    int? nullableInt = this.context.page.GetNullableInt(default(int?));
+                    int? nullableInt2 = this.context.page.GetNullableInt(default(int?));
+                    int? nullableInt3 = this.context.page.GetNullableInt(default(int?));
+                    bool? nullableBool = this.context.page.GetNullableBool(default(bool?));
+                    int? nullableInt4 = this.context.page.GetNullableInt(default(int?));
+                    int? nullableInt5 = this.context.page.GetNullableInt(default(int?));
+                    int? nullableInt6 = this.context.page.GetNullableInt(default(int?));
+                    int? nullableInt10 = this.context.page.GetNullableInt(default(int?));
                     double? purchaseValue;
                     // Unlike the amounts above, an empty field 20 gives null rather than zero.
                     if (c.ded.Split(new char[]
@@ -416,7 +416,7 @@ public partial class ImportExport_ImportFVU : BasePage, System.Web.SessionState.
                         '^'
                     })[20] != "")
                     {
-                        purchaseValue = this.alu.alo.GetNullableDouble(new double?(Convert.ToDouble(c.ded.Split(new char[]
+                        purchaseValue = this.context.page.GetNullableDouble(new double?(Convert.ToDouble(c.ded.Split(new char[]
                         {
                             '^'
                         })[20])));
@@ -433,7 +433,7 @@ public partial class ImportExport_ImportFVU : BasePage, System.Web.SessionState.
                         '^'
                     })[28].Trim() != "")
                     {
-                        ImportExport_ImportFVU page3 = this.alu.alo;
+                        ImportExport_ImportFVU page3 = this.context.page;
                         int year3 = Common.ConvertToInt(c.ded.Split(new char[]
                         {
                             '^'
@@ -451,20 +451,20 @@ public partial class ImportExport_ImportFVU : BasePage, System.Web.SessionState.
                     {
                         certificateDate = default(DateTime?);
                     }
-                    DateTime? nullableDate = this.alu.alo.GetNullableDate(default(DateTime?));
-                    int? nullableInt7 = this.alu.alo.GetNullableInt(default(int?));
+                    DateTime? nullableDate = this.context.page.GetNullableDate(default(DateTime?));
+                    int? nullableInt7 = this.context.page.GetNullableInt(default(int?));
                     int twoValue2 = 2;
                     int zeroValue2 = 0;
-                    int? nullableInt8 = this.alu.alo.GetNullableInt(default(int?));
+                    int? nullableInt8 = this.context.page.GetNullableInt(default(int?));
                     int zeroValue3 = 0;
-                    double? nullableDouble = this.alu.alo.GetNullableDouble(default(double?));
-                    double? nullableDouble2 = this.alu.alo.GetNullableDouble(default(double?));
+                    double? nullableDouble = this.context.page.GetNullableDouble(default(double?));
+                    double? nullableDouble2 = this.context.page.GetNullableDouble(default(double?));
                     string emptyText1 = string.Empty;
-                    DateTime? nullableDate2 = this.alu.alo.GetNullableDate(default(DateTime?));
+                    DateTime? nullableDate2 = this.context.page.GetNullableDate(default(DateTime?));
                     // Field 34 is read only from newer files. Older files get an empty string,
                     // which avoids an out-of-range index on shorter records.
                     string column34;
-                    if (!this.alu._newFVU)
+                    if (!this.context._newFVU)
                     {
                         column34 = "";
                     }
@@ -478,7 +478,7 @@ public partial class ImportExport_ImportFVU : BasePage, System.Web.SessionState.
                     char column35;
                     // Only newer NONSALARY_DIRECTORS files read fields 35 to 38. For other forms
                     // the character becomes a space and the integers become -1.
-                    if (this.alu._newFVU && this.alu.alo._formType == FormType.NONSALARY_DIRECTORS)
+                    if (this.context._newFVU && this.context.page._formType == FormType.Form27Q)
                     {
                         if (c.ded.Split(new char[]
                         {
@@ -502,7 +502,7 @@ public partial class ImportExport_ImportFVU : BasePage, System.Web.SessionState.
                         column35 = ' ';
                     }
                     string column37;
-                    if (this.alu._newFVU && this.alu.alo._formType == FormType.NONSALARY_DIRECTORS)
+                    if (this.context._newFVU && this.context.page._formType == FormType.Form27Q)
                     {
                         column37 = c.ded.Split(new char[]
                         {
@@ -516,7 +516,7 @@ public partial class ImportExport_ImportFVU : BasePage, System.Web.SessionState.
                     // Field 36 is placed after field 37 in the tuple. This follows the tuple's
                     // slot order, not the file's field order.
                     int column36;
-                    if (this.alu._newFVU && this.alu.alo._formType == FormType.NONSALARY_DIRECTORS)
+                    if (this.context._newFVU && this.context.page._formType == FormType.Form27Q)
                     {
                         column36 = Common.ConvertToInt(c.ded.Split(new char[]
                         {
@@ -528,7 +528,7 @@ public partial class ImportExport_ImportFVU : BasePage, System.Web.SessionState.
                         column36 = -1;
                     }
                     int column38;
-                    if (this.alu._newFVU && this.alu.alo._formType == FormType.NONSALARY_DIRECTORS)
+                    if (this.context._newFVU && this.context.page._formType == FormType.Form27Q)
                     {
                         column38 = Common.ConvertToInt(c.ded.Split(new char[]
                         {
@@ -539,7 +539,7 @@ public partial class ImportExport_ImportFVU : BasePage, System.Web.SessionState.
                     {
                         column38 = -1;
                     }
-                    int? nullableInt9 = this.alu.alo.GetNullableInt(default(int?));
+                    int? nullableInt9 = this.context.page.GetNullableInt(default(int?));
                     string record2 = c.ded;
                     // Field 3 of the deductee record is the challan record number that links this
                     // row to its challan.
@@ -549,13 +549,13 @@ public partial class ImportExport_ImportFVU : BasePage, System.Web.SessionState.
                     }))[3]);
                     char zeroChar = '0';
                     string emptyText2 = string.Empty;
-                    double? nullableDouble3 = this.alu.alo.GetNullableDouble(default(double?));
-                    double? nullableDouble4 = this.alu.alo.GetNullableDouble(default(double?));
+                    double? nullableDouble3 = this.context.page.GetNullableDouble(default(double?));
+                    double? nullableDouble4 = this.context.page.GetNullableDouble(default(double?));
                     string column39;
                     // Fields 39 to 42 exist only for _newFVU5_4 files of type NONSALARY_DIRECTORS.
                     // Every other case gets empty strings. This check is written as the negated
                     // form of the three checks after it, but it means the same thing.
-                    if (!this.alu._newFVU5_4 || this.alu.alo._formType != FormType.NONSALARY_DIRECTORS)
+                    if (!this.context._newFVU5_4 || this.context.page._formType != FormType.Form27Q)
                     {
                         column39 = string.Empty;
                     }
@@ -567,7 +567,7 @@ public partial class ImportExport_ImportFVU : BasePage, System.Web.SessionState.
                         })[39].Trim();
                     }
                     string column40;
-                    if (this.alu._newFVU5_4 && this.alu.alo._formType == FormType.NONSALARY_DIRECTORS)
+                    if (this.context._newFVU5_4 && this.context.page._formType == FormType.Form27Q)
                     {
                         column40 = c.ded.Split(new char[]
                         {
@@ -579,7 +579,7 @@ public partial class ImportExport_ImportFVU : BasePage, System.Web.SessionState.
                         column40 = string.Empty;
                     }
                     string column41;
-                    if (this.alu._newFVU5_4 && this.alu.alo._formType == FormType.NONSALARY_DIRECTORS)
+                    if (this.context._newFVU5_4 && this.context.page._formType == FormType.Form27Q)
                     {
                         column41 = c.ded.Split(new char[]
                         {
@@ -591,7 +591,7 @@ public partial class ImportExport_ImportFVU : BasePage, System.Web.SessionState.
                         column41 = string.Empty;
                     }
                     string column42;
-                    if (this.alu._newFVU5_4 && this.alu.alo._formType == FormType.NONSALARY_DIRECTORS)
+                    if (this.context._newFVU5_4 && this.context.page._formType == FormType.Form27Q)
                     {
                         column42 = c.ded.Split(new char[]
                         {
@@ -604,7 +604,7 @@ public partial class ImportExport_ImportFVU : BasePage, System.Web.SessionState.
                     }
                     // The tuple holds 73 values in positional order. Quarter and form type are
                     // stored as their integer enum values.
-                    return new ah<int, int, int, int, int, int, int, string, string, string, string, string, double, double, double, double, double, Nullable<DateTime>, Nullable<DateTime>, int, double, double, double, double, int, int, int, string, int, int, double, double, double, double, double, int, string, int, Nullable<int>, Nullable<int>, Nullable<int>, Nullable<bool>, Nullable<int>, Nullable<int>, Nullable<int>, Nullable<int>, Nullable<double>, Nullable<DateTime>, Nullable<DateTime>, Nullable<int>, int, int, Nullable<int>, int, Nullable<double>, Nullable<double>, string, Nullable<DateTime>, string, char, string, int, int, Nullable<int>, int, char, string, Nullable<double>, Nullable<double>, string, string, string, string>(serialNo, rowIndex, (int)quarter, selectedBranchID, (int)formType, deducteeID, deducteeRecordNo, blankText1, pan, blankText2, blankText3, blankText4, incomeTax, surcharge, cess, totalTax, amountPaid, paymentDate, deductionDate, sectionID, rate, zeroAmount1, zeroAmount2, rate2, reasonCode, bookEntry, grossingUp, blankText5, zeroValue, oneValue, amountPaid2, incomeTax2, surcharge2, cess2, totalTax2, partPaymentNo, blankText6, twoValue, nullableInt, nullableInt2, nullableInt3, nullableBool, nullableInt4, nullableInt5, nullableInt6, nullableInt10, purchaseValue, certificateDate, nullableDate, nullableInt7, twoValue2, zeroValue2, nullableInt8, zeroValue3, nullableDouble, nullableDouble2, emptyText1, nullableDate2, column34, column35, column37, column36, column38, nullableInt9, challanRecordNo, zeroChar, emptyText2, nullableDouble3, nullableDouble4, column39, column40, column41, column42);
+                    return new DeductionRow<int, int, int, int, int, int, int, string, string, string, string, string, double, double, double, double, double, Nullable<DateTime>, Nullable<DateTime>, int, double, double, double, double, int, int, int, string, int, int, double, double, double, double, double, int, string, int, Nullable<int>, Nullable<int>, Nullable<int>, Nullable<bool>, Nullable<int>, Nullable<int>, Nullable<int>, Nullable<int>, Nullable<double>, Nullable<DateTime>, Nullable<DateTime>, Nullable<int>, int, int, Nullable<int>, int, Nullable<double>, Nullable<double>, string, Nullable<DateTime>, string, char, string, int, int, Nullable<int>, int, char, string, Nullable<double>, Nullable<double>, string, string, string, string>(serialNo, rowIndex, (int)quarter, selectedBranchID, (int)formType, deducteeID, deducteeRecordNo, blankText1, pan, blankText2, blankText3, blankText4, incomeTax, surcharge, cess, totalTax, amountPaid, paymentDate, deductionDate, sectionID, rate, zeroAmount1, zeroAmount2, rate2, reasonCode, bookEntry, grossingUp, blankText5, zeroValue, oneValue, amountPaid2, incomeTax2, surcharge2, cess2, totalTax2, partPaymentNo, blankText6, twoValue, nullableInt, nullableInt2, nullableInt3, nullableBool, nullableInt4, nullableInt5, nullableInt6, nullableInt10, purchaseValue, certificateDate, nullableDate, nullableInt7, twoValue2, zeroValue2, nullableInt8, zeroValue3, nullableDouble, nullableDouble2, emptyText1, nullableDate2, column34, column35, column37, column36, column38, nullableInt9, challanRecordNo, zeroChar, emptyText2, nullableDouble3, nullableDouble4, column39, column40, column41, column42);
                 }
         
         }

@@ -85,7 +85,7 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
                             // form.
                             var deducteeName = lines.Split('^')[12].Trim();
                             var panno = lines.Split('^')[9].Trim().ToUpper();
-                            var code = _formType == FormType.QUARTERLYSALARY
+                            var code = _formType == FormType.Form24Q
                                 ? 0
                                 : Common.ConvertToInt(lines.Split('^')[7].Trim());
                             var panRef = lines.Split('^')[11].Trim().ToUpper();
@@ -108,7 +108,7 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
 
                     // For the Q4 salary form, deductees named only in SD (salary) rows are also
                     // created, not only those named in DD rows.
-                    if (_formType == FormType.QUARTERLYSALARY && _quarter == Quarter.Q4)
+                    if (_formType == FormType.Form24Q && _quarter == Quarter.Q4)
                     {
                         allDeds = null;
                         allDeds = defGrp2.Union(salGrp).Distinct().ToList();
@@ -130,7 +130,7 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
                     WriteToFile("*******PanList Prepared********");
                     // For non-salary forms newFVU is true, and this flag selects the deductee set
                     // used in every facade call below.
-                    if (_formType != FormType.QUARTERLYSALARY)
+                    if (_formType != FormType.Form24Q)
                         newFVU = true;
                     else
                         newFVU = false;
@@ -185,7 +185,7 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
                     WriteToFile("After GetSerialNo() Method");
                     if (ok)
                     {
-                        if (_formType != FormType.QUARTERLYSALARY)
+                        if (_formType != FormType.Form24Q)
                         {
                             var myDed = tempDed.AsEnumerable().Select(t => new
                             {
@@ -260,7 +260,7 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
                             }
                         }
                         WriteToFile("After NONEMPLOYEE Region and Before EMPLOYEE Region");
-                        if (_formType == FormType.QUARTERLYSALARY)
+                        if (_formType == FormType.Form24Q)
                         {
                             var deductee = tempDed.AsEnumerable().Select(t => new Employee
                             {
@@ -413,7 +413,7 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
                                                   {
                                                       NAME = ded.Split('^')[12].Trim(),
                                                       PAN = ded.Split('^')[9].Trim().ToUpper(),
-                                                      CODE = _formType == FormType.QUARTERLYSALARY ? 0 : Common.ConvertToInt(ded.Split('^')[7].Trim()),
+                                                      CODE = _formType == FormType.Form24Q ? 0 : Common.ConvertToInt(ded.Split('^')[7].Trim()),
                                                       PRREFERENCE = ded.Split('^')[11].Trim().ToUpper()
                                                   }
                                                       equals new
@@ -484,7 +484,7 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
                                                   {
                                                       NAME = ded.Split('^')[12].Trim(),
                                                       PAN = ded.Split('^')[9].Trim().ToUpper(),
-                                                      CODE = _formType == FormType.QUARTERLYSALARY ? 0 : Common.ConvertToInt(ded.Split('^')[7].Trim()),
+                                                      CODE = _formType == FormType.Form24Q ? 0 : Common.ConvertToInt(ded.Split('^')[7].Trim()),
                                                       PANREFERENCE = ded.Split('^')[11].Trim().ToUpper()
                                                   }
                                                       equals new
@@ -556,7 +556,7 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
                                                   {
                                                       NAME = ded.Split('^')[12].Trim(),
                                                       PAN = ded.Split('^')[9].Trim().ToUpper(),
-                                                      CODE = _formType == FormType.QUARTERLYSALARY ? 0 : Common.ConvertToInt(ded.Split('^')[7].Trim()),
+                                                      CODE = _formType == FormType.Form24Q ? 0 : Common.ConvertToInt(ded.Split('^')[7].Trim()),
                                                       PANREFERENCE = ded.Split('^')[11].Trim().ToUpper()
                                                   }
                                                       equals new
@@ -634,7 +634,7 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
                                                   {
                                                       NAME = ded.Split('^')[12].Trim(),
                                                       PAN = ded.Split('^')[9].Trim().ToUpper(),
-                                                      CODE = _formType == FormType.QUARTERLYSALARY ? 0 : Common.ConvertToInt(ded.Split('^')[7].Trim()),
+                                                      CODE = _formType == FormType.Form24Q ? 0 : Common.ConvertToInt(ded.Split('^')[7].Trim()),
                                                       PANREFERENCE = ded.Split('^')[11].Trim().ToUpper()
                                                   }
                                                   equals new
@@ -706,7 +706,7 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
                                                   {
                                                       NAME = ded.Split('^')[12].Trim(),
                                                       PAN = ded.Split('^')[9].Trim().ToUpper(),
-                                                      CODE = _formType == FormType.QUARTERLYSALARY ? 0 : Common.ConvertToInt(ded.Split('^')[7].Trim()),
+                                                      CODE = _formType == FormType.Form24Q ? 0 : Common.ConvertToInt(ded.Split('^')[7].Trim()),
                                                       PANREFERENCE = ded.Split('^')[11].Trim().ToUpper()
                                                   }
                                                   equals new

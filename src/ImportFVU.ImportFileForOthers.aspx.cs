@@ -125,7 +125,7 @@ public partial class ImportExport_ImportFVU : BasePage
                                         {
                                             DeducteeName = lines.Split('^')[12].Trim().ToUpper(),
                                             PAN = lines.Split('^')[9].Trim().ToUpper(),
-                                            DEDUCTEECODE = (_formType != FormType.ThirteenAPartB) ? Common.ConvertToInt(lines.Split('^')[7].Trim()) : 0,
+                                            DEDUCTEECODE = (_formType != FormType.Form24Q) ? Common.ConvertToInt(lines.Split('^')[7].Trim()) : 0,
                                             PanReference = lines.Split('^')[11].Trim().ToUpper()
                                         }).Distinct().ToList();//from deductee rows
                     
@@ -146,7 +146,7 @@ public partial class ImportExport_ImportFVU : BasePage
 
                     // Only for ThirteenAPartB in quarter 4 are people who appear only on salary
                     // rows registered too. Otherwise salary-only people must already exist.
-                    if (_formType == FormType.ThirteenAPartB && _quarter == Quarter.Quarter4)
+                    if (_formType == FormType.Form24Q && _quarter == Quarter.Q4)
                     {
                         grpEmployee = null;
                         grpEmployee = grpEmployees.Union(grpSEmployees).Distinct().ToList();
@@ -167,7 +167,7 @@ public partial class ImportExport_ImportFVU : BasePage
                     WriteToFile("*******PanList Prepared********");
                     // For forms other than ThirteenAPartB the flag is true. It picks the records
                     // that GetDeducteeDetailForTdsImport, GetSerialNo and GetDeducteeID work on.
-                    if (_formType != FormType.ThirteenAPartB)
+                    if (_formType != FormType.Form24Q)
                     {
                         booIsSalaryDeduction = true;
                     }
@@ -229,7 +229,7 @@ public partial class ImportExport_ImportFVU : BasePage
                     WriteToFile("After GetSerialNo() Method");
                     if (val)
                     {
-                        if (_formType != FormType.ThirteenAPartB)
+                        if (_formType != FormType.Form24Q)
                         {
                             #region add new deductee
                             var copyOfNonEmpList2 = (from t in dt.AsEnumerable()
@@ -276,7 +276,7 @@ public partial class ImportExport_ImportFVU : BasePage
                             #endregion
                         }
                         WriteToFile("After NONEMPLOYEE Region and Before EMPLOYEE Region");
-                        if (_formType == FormType.ThirteenAPartB)
+                        if (_formType == FormType.Form24Q)
                         {
                             #region add new employee
                             // For employees the key has no deductee code, only name, PAN and PAN
@@ -411,7 +411,7 @@ public partial class ImportExport_ImportFVU : BasePage
                                                  {
                                                      DeducteeName = ded.Split('^')[12].Trim().ToUpper(),
                                                      PAN = ded.Split('^')[9].Trim().ToUpper(),
-                                                     DeducteeCode = (_formType != FormType.ThirteenAPartB) ? Common.ConvertToInt(ded.Split('^')[7].Trim()) : 0,
+                                                     DeducteeCode = (_formType != FormType.Form24Q) ? Common.ConvertToInt(ded.Split('^')[7].Trim()) : 0,
                                                      PanReference = ded.Split('^')[11].Trim().ToUpper()
                                                  }
                                                  equals new

@@ -107,7 +107,7 @@ public partial class ImportExport_ImportFVU : BasePage
                         // Salary details exist only for Form 24Q in the fourth quarter. SD rows
                         // add to this list without checking it, so an SD row in any other return
                         // throws.
-                        if (_formType == Jalsano.Framework.FormType.Form24Q && _quarter == Jalsano.Framework.Quarter.Fourth)
+                        if (_formType == Jalsano.Framework.FormType.Form24Q && _quarter == Jalsano.Framework.Quarter.Q4)
                         {
                             batchHeader.SalaryDetails = new List<eReturnSalaryDetail>();
                         }
@@ -151,7 +151,7 @@ public partial class ImportExport_ImportFVU : BasePage
                         j++;
                         // Any period code other than Q1, Q2 or Q3 becomes the fourth quarter.
                         // Quarter is kept equal to Period.
-                        batchHeader.Period = dataRowPair[j] == "Q1" ? Jalsano.Framework.Quarter.First : dataRowPair[j] == "Q2" ? Jalsano.Framework.Quarter.Second : dataRowPair[j] == "Q3" ? Jalsano.Framework.Quarter.Third : Jalsano.Framework.Quarter.Fourth;
+                        batchHeader.Period = dataRowPair[j] == "Q1" ? Jalsano.Framework.Quarter.Q1 : dataRowPair[j] == "Q2" ? Jalsano.Framework.Quarter.Q2 : dataRowPair[j] == "Q3" ? Jalsano.Framework.Quarter.Q3 : Jalsano.Framework.Quarter.Q4;
                         batchHeader.Quarter = batchHeader.Period;
                         j++;
                         batchHeader.DeductorName = dataRowPair[j];

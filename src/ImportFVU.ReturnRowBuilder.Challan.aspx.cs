@@ -13,70 +13,70 @@ using System.Security.Cryptography;
 
 public partial class ImportExport_ImportFVU : BasePage
 {
-    private sealed partial class bi
+    private sealed partial class ReturnRowBuilder
     {
-        public ae<int, int, int, int, int, string, string, string, int, ModeOfPayment, string, string, string, string, int, int, DateTime, DateTime, DateTime?, int, double, double, double, double, int, double, double, double, int, string, DateTime?, string, string, double, int, int, DateTime?, int, int, int, string, DateTime?, double, double> GetChallanClosingStatus(be<bd<aa<string, IEnumerable<x<int, string>>>, IEnumerable<z<string, string>>>, z<string, string>> c, x<int, string> def2)
+        public ChallanRow<int, int, int, int, int, string, string, string, int, ModeOfPayment, string, string, string, string, int, int, DateTime, DateTime, DateTime?, int, double, double, double, double, int, double, double, double, int, string, DateTime?, string, string, double, int, int, DateTime?, int, int, int, string, DateTime?, double, double> CreateChallanRow(ChallanLineSection<ChallanLineSections<ChallanLineBanks<string, IEnumerable<BankByCode<int, string>>>, IEnumerable<ChallanSection<string, string>>>, ChallanSection<string, string>> c, BankByCode<int, string> def2)
         {
-            return new ae<int, int, int, int, int, string, string, string, int, ModeOfPayment, string, string, string, string, int, int, DateTime, DateTime, DateTime?, int, double, double, double, double, int, double, double, double, int, string, DateTime?, string, string, double, int, int, DateTime?, int, int, int, string, DateTime?, double, double>(
+            return new ChallanRow<int, int, int, int, int, string, string, string, int, ModeOfPayment, string, string, string, string, int, int, DateTime, DateTime, DateTime?, int, double, double, double, double, int, double, double, double, int, string, DateTime?, string, string, double, int, int, DateTime?, int, int, int, string, DateTime?, double, double>(
                 challanSerialNo++,
                 SessionHelper.Current.SelectedBranchID,
-                aqr.count++,
-                (int)aqr.aql._quarter,
-                (int)aqr.aql._formType,
-                c.anh().ane().lines.Split('^')[3],                              //challanNo
-                c.anh().ane().lines.Split('^')[4],                              // dspNo
-                c.anh().ane().lines.Split('^')[5],                              // counterNo
-                c.anh().ane().lines.Split('^')[6] != "" && c.anh().ane().lines.Split('^')[6] != "0" ? 1 : 0,                              // isMinor
-                c.anh().ane().lines.Split('^')[36] == "Y" ? ModeOfPayment.Adjustment : (c.anh().ane().lines.Split('^')[35]=="0" || c.anh().ane().lines.Split('^')[35]=="" ? ModeOfPayment.Cash : ModeOfPayment.Cheque),   // modeOfPayment
-                (c.anh().ane().lines.Split('^')[36] == "" && c.anh().ane().lines.Split('^')[11] != "" ? c.anh().ane().lines.Split('^')[11] : (c.anh().ane().lines.Split('^')[36] == "N" ? c.anh().ane().lines.Split('^')[11] : "")),                     //cheque No
-                (c.anh().ane().lines.Split('^')[36] == "" && c.anh().ane().lines.Split('^')[10] != ""? c.anh().ane().lines.Split('^')[10] : (c.anh().ane().lines.Split('^')[36] == "N" ? c.anh().ane().lines.Split('^')[10] : "")),       // chequeBankBSR
-                c.anh().ane().lines.Split('^')[36] == "" && c.anh().ane().lines.Split('^')[13] != "" ? c.anh().ane().lines.Split('^')[13] : (c.anh().ane().lines.Split('^')[36] == "Y" ? (c.anh().ane().lines.Split('^')[13] != "" ? c.anh().ane().lines.Split('^')[13] : c.anh().ane().lines.Split('^')[11]) : "0"),
-                c.anh().ane().lines.Split('^')[36] == "" && c.anh().ane().lines.Split('^')[12] != "" ? c.anh().ane().lines.Split('^')[12] : (c.anh().ane().lines.Split('^')[36] == "Y" ? (c.anh().ane().lines.Split('^')[12] != "" ? c.anh().ane().lines.Split('^')[12] : c.anh().ane().lines.Split('^')[10]) : "0"),
+                context.count++,
+                (int)context.page._quarter,
+                (int)context.page._formType,
+                c.Joins().Line().lines.Split('^')[3],                              //challanNo
+                c.Joins().Line().lines.Split('^')[4],                              // dspNo
+                c.Joins().Line().lines.Split('^')[5],                              // counterNo
+                c.Joins().Line().lines.Split('^')[6] != "" && c.Joins().Line().lines.Split('^')[6] != "0" ? 1 : 0,                              // isMinor
+                c.Joins().Line().lines.Split('^')[36] == "Y" ? ModeOfPayment.Adjustment : (c.Joins().Line().lines.Split('^')[35]=="0" || c.Joins().Line().lines.Split('^')[35]=="" ? ModeOfPayment.Cash : ModeOfPayment.Cheque),   // modeOfPayment
+                (c.Joins().Line().lines.Split('^')[36] == "" && c.Joins().Line().lines.Split('^')[11] != "" ? c.Joins().Line().lines.Split('^')[11] : (c.Joins().Line().lines.Split('^')[36] == "N" ? c.Joins().Line().lines.Split('^')[11] : "")),                     //cheque No
+                (c.Joins().Line().lines.Split('^')[36] == "" && c.Joins().Line().lines.Split('^')[10] != ""? c.Joins().Line().lines.Split('^')[10] : (c.Joins().Line().lines.Split('^')[36] == "N" ? c.Joins().Line().lines.Split('^')[10] : "")),       // chequeBankBSR
+                c.Joins().Line().lines.Split('^')[36] == "" && c.Joins().Line().lines.Split('^')[13] != "" ? c.Joins().Line().lines.Split('^')[13] : (c.Joins().Line().lines.Split('^')[36] == "Y" ? (c.Joins().Line().lines.Split('^')[13] != "" ? c.Joins().Line().lines.Split('^')[13] : c.Joins().Line().lines.Split('^')[11]) : "0"),
+                c.Joins().Line().lines.Split('^')[36] == "" && c.Joins().Line().lines.Split('^')[12] != "" ? c.Joins().Line().lines.Split('^')[12] : (c.Joins().Line().lines.Split('^')[36] == "Y" ? (c.Joins().Line().lines.Split('^')[12] != "" ? c.Joins().Line().lines.Split('^')[12] : c.Joins().Line().lines.Split('^')[10]) : "0"),
                 def2 != null ? def2.BANKID : 0,                     // bankID
                 def2 != null ? def2.BANKID : 0,                     // bankID
-                new DateTime(Common.ConvertToInt(c.anh().ane().lines.Split('^')[17].Substring(4)), Common.ConvertToInt(c.anh().ane().lines.Split('^')[17].Substring(2, 2)), Common.ConvertToInt(c.anh().ane().lines.Split('^')[17].Substring(0, 2))),        // bankChallanDate
-                new DateTime(Common.ConvertToInt(c.anh().ane().lines.Split('^')[17].Substring(4)), Common.ConvertToInt(c.anh().ane().lines.Split('^')[17].Substring(2, 2)), Common.ConvertToInt(c.anh().ane().lines.Split('^')[17].Substring(0, 2))),           //chequeDate
-                aqr.aql.GetNullableDate(null),     //dateOfDeposit
-                aqr.aql.GetSectionID(aqr._newFVU ? ((c.def == null) ? string.Empty : c.def.TaxName) : c.anh().ane().lines.Split('^')[20], (int)aqr.aql._formType, true, aqr.sections),                     // sectionCode
-                c.anh().ane().lines.Split('^')[21] != "" ? Convert.ToDouble(c.anh().ane().lines.Split('^')[21]) : 0,
-                c.anh().ane().lines.Split('^')[22] != "" ? Convert.ToDouble(c.anh().ane().lines.Split('^')[22]) : 0,
-                c.anh().ane().lines.Split('^')[23] != "" ? Convert.ToDouble(c.anh().ane().lines.Split('^')[23]) : 0,
-                c.anh().ane().lines.Split('^')[24] != "" ? Convert.ToDouble(c.anh().ane().lines.Split('^')[24]) : 0,
+                new DateTime(Common.ConvertToInt(c.Joins().Line().lines.Split('^')[17].Substring(4)), Common.ConvertToInt(c.Joins().Line().lines.Split('^')[17].Substring(2, 2)), Common.ConvertToInt(c.Joins().Line().lines.Split('^')[17].Substring(0, 2))),        // bankChallanDate
+                new DateTime(Common.ConvertToInt(c.Joins().Line().lines.Split('^')[17].Substring(4)), Common.ConvertToInt(c.Joins().Line().lines.Split('^')[17].Substring(2, 2)), Common.ConvertToInt(c.Joins().Line().lines.Split('^')[17].Substring(0, 2))),           //chequeDate
+                context.page.GetNullableDate(null),     //dateOfDeposit
+                context.page.GetSectionID(context._newFVU ? ((c.def == null) ? string.Empty : c.def.TaxName) : c.Joins().Line().lines.Split('^')[20], (int)context.page._formType, true, context.sections),                     // sectionCode
+                c.Joins().Line().lines.Split('^')[21] != "" ? Convert.ToDouble(c.Joins().Line().lines.Split('^')[21]) : 0,
+                c.Joins().Line().lines.Split('^')[22] != "" ? Convert.ToDouble(c.Joins().Line().lines.Split('^')[22]) : 0,
+                c.Joins().Line().lines.Split('^')[23] != "" ? Convert.ToDouble(c.Joins().Line().lines.Split('^')[23]) : 0,
+                c.Joins().Line().lines.Split('^')[24] != "" ? Convert.ToDouble(c.Joins().Line().lines.Split('^')[24]) : 0,
                 0,
-                c.anh().ane().lines.Split('^')[25] != "" ? Convert.ToDouble(c.anh().ane().lines.Split('^')[25]) : 0,
-                c.anh().ane().lines.Split('^')[26] != "" ? Convert.ToDouble(c.anh().ane().lines.Split('^')[26]) : 0,
-                c.anh().ane().lines.Split('^')[27] != "" ? Convert.ToDouble(c.anh().ane().lines.Split('^')[27]) : 0,
+                c.Joins().Line().lines.Split('^')[25] != "" ? Convert.ToDouble(c.Joins().Line().lines.Split('^')[25]) : 0,
+                c.Joins().Line().lines.Split('^')[26] != "" ? Convert.ToDouble(c.Joins().Line().lines.Split('^')[26]) : 0,
+                c.Joins().Line().lines.Split('^')[27] != "" ? Convert.ToDouble(c.Joins().Line().lines.Split('^')[27]) : 0,
                 0,
-                (Common.ConvertToInt(c.anh().ane().lines.Split('^')[35]) > 0 ? c.anh().ane().lines.Split('^')[35] : ""),             // parentChallanNo
-                aqr.aql.GetNullableDate(null),
+                (Common.ConvertToInt(c.Joins().Line().lines.Split('^')[35]) > 0 ? c.Joins().Line().lines.Split('^')[35] : ""),             // parentChallanNo
+                context.page.GetNullableDate(null),
                 "",                     // transferFlag
                 "",                     // timestamp
-                (c.anh().ane().lines.Split('^')[36] == "" && c.anh().ane().lines.Split('^')[13] != "" ? Common.ConvertToDouble(c.anh().ane().lines.Split('^')[15]) : (c.anh().ane().lines.Split('^')[36] == "Y" ? Common.ConvertToDouble(c.anh().ane().lines.Split('^')[15]) : 0)),
+                (c.Joins().Line().lines.Split('^')[36] == "" && c.Joins().Line().lines.Split('^')[13] != "" ? Common.ConvertToDouble(c.Joins().Line().lines.Split('^')[15]) : (c.Joins().Line().lines.Split('^')[36] == "Y" ? Common.ConvertToDouble(c.Joins().Line().lines.Split('^')[15]) : 0)),
                 0,
                 0,
-                aqr.aql.GetNullableDate(null),
+                context.page.GetNullableDate(null),
                 0,
                 0,
                 0,
                 string.Empty,
-                aqr.aql.GetNullableDate(null),
-                aqr._newFVU ? Common.ConvertToDouble(c.anh().ane().lines.Split('^')[39]) : 0,
-                aqr._newFVU ? Common.ConvertToDouble(c.anh().ane().lines.Split('^')[40]) : 0);
+                context.page.GetNullableDate(null),
+                context._newFVU ? Common.ConvertToDouble(c.Joins().Line().lines.Split('^')[39]) : 0,
+                context._newFVU ? Common.ConvertToDouble(c.Joins().Line().lines.Split('^')[40]) : 0);
         }
 
-        public ah<int, int, int, int, int, int, int, string, string, string, string, string, double, double, double, double, double, DateTime?, DateTime?, int, double, double, double, double, int, int, int, string, int, int, double, double, double, double, double, int, string, int, int?, int?, int?, bool?, int?, int?, int?, int?, double?, DateTime?, DateTime?, int?, int, int, int?, int, double?, double?, string, DateTime?, string, char, string, int, int, int?, int, char, string, double?, double?, string, string, string, string> GetDeductionStatus(ag<string, DataRow> c, string challans)
+        public DeductionRow<int, int, int, int, int, int, int, string, string, string, string, string, double, double, double, double, double, DateTime?, DateTime?, int, double, double, double, double, int, int, int, string, int, int, double, double, double, double, double, int, string, int, int?, int?, int?, bool?, int?, int?, int?, int?, double?, DateTime?, DateTime?, int?, int, int, int?, int, double?, double?, string, DateTime?, string, char, string, int, int, int?, int, char, string, double?, double?, string, string, string, string> CreateDeductionEntry(DeductionLine<string, DataRow> c, string challans)
         {
             // deductionSerialNo is bumped before use, so the first entry is 1 more than the
-            // starting value, while partPaymentID and aqr.count are post-incremented. Every index
+            // starting value, while partPaymentID and context.count are post-incremented. Every index
             // is a fixed position in c.ded, so a short line throws IndexOutOfRangeException.
             // Fields 37 and 38 are read only for the newer layout with form 24Q, and fields 39 to
             // 42 only for the 5.4 layout with 24Q.
-            return new ah<int, int, int, int, int, int, int, string, string, string, string, string, double, double, double, double, double, DateTime?, DateTime?, int, double, double, double, double, int, int, int, string, int, int, double, double, double, double, double, int, string, int, int?, int?, int?, bool?, int?, int?, int?, int?, double?, DateTime?, DateTime?, int?, int, int, int?, int, double?, double?, string, DateTime?, string, char, string, int, int, int?, int, char, string, double?, double?, string, string, string, string>(
+            return new DeductionRow<int, int, int, int, int, int, int, string, string, string, string, string, double, double, double, double, double, DateTime?, DateTime?, int, double, double, double, double, int, int, int, string, int, int, double, double, double, double, double, int, string, int, int?, int?, int?, bool?, int?, int?, int?, int?, double?, DateTime?, DateTime?, int?, int, int, int?, int, double?, double?, string, DateTime?, string, char, string, int, int, int?, int, char, string, double?, double?, string, string, string, string>(
                 deductionSerialNo = deductionSerialNo + 1,
-                aqr.count++,
-                (int)aqr.aql._quarter,
+                context.count++,
+                (int)context.page._quarter,
                 SessionHelper.Current.SelectedBranchID,
-                (int)aqr.aql._formType,
+                (int)context.page._formType,
                 c.deds.Field<int>("DEDUCTEEID"),      //deducteeID
                 Common.ConvertToInt(c.ded.Split('^')[4]),      //chalanReferenceNo
                 "",                  //bsrSlNo
@@ -89,9 +89,9 @@ public partial class ImportExport_ImportFVU : BasePage
                 c.ded.Split('^')[15] != "" ? Convert.ToDouble(c.ded.Split('^')[15]) : 0,  //finalInterest
                 Convert.ToDouble(c.ded.Split('^')[16] != "" ? c.ded.Split('^')[16] : "0"),  // finalTeaTraderPenalty
                 c.ded.Split('^')[21] != "" ? Convert.ToDouble(c.ded.Split('^')[21]) : 0, // finalOthers
-                c.ded.Split('^')[22].Trim() != "" ? aqr.aql.GetNullableDate(new DateTime(Common.ConvertToInt(c.ded.Split('^')[22].Substring(4)), Common.ConvertToInt(c.ded.Split('^')[22].Substring(2, 2)), Common.ConvertToInt(c.ded.Split('^')[22].Substring(0, 2)))) : null,                                           // bankChallanDate
-                c.ded.Split('^')[23].Trim() != "" ? aqr.aql.GetNullableDate(new DateTime(Common.ConvertToInt(c.ded.Split('^')[23].Substring(4)), Common.ConvertToInt(c.ded.Split('^')[23].Substring(2, 2)), Common.ConvertToInt(c.ded.Split('^')[23].Substring(0, 2)))) : null,                                            // chequeDate
-                aqr.aql.GetSectionID(aqr._newFVU ? c.ded.Split('^')[33] : challans.Split('^')[20], (int)aqr.aql._formType, false, aqr.sections),      //sectionCode
+                c.ded.Split('^')[22].Trim() != "" ? context.page.GetNullableDate(new DateTime(Common.ConvertToInt(c.ded.Split('^')[22].Substring(4)), Common.ConvertToInt(c.ded.Split('^')[22].Substring(2, 2)), Common.ConvertToInt(c.ded.Split('^')[22].Substring(0, 2)))) : null,                                           // bankChallanDate
+                c.ded.Split('^')[23].Trim() != "" ? context.page.GetNullableDate(new DateTime(Common.ConvertToInt(c.ded.Split('^')[23].Substring(4)), Common.ConvertToInt(c.ded.Split('^')[23].Substring(2, 2)), Common.ConvertToInt(c.ded.Split('^')[23].Substring(0, 2)))) : null,                                            // chequeDate
+                context.page.GetSectionID(context._newFVU ? c.ded.Split('^')[33] : challans.Split('^')[20], (int)context.page._formType, false, context.sections),      //sectionCode
                 c.ded.Split('^')[25] != "" ? Convert.ToDouble(c.ded.Split('^')[25]) : 0, //incomeTaxAmount
                 0,                        //edAmount
                 0,  //intAmount
@@ -110,41 +110,41 @@ public partial class ImportExport_ImportFVU : BasePage
                 partPaymentID++,                     //partPaymentID
                 "",                     //properChequeRefNo
                 2,                     //replacementStatus
-                aqr.aql.GetNullableInt(null),
-                aqr.aql.GetNullableInt(null),
-                aqr.aql.GetNullableInt(null),
-                aqr.aql.GetNullableBool(null),
-                aqr.aql.GetNullableInt(null),
-                aqr.aql.GetNullableInt(null),
-                aqr.aql.GetNullableInt(null),
-                aqr.aql.GetNullableInt(null),
-                c.ded.Split('^')[20] != "" ? aqr.aql.GetNullableDouble(Convert.ToDouble(c.ded.Split('^')[20])) : null,
-                c.ded.Split('^')[28].Trim() != "" ? aqr.aql.GetNullableDate(new DateTime(Common.ConvertToInt(c.ded.Split('^')[28].Substring(4)), Common.ConvertToInt(c.ded.Split('^')[28].Substring(2, 2)), Common.ConvertToInt(c.ded.Split('^')[28].Substring(0, 2)))) : null,
-                aqr.aql.GetNullableDate(null),
-                aqr.aql.GetNullableInt(null),
+                context.page.GetNullableInt(null),
+                context.page.GetNullableInt(null),
+                context.page.GetNullableInt(null),
+                context.page.GetNullableBool(null),
+                context.page.GetNullableInt(null),
+                context.page.GetNullableInt(null),
+                context.page.GetNullableInt(null),
+                context.page.GetNullableInt(null),
+                c.ded.Split('^')[20] != "" ? context.page.GetNullableDouble(Convert.ToDouble(c.ded.Split('^')[20])) : null,
+                c.ded.Split('^')[28].Trim() != "" ? context.page.GetNullableDate(new DateTime(Common.ConvertToInt(c.ded.Split('^')[28].Substring(4)), Common.ConvertToInt(c.ded.Split('^')[28].Substring(2, 2)), Common.ConvertToInt(c.ded.Split('^')[28].Substring(0, 2)))) : null,
+                context.page.GetNullableDate(null),
+                context.page.GetNullableInt(null),
                 2,
                 0,
-                aqr.aql.GetNullableInt(null),
+                context.page.GetNullableInt(null),
                 0,
-                aqr.aql.GetNullableDouble(null),
-                aqr.aql.GetNullableDouble(null),
+                context.page.GetNullableDouble(null),
+                context.page.GetNullableDouble(null),
                 string.Empty,
-                aqr.aql.GetNullableDate(null),
-                aqr._newFVU?c.ded.Split('^')[34].Trim():"",                     //HSSymbol
-                (aqr._newFVU && aqr.aql._formType == FormType.F24Q) ? (c.ded.Split('^')[35].Trim().Length>0? Convert.ToChar(c.ded.Split('^')[35].Trim()) : ' '):' ',    //GiftCategory
-                (aqr._newFVU && aqr.aql._formType == FormType.F24Q) ? c.ded.Split('^')[37].Trim() : string.Empty,         //EmployerCategory
-                (aqr._newFVU && aqr.aql._formType == FormType.F24Q) ? Common.ConvertToInt(c.ded.Split('^')[36].Trim()) : -1,       //CertificateNo
-                (aqr._newFVU && aqr.aql._formType == FormType.F24Q) ? Common.ConvertToInt(c.ded.Split('^')[38].Trim()) : -1,     //DeducteePercent
-                aqr.aql.GetNullableInt(null),     //CertificateId
+                context.page.GetNullableDate(null),
+                context._newFVU?c.ded.Split('^')[34].Trim():"",                     //HSSymbol
+                (context._newFVU && context.page._formType == FormType.Form27Q) ? (c.ded.Split('^')[35].Trim().Length>0? Convert.ToChar(c.ded.Split('^')[35].Trim()) : ' '):' ',    //GiftCategory
+                (context._newFVU && context.page._formType == FormType.Form27Q) ? c.ded.Split('^')[37].Trim() : string.Empty,         //EmployerCategory
+                (context._newFVU && context.page._formType == FormType.Form27Q) ? Common.ConvertToInt(c.ded.Split('^')[36].Trim()) : -1,       //CertificateNo
+                (context._newFVU && context.page._formType == FormType.Form27Q) ? Common.ConvertToInt(c.ded.Split('^')[38].Trim()) : -1,     //DeducteePercent
+                context.page.GetNullableInt(null),     //CertificateId
                 Common.ConvertToInt(c.ded.Split('^')[3]),    //ChallanId
                 '0',                    //CertificateRecordStatus
                 string.Empty,                     //CertificateRecordStatusDate
-                aqr.aql.GetNullableDouble(null),     //CertificateDeductedAmount
-                aqr.aql.GetNullableDouble(null),                     //CertificateAllocatedAmount
-                (aqr._newFVU5_4 && aqr.aql._formType == FormType.F24Q) ? c.ded.Split('^')[39].Trim() : string.Empty,     //ExemptionNotificationNumber
-                (aqr._newFVU5_4 && aqr.aql._formType == FormType.F24Q) ? c.ded.Split('^')[40].Trim() : string.Empty,    //RecipientStatus
-                (aqr._newFVU5_4 && aqr.aql._formType == FormType.F24Q) ? c.ded.Split('^')[41].Trim() : string.Empty,     //BookEntry
-                (aqr._newFVU5_4 && aqr.aql._formType == FormType.F24Q) ? c.ded.Split('^')[42].Trim() : string.Empty);      //PANofOtherDDOEmployee
+                context.page.GetNullableDouble(null),     //CertificateDeductedAmount
+                context.page.GetNullableDouble(null),                     //CertificateAllocatedAmount
+                (context._newFVU5_4 && context.page._formType == FormType.Form27Q) ? c.ded.Split('^')[39].Trim() : string.Empty,     //ExemptionNotificationNumber
+                (context._newFVU5_4 && context.page._formType == FormType.Form27Q) ? c.ded.Split('^')[40].Trim() : string.Empty,    //RecipientStatus
+                (context._newFVU5_4 && context.page._formType == FormType.Form27Q) ? c.ded.Split('^')[41].Trim() : string.Empty,     //BookEntry
+                (context._newFVU5_4 && context.page._formType == FormType.Form27Q) ? c.ded.Split('^')[42].Trim() : string.Empty);      //PANofOtherDDOEmployee
         }
     }
 }

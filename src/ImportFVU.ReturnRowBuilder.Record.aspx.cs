@@ -9,32 +9,32 @@ using Jalsano.TDS.BusinessObjects;
 using Jalsano.Framework;
 public partial class ImportExport_ImportFVU : BasePage
 {
-    private sealed partial class bi
+    private sealed partial class ReturnRowBuilder
     {
         /// <summary>
         /// Builds one deduction record from a '^'-delimited deduction line and its challan line.
         /// Each call advances the serial, log and part-payment counters, so it must run once per
         /// record in file order.
         /// </summary>
-        public ai<int, int, int, int, int, int, int, string, string, string, string, string, double, double, double,
+        public DeductionRow<int, int, int, int, int, int, int, string, string, string, string, string, double, double, double,
             double, double, System.DateTime?, System.DateTime?, int, double, double, double, double, int, int, int,
             string, int, int, double, double, double, double, int, double, string, int, int?, int?, int?, bool?,
             int?, int?, int?, int?, double?, System.DateTime?, System.DateTime?, int?, int, int, int?, int, double?,
             double?, string, System.DateTime?, string, char, string, int, int, int?, int, char, string, double?,
             double?, string, string, string, string>
-            aqu(ag<string, System.Data.DataRow> record,
+            CreateDeductionRecord(DeductionLine<string, System.Data.DataRow> record,
                 string challans)
         {
             // Pre-increment, so the first record gets the counter's previous value plus one.
             // Serial numbers follow the order in which records are passed in.
             var serialNo = ++this.deductionSerialNo;
-            var owner = this.aqr;
+            var owner = this.context;
             // Post-increment, so the log ID is the owner's count before this record. The counter
             // sits on the owner, so every record built through it shares one numbering.
             var logID = owner.count++;
-            var quarter = this.aqr.aql._quarter;
+            var quarter = this.context.page._quarter;
             var tanNumber = SessionHelper.Current.SelectedBranchID;
-            var formType = this.aqr.aql._formType;
+            var formType = this.context.page._formType;
             var deducteeID = System.Data.DataRowExtensions.Field<int>(record.deds, "DEDUCTEEID");
             var _deducteeReferenceNumber = record.ded;
             var separator = new[] {'^'};
@@ -73,7 +73,7 @@ public partial class ImportExport_ImportFVU : BasePage
             // DateTime constructor throw.
             deductionDate = !(record.ded.Split(new[] {'^'})[22] != "")
                 ? (System.DateTime?) null
-                : this.aqr.aql.GetNullableDate(new System.DateTime(
+                : this.context.page.GetNullableDate(new System.DateTime(
                     Common.ConvertToInt(record.ded.Split(new[] {'^'})[22].Substring(4)),
                     Common.ConvertToInt(record.ded.Split(new[] {'^'})[22].Substring(2, 2)),
                     Common.ConvertToInt(record.ded.Split(new[] {'^'})[22].Substring(0, 2))));
@@ -82,14 +82,14 @@ public partial class ImportExport_ImportFVU : BasePage
             // check, so a field of only spaces gives null.
             depositDate = !(record.ded.Split(new[] {'^'})[23].Trim() != "")
                 ? (System.DateTime?) null
-                : this.aqr.aql.GetNullableDate(new System.DateTime(
+                : this.context.page.GetNullableDate(new System.DateTime(
                     Common.ConvertToInt(record.ded.Split(new[] {'^'})[23].Substring(4)),
                     Common.ConvertToInt(record.ded.Split(new[] {'^'})[23].Substring(2, 2)),
                     Common.ConvertToInt(record.ded.Split(new[] {'^'})[23].Substring(0, 2))));
             // Newer files carry the section code on the deduction line at field 33. Older ones
             // take it from field 20 of the challan line.
-            var sectionID = this.aqr.aql.GetSectionID(this.aqr._newFVU ? record.ded.Split(new[] {'^'})[33] : challans.Split(new[] {'^'})[20],
-                (int) this.aqr.aql._formType, false, this.aqr.sections);
+            var sectionID = this.context.page.GetSectionID(this.context._newFVU ? record.ded.Split(new[] {'^'})[33] : challans.Split(new[] {'^'})[20],
+                (int) this.context.page._formType, false, this.context.sections);
             double amountPaid;
             amountPaid = !(record.ded.Split(new[] {'^'})[25] == "")
                 ? System.Convert.ToDouble(record.ded.Split(new[] {'^'})[25])
@@ -135,88 +135,88 @@ public partial class ImportExport_ImportFVU : BasePage
                 : 0;
             var apporLowerDeductionCertNo = "";
             var apporPaymentMethod = 2;
-            var apporTransactionReferenceNumber = this.aqr.aql.GetNullableInt(null);
-            var apporDDOID = this.aqr.aql.GetNullableInt(null);
-            var apporPaytrollCTCode = this.aqr.aql.GetNullableInt(null);
-            var apporIsExploded = this.aqr.aql.GetNullableBool(null);
-            var apporTVNo = this.aqr.aql.GetNullableInt(null);
-            var apporChequeOrDDBranch = this.aqr.aql.GetNullableInt(null);
-            var apporChequeOrDDCity = this.aqr.aql.GetNullableInt(null);
-            var apporExcessPaymentCodeAdjusted = this.aqr.aql.GetNullableInt(null);
+            var apporTransactionReferenceNumber = this.context.page.GetNullableInt(null);
+            var apporDDOID = this.context.page.GetNullableInt(null);
+            var apporPaytrollCTCode = this.context.page.GetNullableInt(null);
+            var apporIsExploded = this.context.page.GetNullableBool(null);
+            var apporTVNo = this.context.page.GetNullableInt(null);
+            var apporChequeOrDDBranch = this.context.page.GetNullableInt(null);
+            var apporChequeOrDDCity = this.context.page.GetNullableInt(null);
+            var apporExcessPaymentCodeAdjusted = this.context.page.GetNullableInt(null);
             System.Nullable<double> apporChequeOrDDAmount;
             // Left null when field 20 is empty, so an absent amount is kept apart from zero.
             apporChequeOrDDAmount = !(record.ded.Split(new[] {'^'})[20] != "")
                 ? (System.Nullable<double>) null
-                : this.aqr.aql.GetNullableDouble(System.Convert.ToDouble(record.ded.Split(new[] {'^'})[20]));
+                : this.context.page.GetNullableDouble(System.Convert.ToDouble(record.ded.Split(new[] {'^'})[20]));
             System.Nullable<System.DateTime> apporChequeOrDDDate;
             apporChequeOrDDDate = !(record.ded.Split(new[] {'^'})[28].Trim() != "")
                 ? (System.Nullable<System.DateTime>) null
-                : this.aqr.aql.GetNullableDate(new System.DateTime(
+                : this.context.page.GetNullableDate(new System.DateTime(
                     Common.ConvertToInt(record.ded.Split(new[] {'^'})[28].Substring(4)),
                     Common.ConvertToInt(record.ded.Split(new[] {'^'})[28].Substring(2, 2)),
                     Common.ConvertToInt(record.ded.Split(new[] {'^'})[28].Substring(0, 2))));
             System.Nullable<System.DateTime> apporPRANDate;
-            apporPRANDate = this.aqr.aql.GetNullableDate(null);
-            var apporBankCode = this.aqr.aql.GetNullableInt(null);
+            apporPRANDate = this.context.page.GetNullableDate(null);
+            var apporBankCode = this.context.page.GetNullableInt(null);
             var apporBankCodeType = 2;
             var apporBankCodeApplicable = 0;
-            var apporChallanNumber = this.aqr.aql.GetNullableInt(null);
+            var apporChallanNumber = this.context.page.GetNullableInt(null);
             var apporIsChallanAdjusted = 0;
-            var apporChequeNumber = this.aqr.aql.GetNullableDouble(null);
-            var apporAmountPaidByChallan = this.aqr.aql.GetNullableDouble(null);
+            var apporChequeNumber = this.context.page.GetNullableDouble(null);
+            var apporAmountPaidByChallan = this.context.page.GetNullableDouble(null);
             var apporUnderPolicy = "";
             System.Nullable<System.DateTime> apporDatefOfChallan;
-            apporDatefOfChallan = this.aqr.aql.GetNullableDate(null);
+            apporDatefOfChallan = this.context.page.GetNullableDate(null);
             string apporRemarks;
             // Remarks exist only in newer files; older files get an empty string, never null.
-            apporRemarks = !this.aqr._newFVU ? "" : record.ded.Split(new[] {'^'})[34].Trim();
+            apporRemarks = !this.context._newFVU ? "" : record.ded.Split(new[] {'^'})[34].Trim();
             // Read only for newer files on Salary forms; otherwise a space. Convert.ToChar throws
             // if the trimmed field is longer than one character.
-            var apporChequeOrDDorderType = !this.aqr._newFVU || this.aqr.aql._formType != FormType.Salary
+            var apporChequeOrDDorderType = !this.context._newFVU || this.context.page._formType != FormType.Form27Q
                     ? ' '
                     : record.ded.Split(new[] {'^'})[35].Trim().Length <= 0
                         ? ' '
                         : System.Convert.ToChar(record.ded.Split(new[] {'^'})[35].Trim());
-            var apporDTAA = !this.aqr._newFVU || this.aqr.aql._formType != FormType.Salary
+            var apporDTAA = !this.context._newFVU || this.context.page._formType != FormType.Form27Q
                     ? ""
                     : record.ded.Split(new[] {'^'})[37].Trim();
             // -1 marks "not applicable" when the file is older or the form is not Salary, so zero
             // stays a readable value.
-            var apporDTCC = !this.aqr._newFVU || this.aqr.aql._formType != FormType.Salary
+            var apporDTCC = !this.context._newFVU || this.context.page._formType != FormType.Form27Q
                     ? -1
                     : Common.ConvertToInt(record.ded.Split(new[] {'^'})[36].Trim());
-            var apporTDSRemitanceLocationType = !this.aqr._newFVU || this.aqr.aql._formType != FormType.Salary
+            var apporTDSRemitanceLocationType = !this.context._newFVU || this.context.page._formType != FormType.Form27Q
                     ? -1
                     : Common.ConvertToInt(record.ded.Split(new[] {'^'})[38].Trim());
 
-            var apporOtherReference = this.aqr.aql.GetNullableInt(null);
+            var apporOtherReference = this.context.page.GetNullableInt(null);
             var tan = Common.ConvertToInt(record.ded.Split(new[] {'^'})[3]);
             var apporTransferVoucherType = '0';
             var apporDeductorBranch = "";
-            var apporDeductorCity = this.aqr.aql.GetNullableDouble(null);
-            var apporTransferVoucher = this.aqr.aql.GetNullableDouble(null);
+            var apporDeductorCity = this.context.page.GetNullableDouble(null);
+            var apporTransferVoucher = this.context.page.GetNullableDouble(null);
             // Fields 39-42 are read only for the newest layout on Salary forms, so such lines must
             // hold at least 43 '^'-separated fields. In every other case these four values are
             // empty strings.
-            var apporChallanTaxEntity = !(this.aqr._newFVU5_4) || this.aqr.aql._formType != FormType.Salary
+            var apporChallanTaxEntity = !(this.context._newFVU5_4) || this.context.page._formType != FormType.Form27Q
                 ? ""
                 : record.ded.Split(new[] {'^'})[39].Trim();
             string apporChallanTaxHead,
                 apporChallanTaxTxnId,
                 apporChallanTaxTxnResStatus;
-            apporChallanTaxHead = !(this.aqr._newFVU5_4) || this.aqr.aql._formType != FormType.Salary
+            apporChallanTaxHead = !(this.context._newFVU5_4) || this.context.page._formType != FormType.Form27Q
                 ? ""
                 : record.ded.Split(new[] {'^'})[40].Trim();
-            apporChallanTaxTxnId = !(this.aqr._newFVU5_4) || this.aqr.aql._formType != FormType.Salary
+            apporChallanTaxTxnId = !(this.context._newFVU5_4) || this.context.page._formType != FormType.Form27Q
                 ? ""
                 : record.ded.Split(new[] {'^'})[41].Trim();
-            apporChallanTaxTxnResStatus = !(this.aqr._newFVU5_4) || this.aqr.aql._formType != FormType.Salary
+            apporChallanTaxTxnResStatus = !(this.context._newFVU5_4) || this.context.page._formType != FormType.Form27Q
                 ? ""
                 : record.ded.Split(new[] {'^'})[42].Trim();
             // The arguments are positional and must follow the type parameter order exactly.
             // Neighbouring fields of the same type, such as the int codes or the string fields,
             // would swap without any compile error.
-            return new ai<int, int, int, int, int, int, int, string, string, string, string, string, double, double,
+            return new DeductionRow<int, int, int, int, int, int, int, string, string, string, string, string, double, double,
                 double, double, double, System.DateTime?, System.DateTime?, int, double, double, double, double, int,
                 int, int, string, int, int, double, double, double, double, int, double, string, int, int?, int?,
                 int?, bool?, int?, int?, int?, int?, double?, System.DateTime?, System.DateTime?, int?, int, int,

@@ -2,21 +2,21 @@
 
 public partial class ImportExport_ImportFVU : BasePage, global::System.Web.SessionState.IRequiresSessionState
 {
-  private sealed partial class bi
+  private sealed partial class ReturnRowBuilder
   {
-    public aj<int, int, int, int, int, int, int, string, string, string, string, string, double, double, double, double, double, global::System.Nullable<global::System.DateTime>, global::System.Nullable<global::System.DateTime>, int, double, double, double, double, int, int, int, string, int, int, double, double, double, double, int, double, string, int, global::System.Nullable<bool>, global::System.Nullable<int>, global::System.Nullable<int>, global::System.Nullable<int>, global::System.Nullable<int>, global::System.Nullable<int>, global::System.Nullable<int>, global::System.Nullable<int>, global::System.Nullable<double>, global::System.Nullable<global::System.DateTime>, global::System.Nullable<global::System.DateTime>, global::System.Nullable<int>, int, int, global::System.Nullable<int>, int, global::System.Nullable<double>, global::System.Nullable<double>, string, global::System.Nullable<global::System.DateTime>, string, char, string, int, int, global::System.Nullable<int>, int, char, string, global::System.Nullable<double>, global::System.Nullable<double>, string, string, string, string> aqw(ag<string, global::System.Data.DataRow> c, string challans)
+    public DeductionRow<int, int, int, int, int, int, int, string, string, string, string, string, double, double, double, double, double, global::System.Nullable<global::System.DateTime>, global::System.Nullable<global::System.DateTime>, int, double, double, double, double, int, int, int, string, int, int, double, double, double, double, int, double, string, int, global::System.Nullable<bool>, global::System.Nullable<int>, global::System.Nullable<int>, global::System.Nullable<int>, global::System.Nullable<int>, global::System.Nullable<int>, global::System.Nullable<int>, global::System.Nullable<int>, global::System.Nullable<double>, global::System.Nullable<global::System.DateTime>, global::System.Nullable<global::System.DateTime>, global::System.Nullable<int>, int, int, global::System.Nullable<int>, int, global::System.Nullable<double>, global::System.Nullable<double>, string, global::System.Nullable<global::System.DateTime>, string, char, string, int, int, global::System.Nullable<int>, int, char, string, global::System.Nullable<double>, global::System.Nullable<double>, string, string, string, string> CreateDeductionRow(DeductionLine<string, global::System.Data.DataRow> c, string challans)
     {
       // The serial counter is incremented before use, so the first record of a run gets the stored
       // value plus one. The field keeps the new value for the next call.
       var serialNo = this.deductionSerialNo = this.deductionSerialNo + 1;
-      var counter = this.aqr;
+      var counter = this.context;
       // rowNo takes the count before the increment, so rows are numbered from the counter's
       // starting value. The counter object is shared, so every call advances it.
       var rowNo = counter.count;
       counter.count = rowNo + 1;
-      var quarter = aqr.aql._quarter;
+      var quarter = context.page._quarter;
       var branchId = SessionHelper.Current.SelectedBranchID;
-      var formType = aqr.aql._formType;
+      var formType = context.page._formType;
       // Field<int> needs a non-null integer in DEDUCTEEID. A DBNull there makes the cast fail, and
       // no record is built.
       var deducteeId = global::System.Data.DataRowExtensions.Field<int>(c.deds, "DEDUCTEEID");
@@ -91,7 +91,7 @@ public partial class ImportExport_ImportFVU : BasePage, global::System.Web.Sessi
         // The field is read as ddMMyyyy: characters 0-1 are the day, 2-3 the month, and the rest
         // the year. For example, "15082019" gives day 15, month 8, year 2019. An impossible day or
         // month makes the DateTime constructor throw ArgumentOutOfRangeException.
-        var parsedDate22 = aqr.aql.GetNullableDate(new global::System.DateTime(global::Jalsano.Framework.Common.ConvertToInt(c.ded.Split('^')[22].Substring(4)), global::Jalsano.Framework.Common.ConvertToInt(c.ded.Split('^')[22].Substring(2, 2)), global::Jalsano.Framework.Common.ConvertToInt(c.ded.Split('^')[22].Substring(0, 2))));
+        var parsedDate22 = context.page.GetNullableDate(new global::System.DateTime(global::Jalsano.Framework.Common.ConvertToInt(c.ded.Split('^')[22].Substring(4)), global::Jalsano.Framework.Common.ConvertToInt(c.ded.Split('^')[22].Substring(2, 2)), global::Jalsano.Framework.Common.ConvertToInt(c.ded.Split('^')[22].Substring(0, 2))));
         date22 = parsedDate22;
       }
       else
@@ -104,7 +104,7 @@ public partial class ImportExport_ImportFVU : BasePage, global::System.Web.Sessi
       // error.
       if (c.ded.Split('^')[23].Trim() != "")
       {
-        var parsedDate23 = aqr.aql.GetNullableDate(new global::System.DateTime(global::Jalsano.Framework.Common.ConvertToInt(c.ded.Split('^')[23].Substring(4)), global::Jalsano.Framework.Common.ConvertToInt(c.ded.Split('^')[23].Substring(2, 2)), global::Jalsano.Framework.Common.ConvertToInt(c.ded.Split('^')[23].Substring(0, 2))));
+        var parsedDate23 = context.page.GetNullableDate(new global::System.DateTime(global::Jalsano.Framework.Common.ConvertToInt(c.ded.Split('^')[23].Substring(4)), global::Jalsano.Framework.Common.ConvertToInt(c.ded.Split('^')[23].Substring(2, 2)), global::Jalsano.Framework.Common.ConvertToInt(c.ded.Split('^')[23].Substring(0, 2))));
         date23 = parsedDate23;
       }
       else
@@ -114,7 +114,7 @@ public partial class ImportExport_ImportFVU : BasePage, global::System.Web.Sessi
 
       // The section code comes from deductee field 33 in the new file format, and from challan
       // field 20 otherwise. Both go through the same lookup against the loaded sections.
-      var sectionId = aqr.aql.GetSectionID(aqr._newFVU ? c.ded.Split('^')[33] : challans.Split('^')[20], (int)(aqr.aql._formType), false, aqr.sections);
+      var sectionId = context.page.GetSectionID(context._newFVU ? c.ded.Split('^')[33] : challans.Split('^')[20], (int)(context.page._formType), false, context.sections);
       double amount25;
       if (c.ded.Split('^')[25] != "")
       {
@@ -284,30 +284,30 @@ public partial class ImportExport_ImportFVU : BasePage, global::System.Web.Sessi
 
       var emptyText5 = "";
       var typeTwo = 2;
-      var nullBool = aqr.aql.GetNullableBool(default(global::System.Nullable<bool>));
-      var nullInt1 = aqr.aql.GetNullableInt(default(global::System.Nullable<int>));
-      var nullInt2 = aqr.aql.GetNullableInt(default(global::System.Nullable<int>));
-      var nullInt3 = aqr.aql.GetNullableInt(default(global::System.Nullable<int>));
-      var nullInt4 = aqr.aql.GetNullableInt(default(global::System.Nullable<int>));
-      var nullInt5 = aqr.aql.GetNullableInt(default(global::System.Nullable<int>));
-      var nullInt6 = aqr.aql.GetNullableInt(default(global::System.Nullable<int>));
-      var nullInt7 = aqr.aql.GetNullableInt(default(global::System.Nullable<int>));
+      var nullBool = context.page.GetNullableBool(default(global::System.Nullable<bool>));
+      var nullInt1 = context.page.GetNullableInt(default(global::System.Nullable<int>));
+      var nullInt2 = context.page.GetNullableInt(default(global::System.Nullable<int>));
+      var nullInt3 = context.page.GetNullableInt(default(global::System.Nullable<int>));
+      var nullInt4 = context.page.GetNullableInt(default(global::System.Nullable<int>));
+      var nullInt5 = context.page.GetNullableInt(default(global::System.Nullable<int>));
+      var nullInt6 = context.page.GetNullableInt(default(global::System.Nullable<int>));
+      var nullInt7 = context.page.GetNullableInt(default(global::System.Nullable<int>));
       global::System.Nullable<double> amount20;
       if (c.ded.Split('^')[20] != "")
       {
-        var parsedAmount20 = aqr.aql.GetNullableDouble(new global::System.Nullable<double>(global::System.Convert.ToDouble(c.ded.Split('^')[20])));
+        var parsedAmount20 = context.page.GetNullableDouble(new global::System.Nullable<double>(global::System.Convert.ToDouble(c.ded.Split('^')[20])));
         amount20 = parsedAmount20;
       }
       else
       {
-        var emptyAmount20 = aqr.aql.GetNullableDouble(default(global::System.Nullable<double>));
+        var emptyAmount20 = context.page.GetNullableDouble(default(global::System.Nullable<double>));
         amount20 = emptyAmount20;
       }
 
       global::System.Nullable<global::System.DateTime> date28;
       if (c.ded.Split('^')[28].Trim() != "")
       {
-        var parsedDate28 = aqr.aql.GetNullableDate(new global::System.DateTime(global::Jalsano.Framework.Common.ConvertToInt(c.ded.Split('^')[28].Substring(4)), global::Jalsano.Framework.Common.ConvertToInt(c.ded.Split('^')[28].Substring(2, 2)), global::Jalsano.Framework.Common.ConvertToInt(c.ded.Split('^')[28].Substring(0, 2))));
+        var parsedDate28 = context.page.GetNullableDate(new global::System.DateTime(global::Jalsano.Framework.Common.ConvertToInt(c.ded.Split('^')[28].Substring(4)), global::Jalsano.Framework.Common.ConvertToInt(c.ded.Split('^')[28].Substring(2, 2)), global::Jalsano.Framework.Common.ConvertToInt(c.ded.Split('^')[28].Substring(0, 2))));
         date28 = parsedDate28;
       }
       else
@@ -315,19 +315,19 @@ public partial class ImportExport_ImportFVU : BasePage, global::System.Web.Sessi
         date28 = default(global::System.Nullable<global::System.DateTime>);
       }
 
-      var nullDate1 = aqr.aql.GetNullableDate(default(global::System.Nullable<global::System.DateTime>));
-      var nullInt8 = aqr.aql.GetNullableInt(default(global::System.Nullable<int>));
+      var nullDate1 = context.page.GetNullableDate(default(global::System.Nullable<global::System.DateTime>));
+      var nullInt8 = context.page.GetNullableInt(default(global::System.Nullable<int>));
       var typeTwoCopy = 2;
       var zeroValue2 = 0;
-      var nullInt9 = aqr.aql.GetNullableInt(default(global::System.Nullable<int>));
+      var nullInt9 = context.page.GetNullableInt(default(global::System.Nullable<int>));
       var zeroValue3 = 0;
-      var nullDouble1 = aqr.aql.GetNullableDouble(default(global::System.Nullable<double>));
-      var nullDouble2 = aqr.aql.GetNullableDouble(default(global::System.Nullable<double>));
+      var nullDouble1 = context.page.GetNullableDouble(default(global::System.Nullable<double>));
+      var nullDouble2 = context.page.GetNullableDouble(default(global::System.Nullable<double>));
       var emptyText6 = string.Empty;
-      var nullDate2 = aqr.aql.GetNullableDate(default(global::System.Nullable<global::System.DateTime>));
+      var nullDate2 = context.page.GetNullableDate(default(global::System.Nullable<global::System.DateTime>));
       string field34;
       // Field 34 is read only in the new format. Older lines may not have that many fields.
-      if (!aqr._newFVU)
+      if (!context._newFVU)
       {
         field34 = "";
       }
@@ -339,7 +339,7 @@ public partial class ImportExport_ImportFVU : BasePage, global::System.Web.Sessi
       char field35;
       // The fields from index 35 on exist only in new-format files for the ThreeC form type. Every
       // other file gets a blank char or the sentinel -1, so these indexes are never touched there.
-      if (!aqr._newFVU || aqr.aql._formType != global::Jalsano.Framework.FormType.ThreeC)
+      if (!context._newFVU || context.page._formType != global::Jalsano.Framework.FormType.Form27Q)
       {
         field35 = ' ';
       }
@@ -358,7 +358,7 @@ public partial class ImportExport_ImportFVU : BasePage, global::System.Web.Sessi
       }
 
       string field37;
-      if (!aqr._newFVU || aqr.aql._formType != global::Jalsano.Framework.FormType.ThreeC)
+      if (!context._newFVU || context.page._formType != global::Jalsano.Framework.FormType.Form27Q)
       {
         field37 = string.Empty;
       }
@@ -368,7 +368,7 @@ public partial class ImportExport_ImportFVU : BasePage, global::System.Web.Sessi
       }
 
       int field36;
-      if (!aqr._newFVU || aqr.aql._formType != global::Jalsano.Framework.FormType.ThreeC)
+      if (!context._newFVU || context.page._formType != global::Jalsano.Framework.FormType.Form27Q)
       {
         // -1 marks "not present", which keeps these values apart from a real 0 read from the file.
         field36 = -1;
@@ -379,7 +379,7 @@ public partial class ImportExport_ImportFVU : BasePage, global::System.Web.Sessi
       }
 
       int field38;
-      if (!aqr._newFVU || aqr.aql._formType != global::Jalsano.Framework.FormType.ThreeC)
+      if (!context._newFVU || context.page._formType != global::Jalsano.Framework.FormType.Form27Q)
       {
         field38 = -1;
       }
@@ -388,17 +388,17 @@ public partial class ImportExport_ImportFVU : BasePage, global::System.Web.Sessi
         field38 = global::Jalsano.Framework.Common.ConvertToInt(c.ded.Split('^')[38].Trim());
       }
 
-      var nullInt10 = aqr.aql.GetNullableInt(default(global::System.Nullable<int>));
+      var nullInt10 = context.page.GetNullableInt(default(global::System.Nullable<int>));
       var field3Parts = c.ded.Split('^');
       var field3 = global::Jalsano.Framework.Common.ConvertToInt(field3Parts[3]);
       var zeroChar = '0';
       var emptyText7 = string.Empty;
-      var nullDouble3 = aqr.aql.GetNullableDouble(default(global::System.Nullable<double>));
-      var nullDouble4 = aqr.aql.GetNullableDouble(default(global::System.Nullable<double>));
+      var nullDouble3 = context.page.GetNullableDouble(default(global::System.Nullable<double>));
+      var nullDouble4 = context.page.GetNullableDouble(default(global::System.Nullable<double>));
       string field39;
       // Fields 39 to 42 depend on the separate _newFVU5_4 flag, not on _newFVU. Both that flag and
       // ThreeC are needed before indexes 39 to 42 are read.
-      if (!aqr._newFVU5_4 || aqr.aql._formType != global::Jalsano.Framework.FormType.ThreeC)
+      if (!context._newFVU5_4 || context.page._formType != global::Jalsano.Framework.FormType.Form27Q)
       {
         field39 = string.Empty;
       }
@@ -408,7 +408,7 @@ public partial class ImportExport_ImportFVU : BasePage, global::System.Web.Sessi
       }
 
       string field40;
-      if (!aqr._newFVU5_4 || aqr.aql._formType != global::Jalsano.Framework.FormType.ThreeC)
+      if (!context._newFVU5_4 || context.page._formType != global::Jalsano.Framework.FormType.Form27Q)
       {
         field40 = string.Empty;
       }
@@ -418,7 +418,7 @@ public partial class ImportExport_ImportFVU : BasePage, global::System.Web.Sessi
       }
 
       string field41;
-      if (!aqr._newFVU5_4 || aqr.aql._formType != global::Jalsano.Framework.FormType.ThreeC)
+      if (!context._newFVU5_4 || context.page._formType != global::Jalsano.Framework.FormType.Form27Q)
       {
         field41 = string.Empty;
       }
@@ -428,7 +428,7 @@ public partial class ImportExport_ImportFVU : BasePage, global::System.Web.Sessi
       }
 
       string field42;
-      if (!aqr._newFVU5_4 || aqr.aql._formType != global::Jalsano.Framework.FormType.ThreeC)
+      if (!context._newFVU5_4 || context.page._formType != global::Jalsano.Framework.FormType.Form27Q)
       {
         field42 = string.Empty;
       }
@@ -439,7 +439,7 @@ public partial class ImportExport_ImportFVU : BasePage, global::System.Web.Sessi
 
       // The tuple is positional. Each value's place must match the type list above, and several
       // neighbours share a type, so a swap can compile and still put data in the wrong slot.
-      return new aj<int, int, int, int, int, int, int, string, string, string, string, string, double, double, double, double, double, global::System.Nullable<global::System.DateTime>, global::System.Nullable<global::System.DateTime>, int, double, double, double, double, int, int, int, string, int, int, double, double, double, double, int, double, string, int, global::System.Nullable<bool>, global::System.Nullable<int>, global::System.Nullable<int>, global::System.Nullable<int>, global::System.Nullable<int>, global::System.Nullable<int>, global::System.Nullable<int>, global::System.Nullable<int>, global::System.Nullable<double>, global::System.Nullable<global::System.DateTime>, global::System.Nullable<global::System.DateTime>, global::System.Nullable<int>, int, int, global::System.Nullable<int>, int, global::System.Nullable<double>, global::System.Nullable<double>, string, global::System.Nullable<global::System.DateTime>, string, char, string, int, int, global::System.Nullable<int>, int, char, string, global::System.Nullable<double>, global::System.Nullable<double>, string, string, string, string>(serialNo, rowNo, (int)quarter, branchId, (int)formType, deducteeId, field4, emptyText1, field9, field9Copy, emptyText2, emptyText3, amount13, amount14, amount15, amount16, amount21, date22, date23, sectionId, amount25, zeroAmount1, zeroAmount2, amount25Copy, reasonCode, flag27, flag26, emptyText4, zeroValue, oneValue, amount13Copy, amount14Copy, amount15Copy, amount16Copy, partPaymentNo, amount21Copy, emptyText5, typeTwo, nullBool, nullInt1, nullInt2, nullInt3, nullInt4, nullInt5, nullInt6, nullInt7, amount20, date28, nullDate1, nullInt8, typeTwoCopy, zeroValue2, nullInt9, zeroValue3, nullDouble1, nullDouble2, emptyText6, nullDate2, field34, field35, field37, field36, field38, nullInt10, field3, zeroChar, emptyText7, nullDouble3, nullDouble4, field39, field40, field41, field42);
+      return new DeductionRow<int, int, int, int, int, int, int, string, string, string, string, string, double, double, double, double, double, global::System.Nullable<global::System.DateTime>, global::System.Nullable<global::System.DateTime>, int, double, double, double, double, int, int, int, string, int, int, double, double, double, double, int, double, string, int, global::System.Nullable<bool>, global::System.Nullable<int>, global::System.Nullable<int>, global::System.Nullable<int>, global::System.Nullable<int>, global::System.Nullable<int>, global::System.Nullable<int>, global::System.Nullable<int>, global::System.Nullable<double>, global::System.Nullable<global::System.DateTime>, global::System.Nullable<global::System.DateTime>, global::System.Nullable<int>, int, int, global::System.Nullable<int>, int, global::System.Nullable<double>, global::System.Nullable<double>, string, global::System.Nullable<global::System.DateTime>, string, char, string, int, int, global::System.Nullable<int>, int, char, string, global::System.Nullable<double>, global::System.Nullable<double>, string, string, string, string>(serialNo, rowNo, (int)quarter, branchId, (int)formType, deducteeId, field4, emptyText1, field9, field9Copy, emptyText2, emptyText3, amount13, amount14, amount15, amount16, amount21, date22, date23, sectionId, amount25, zeroAmount1, zeroAmount2, amount25Copy, reasonCode, flag27, flag26, emptyText4, zeroValue, oneValue, amount13Copy, amount14Copy, amount15Copy, amount16Copy, partPaymentNo, amount21Copy, emptyText5, typeTwo, nullBool, nullInt1, nullInt2, nullInt3, nullInt4, nullInt5, nullInt6, nullInt7, amount20, date28, nullDate1, nullInt8, typeTwoCopy, zeroValue2, nullInt9, zeroValue3, nullDouble1, nullDouble2, emptyText6, nullDate2, field34, field35, field37, field36, field38, nullInt10, field3, zeroChar, emptyText7, nullDouble3, nullDouble4, field39, field40, field41, field42);
     }
   }
 }

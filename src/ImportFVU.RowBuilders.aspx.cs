@@ -16,22 +16,22 @@ using Jalsano.TDS.BusinessObjects;
 
 public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
 {
-    private sealed partial class az
+    private sealed partial class DeductionRowBuilder
     {
         public
-        ak<int, int, int, int, int, int, int, string, string, string, string, string, decimal, decimal, decimal, decimal, decimal, DateTime?, DateTime?, int, decimal, Double, Double, decimal, int, int, int, string, int, int, decimal, decimal, decimal, decimal, int, decimal, string, int, int?, int?, int?, bool?, int?, int?, int?, int?, double?, DateTime?, DateTime?, int?, int, int?, int, double?, double?, string, DateTime?, int, string, char, string, int, int, int?, int, char, string, double?, double?, string, string, string, string>
-        ama(
-        ag<string, DataRow> c, string challans) {
+        DeductionRow<int, int, int, int, int, int, int, string, string, string, string, string, decimal, decimal, decimal, decimal, decimal, DateTime?, DateTime?, int, decimal, Double, Double, decimal, int, int, int, string, int, int, decimal, decimal, decimal, decimal, int, decimal, string, int, int?, int?, int?, bool?, int?, int?, int?, int?, double?, DateTime?, DateTime?, int?, int, int?, int, double?, double?, string, DateTime?, int, string, char, string, int, int, int?, int, char, string, double?, double?, string, string, string, string>
+        CreateDecimalDeductionRecord(
+        DeductionLine<string, DataRow> c, string challans) {
             // Pre-increments the shared field and keeps the new value, so the first deduction
             // built gets serial 1 when the field starts at 0; every call moves the counter even if
             // a later parse throws.
             int deductionSerialNo = this.deductionSerialNo = this.deductionSerialNo + 1;
             // Post-increment: this record takes the current count and the shared counter moves on
             // by one.
-            int count = this.alu.count++;
-            Quarter quarter = this.alu.alo._quarter;
+            int count = this.context.count++;
+            Quarter quarter = this.context.page._quarter;
             int branchID = SessionHelper.Current.SelectedBranchID;
-            FormType formType = this.alu.alo._formType;
+            FormType formType = this.context.page._formType;
             int deducteeId = System.Data.DataRowExtensions.Field<int>(c.deds, "DEDUCTEEID");
             string ded = c.ded;
             char[] separator = new char[1] {
@@ -58,14 +58,14 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
             // Dates are eight characters in day-month-year order: "31032015" gives day 31, month
             // 3, year 2015. Only an exactly empty field yields null; a whitespace-only field goes
             // on to Substring and throws.
-            DateTime? field22Date = !(c.ded.Split('^')[22] != "") ? new DateTime?() : this.alu.alo.GetNullableDate(new DateTime?(new DateTime(Common.ConvertToInt(c.ded.Split('^')[22].Substring(4)), Common.ConvertToInt(c.ded.Split('^')[22].Substring(2, 2)), Common.ConvertToInt(c.ded.Split('^')[22].Substring(0, 2)))));
+            DateTime? field22Date = !(c.ded.Split('^')[22] != "") ? new DateTime?() : this.context.page.GetNullableDate(new DateTime?(new DateTime(Common.ConvertToInt(c.ded.Split('^')[22].Substring(4)), Common.ConvertToInt(c.ded.Split('^')[22].Substring(2, 2)), Common.ConvertToInt(c.ded.Split('^')[22].Substring(0, 2)))));
             // Unlike the previous date, this field is trimmed before the blank check, so
             // whitespace-only also yields null.
-            DateTime? field23Date = !(c.ded.Split('^')[23].Trim() != "") ? new DateTime?() : this.alu.alo.GetNullableDate(new DateTime?(new DateTime(Common.ConvertToInt(c.ded.Split('^')[23].Substring(4)), Common.ConvertToInt(c.ded.Split('^')[23].Substring(2, 2)), Common.ConvertToInt(c.ded.Split('^')[23].Substring(0, 2)))));
+            DateTime? field23Date = !(c.ded.Split('^')[23].Trim() != "") ? new DateTime?() : this.context.page.GetNullableDate(new DateTime?(new DateTime(Common.ConvertToInt(c.ded.Split('^')[23].Substring(4)), Common.ConvertToInt(c.ded.Split('^')[23].Substring(2, 2)), Common.ConvertToInt(c.ded.Split('^')[23].Substring(0, 2)))));
             // The section name comes from field 33 of the deductee line in the new format and from
             // field 20 of the challan line otherwise, so both lines must match the same format
             // flag.
-            int sectionId = this.alu.alo.GetSectionID(this.alu._newFVU ? c.ded.Split('^')[33] : challans.Split('^')[20], (int) this.alu.alo._formType, false, this.alu.sections);
+            int sectionId = this.context.page.GetSectionID(this.context._newFVU ? c.ded.Split('^')[33] : challans.Split('^')[20], (int) this.context.page._formType, false, this.context.sections);
             decimal field25Amount = !(c.ded.Split('^')[25] == "") ? Convert.ToDecimal(c.ded.Split('^')[25]) : 0M;
             double zeroDouble1 = 0.0;
             double zeroDouble2 = 0.0;
@@ -136,72 +136,72 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
             decimal partField21Amount = !(c.ded.Split('^')[21] == "") ? Convert.ToDecimal(c.ded.Split('^')[21]) : 0M;
             string blankText6 = "";
             int defaultTwo1 = 2;
-            int? emptyInt1 = this.alu.alo.GetNullableInt();
-            int? emptyInt2 = this.alu.alo.GetNullableInt();
-            int? emptyInt3 = this.alu.alo.GetNullableInt();
-            bool? emptyBool = this.alu.alo.GetNullableBool();
-            int? emptyInt4 = this.alu.alo.GetNullableInt();
-            int? emptyInt5 = this.alu.alo.GetNullableInt();
-            int? emptyInt6 = this.alu.alo.GetNullableInt();
-            int? emptyInt7 = this.alu.alo.GetNullableInt();
-            double? field20Value = c.ded.Split('^')[20] != "" ? this.alu.alo.GetNullableDouble(new double?(Convert.ToDouble(c.ded.Split('^')[20]))) : new double?();
+            int? emptyInt1 = this.context.page.GetNullableInt();
+            int? emptyInt2 = this.context.page.GetNullableInt();
+            int? emptyInt3 = this.context.page.GetNullableInt();
+            bool? emptyBool = this.context.page.GetNullableBool();
+            int? emptyInt4 = this.context.page.GetNullableInt();
+            int? emptyInt5 = this.context.page.GetNullableInt();
+            int? emptyInt6 = this.context.page.GetNullableInt();
+            int? emptyInt7 = this.context.page.GetNullableInt();
+            double? field20Value = c.ded.Split('^')[20] != "" ? this.context.page.GetNullableDouble(new double?(Convert.ToDouble(c.ded.Split('^')[20]))) : new double?();
             // Same eight-digit day-month-year layout as the dates above, with the field trimmed
             // before the blank check.
-            DateTime? field28Date = c.ded.Split('^')[28].Trim() != "" ? this.alu.alo.GetNullableDate(new DateTime?(new DateTime(Common.ConvertToInt(c.ded.Split('^')[28].Substring(4)), Common.ConvertToInt(c.ded.Split('^')[28].Substring(2, 2)), Common.ConvertToInt(c.ded.Split('^')[28].Substring(0, 2))))) : new DateTime?();
-            DateTime? emptyDate1 = this.alu.alo.GetNullableDate();
-            int? emptyInt8 = this.alu.alo.GetNullableInt();
+            DateTime? field28Date = c.ded.Split('^')[28].Trim() != "" ? this.context.page.GetNullableDate(new DateTime?(new DateTime(Common.ConvertToInt(c.ded.Split('^')[28].Substring(4)), Common.ConvertToInt(c.ded.Split('^')[28].Substring(2, 2)), Common.ConvertToInt(c.ded.Split('^')[28].Substring(0, 2))))) : new DateTime?();
+            DateTime? emptyDate1 = this.context.page.GetNullableDate();
+            int? emptyInt8 = this.context.page.GetNullableInt();
             int defaultTwo2 = 2;
-            int? emptyInt9 = this.alu.alo.GetNullableInt();
+            int? emptyInt9 = this.context.page.GetNullableInt();
             int defaultZero2 = 0;
-            double? emptyDouble1 = this.alu.alo.GetNullableDouble();
-            double? emptyDouble2 = this.alu.alo.GetNullableDouble();
+            double? emptyDouble1 = this.context.page.GetNullableDouble();
+            double? emptyDouble2 = this.context.page.GetNullableDouble();
             string blankText7 = string.Empty;
-            DateTime? emptyDate2 = this.alu.alo.GetNullableDate();
+            DateTime? emptyDate2 = this.context.page.GetNullableDate();
             int defaultZero3 = 0;
             string field34Text;
             // Older-format lines may stop short of field 34, so it is read only when the
             // new-format flag is set.
-            if (!this.alu._newFVU)
+            if (!this.context._newFVU)
                 field34Text = "";
             else
                 field34Text = c.ded.Split('^')[34].Trim();
             char field35Char;
             // Fields 35 to 38 are read only for new-format lines of FormType27; otherwise the char
             // is a space, the text is empty and the numbers are -1.
-            if (!this.alu._newFVU || this.alu.alo._formType != FormType.FormType27)
+            if (!this.context._newFVU || this.context.page._formType != FormType.Form27Q)
                 field35Char = ' ';
             else if (c.ded.Split('^')[35].Trim().Length > 0)
                 field35Char = Convert.ToChar(c.ded.Split('^')[35].Trim());
             else
                 field35Char = ' ';
             string field37Text;
-            if (!this.alu._newFVU || this.alu.alo._formType != FormType.FormType27)
+            if (!this.context._newFVU || this.context.page._formType != FormType.Form27Q)
                 field37Text = string.Empty;
             else
                 field37Text = c.ded.Split('^')[37].Trim();
             int field36Number;
-            if (!this.alu._newFVU || this.alu.alo._formType != FormType.FormType27)
+            if (!this.context._newFVU || this.context.page._formType != FormType.Form27Q)
                 field36Number = -1;
             else
                 field36Number = Common.ConvertToInt(c.ded.Split('^')[36].Trim());
             int field38Number;
-            if (!this.alu._newFVU || this.alu.alo._formType != FormType.FormType27)
+            if (!this.context._newFVU || this.context.page._formType != FormType.Form27Q)
                 field38Number = -1;
             else
                 field38Number = Common.ConvertToInt(c.ded.Split('^')[38].Trim());
-            int? emptyInt10 = this.alu.alo.GetNullableInt();
+            int? emptyInt10 = this.context.page.GetNullableInt();
             int field3Number = Common.ConvertToInt(c.ded.Split('^')[3]);
-            double? nullableContributionByDeducteeAtETFRate = this.alu.alo.GetNullableDouble();
-            double? nullableContributionToPensionFundEmployee = this.alu.alo.GetNullableDouble();
+            double? nullableContributionByDeducteeAtETFRate = this.context.page.GetNullableDouble();
+            double? nullableContributionToPensionFundEmployee = this.context.page.GetNullableDouble();
             // Fields 39 to 42 need both the 5.4-format flag and FormType27; otherwise they become
             // empty strings without reading the line.
-            string epfno3 = !this.alu._newFVU5_4 || this.alu.alo._formType != FormType.FormType27 ? string.Empty : c.ded.Split('^')[39].Trim();
-            string ratetaxEmployees3 = !this.alu._newFVU5_4 || this.alu.alo._formType != FormType.FormType27 ? string.Empty : c.ded.Split('^')[40].Trim();
-            string superAnnuationEmployees3 = !this.alu._newFVU5_4 || this.alu.alo._formType != FormType.FormType27 ? string.Empty : c.ded.Split('^')[41].Trim();
-            string grosssuperannutation3 = !this.alu._newFVU5_4 || this.alu.alo._formType != FormType.FormType27 ? string.Empty : c.ded.Split('^')[42].Trim();
+            string epfno3 = !this.context._newFVU5_4 || this.context.page._formType != FormType.Form27Q ? string.Empty : c.ded.Split('^')[39].Trim();
+            string ratetaxEmployees3 = !this.context._newFVU5_4 || this.context.page._formType != FormType.Form27Q ? string.Empty : c.ded.Split('^')[40].Trim();
+            string superAnnuationEmployees3 = !this.context._newFVU5_4 || this.context.page._formType != FormType.Form27Q ? string.Empty : c.ded.Split('^')[41].Trim();
+            string grosssuperannutation3 = !this.context._newFVU5_4 || this.context.page._formType != FormType.Form27Q ? string.Empty : c.ded.Split('^')[42].Trim();
             // Arguments are positional and must stay in the order of the type parameters; many
             // neighbouring slots share a type, so a swap still compiles.
-            return new ak<int, int, int, int, int, int, int, string, string, string, string, string, decimal, decimal, decimal, decimal, decimal, DateTime?, DateTime?, int, decimal, Double, Double, decimal, int, int, int, string, int, int, decimal, decimal, decimal, decimal, int, decimal, string, int, int?, int?, int?, bool?, int?, int?, int?, int?, double?, DateTime?, DateTime?, int?, int, int?, int, double?, double?, string, DateTime?, int, string, char, string, int, int, int?, int, char, string, double?, double?, string, string, string, string>(deductionSerialNo, count, (int) quarter, branchID, (int) formType, deducteeId, field4Number, blankText1, field9Text, blankText2, blankText3, blankText4, field13Amount, field14Amount, field15Amount, field16Amount, field21Amount, field22Date, field23Date, sectionId, field25Amount, zeroDouble1, zeroDouble2, field25AmountCopy, field29Code, field27Flag, field26Flag, blankText5, defaultZero1, defaultOne, partField13Amount, partField14Amount, partField15Amount, partField16Amount, partPaymentId, partField21Amount, blankText6, defaultTwo1, emptyInt1, emptyInt2, emptyInt3, emptyBool, emptyInt4, emptyInt5, emptyInt6, emptyInt7, field20Value, field28Date, emptyDate1, emptyInt8, defaultTwo2, emptyInt9, defaultZero2, emptyDouble1, emptyDouble2, blankText7, emptyDate2, defaultZero3, field34Text, field35Char, field37Text, field36Number, field38Number, emptyInt10, field3Number, '0', "", nullableContributionByDeducteeAtETFRate, nullableContributionToPensionFundEmployee, epfno3, ratetaxEmployees3, superAnnuationEmployees3, grosssuperannutation3);
+            return new DeductionRow<int, int, int, int, int, int, int, string, string, string, string, string, decimal, decimal, decimal, decimal, decimal, DateTime?, DateTime?, int, decimal, Double, Double, decimal, int, int, int, string, int, int, decimal, decimal, decimal, decimal, int, decimal, string, int, int?, int?, int?, bool?, int?, int?, int?, int?, double?, DateTime?, DateTime?, int?, int, int?, int, double?, double?, string, DateTime?, int, string, char, string, int, int, int?, int, char, string, double?, double?, string, string, string, string>(deductionSerialNo, count, (int) quarter, branchID, (int) formType, deducteeId, field4Number, blankText1, field9Text, blankText2, blankText3, blankText4, field13Amount, field14Amount, field15Amount, field16Amount, field21Amount, field22Date, field23Date, sectionId, field25Amount, zeroDouble1, zeroDouble2, field25AmountCopy, field29Code, field27Flag, field26Flag, blankText5, defaultZero1, defaultOne, partField13Amount, partField14Amount, partField15Amount, partField16Amount, partPaymentId, partField21Amount, blankText6, defaultTwo1, emptyInt1, emptyInt2, emptyInt3, emptyBool, emptyInt4, emptyInt5, emptyInt6, emptyInt7, field20Value, field28Date, emptyDate1, emptyInt8, defaultTwo2, emptyInt9, defaultZero2, emptyDouble1, emptyDouble2, blankText7, emptyDate2, defaultZero3, field34Text, field35Char, field37Text, field36Number, field38Number, emptyInt10, field3Number, '0', "", nullableContributionByDeducteeAtETFRate, nullableContributionToPensionFundEmployee, epfno3, ratetaxEmployees3, superAnnuationEmployees3, grosssuperannutation3);
         }
     }
 
@@ -209,16 +209,16 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
     /// Builds the salary exemption and deduction rows for one salary detail line, each tied to a
     /// section id looked up by name.
     /// </summary>
-    private sealed class ba
+    private sealed class SalarySectionRowBuilder
     {
-        public ImportExport_ImportFVU.ax amb;
+        public ImportExport_ImportFVU.SalaryRowContext context;
         public List<SalarySections> salarySections;
 
-        public ba()
+        public SalarySectionRowBuilder()
         {
         }
 
-        public ar<int, int, int, double, string> ami(aq<string, DataRow> c)
+        public Section10Row<int, int, int, double, string> CreateLeaveTravelConcessionRow(SalaryLine<string, DataRow> c)
         {
             int newId = -1;
             int salaryDetailId = System.Data.DataRowExtensions.Field<int>(c.salaryDetail, "SALARYDETAILID");
@@ -229,19 +229,19 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
             // for "Any Other". A blank field gives 0.
             double amount = !(c.row.Split('^')[70] == "") ? Common.ConvertToDouble(c.row.Split('^')[70].Trim()) : 0.0;
             // -1 is passed as the id of a record that has none yet.
-            return new ar<int, int, int, double, string>(newId, salaryDetailId, sectionId, amount, "Leave Travel concession");
+            return new Section10Row<int, int, int, double, string>(newId, salaryDetailId, sectionId, amount, "Leave Travel concession");
         }
 
-        public ar<int, int, int, double, string> amj(aq<string, DataRow> c)
+        public Section10Row<int, int, int, double, string> CreateGratuityRow(SalaryLine<string, DataRow> c)
         {
             int newId = -1;
             int salaryDetailId = System.Data.DataRowExtensions.Field<int>(c.salaryDetail, "SALARYDETAILID");
             int sectionId = this.salarySections[this.salarySections.FindIndex(item => item.SectionName == "10(10)")].SectionID;
             double amount = !(c.row.Split('^')[71] == "") ? Common.ConvertToDouble(c.row.Split('^')[71].Trim()) : 0.0;
-            return new ar<int, int, int, double, string>(newId, salaryDetailId, sectionId, amount, "Death-cum-retirement gratuity received");
+            return new Section10Row<int, int, int, double, string>(newId, salaryDetailId, sectionId, amount, "Death-cum-retirement gratuity received");
         }
 
-        public ar<int, int, int, double, string> amk(aq<string, DataRow> c)
+        public Section10Row<int, int, int, double, string> CreateCommutedPensionRow(SalaryLine<string, DataRow> c)
         {
             int newId = -1;
             int salaryDetailId = System.Data.DataRowExtensions.Field<int>(c.salaryDetail, "SALARYDETAILID");
@@ -249,57 +249,57 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
             // "10(10a)" still matches; the two lookups above compare the name exactly.
             int sectionId = this.salarySections[this.salarySections.FindIndex(item => item.SectionName.ToUpper() == "10(10A)")].SectionID;
             double amount = !(c.row.Split('^')[72] == "") ? Common.ConvertToDouble(c.row.Split('^')[72].Trim()) : 0.0;
-            return new ar<int, int, int, double, string>(newId, salaryDetailId, sectionId, amount, "Commuted value of pension received");
+            return new Section10Row<int, int, int, double, string>(newId, salaryDetailId, sectionId, amount, "Commuted value of pension received");
         }
 
-        public ar<int, int, int, double, string> aml(aq<string, DataRow> c)
+        public Section10Row<int, int, int, double, string> CreateLeaveEncashmentRow(SalaryLine<string, DataRow> c)
         {
             int newId = -1;
             int salaryDetailId = System.Data.DataRowExtensions.Field<int>(c.salaryDetail, "SALARYDETAILID");
             int sectionId = this.salarySections[this.salarySections.FindIndex(item => item.SectionName.ToUpper() == "10(10AA)")].SectionID;
             double amount = !(c.row.Split('^')[73] == "") ? Common.ConvertToDouble(c.row.Split('^')[73].Trim()) : 0.0;
-            return new ar<int, int, int, double, string>(newId, salaryDetailId, sectionId, amount, "Earned leave encashment");
+            return new Section10Row<int, int, int, double, string>(newId, salaryDetailId, sectionId, amount, "Earned leave encashment");
         }
 
-        public ar<int, int, int, double, string> amm(aq<string, DataRow> c)
+        public Section10Row<int, int, int, double, string> CreateHouseRentAllowanceRow(SalaryLine<string, DataRow> c)
         {
             int newId = -1;
             int salaryDetailId = System.Data.DataRowExtensions.Field<int>(c.salaryDetail, "SALARYDETAILID");
             int sectionId = this.salarySections[this.salarySections.FindIndex(item => item.SectionName.ToUpper() == "10(13A)")].SectionID;
             double amount = !(c.row.Split('^')[74] == "") ? Common.ConvertToDouble(c.row.Split('^')[74].Trim()) : 0.0;
-            return new ar<int, int, int, double, string>(newId, salaryDetailId, sectionId, amount, "House Rent Allowance");
+            return new Section10Row<int, int, int, double, string>(newId, salaryDetailId, sectionId, amount, "House Rent Allowance");
         }
 
-        public ar<int, int, int, double, string> amn(aq<string, DataRow> c)
+        public Section10Row<int, int, int, double, string> CreateOtherExemptionRow(SalaryLine<string, DataRow> c)
         {
             int newId = -1;
             int salaryDetailId = System.Data.DataRowExtensions.Field<int>(c.salaryDetail, "SALARYDETAILID");
             int sectionId = this.salarySections[this.salarySections.FindIndex(item => item.SectionName.ToUpper() == "10OTHERS")].SectionID;
             double amount = !(c.row.Split('^')[75] == "") ? Common.ConvertToDouble(c.row.Split('^')[75].Trim()) : 0.0;
-            return new ar<int, int, int, double, string>(newId, salaryDetailId, sectionId, amount, "Any Other");
+            return new Section10Row<int, int, int, double, string>(newId, salaryDetailId, sectionId, amount, "Any Other");
         }
 
-        public av<int, int, int, double> amo(string section16Details, at<string, int> row)
+        public Section16Row<int, int, int, double> CreateSection16Row(string section16Details, SalaryDetailKey<string, int> row)
         {
-            // The counter lives on the shared ax instance, so the number keeps rising across all
+            // The counter lives on the shared SalaryRowContext instance, so the number keeps rising across all
             // rows built through it.
-            int count = this.amb.count++;
+            int count = this.context.count++;
             int salarydetailid = row.SALARYDETAILID;
             // The section name is field 5 of the detail line, trimmed; an unknown name makes
             // FindIndex return -1 and the indexer throw.
             int sectionId = this.salarySections[this.salarySections.FindIndex(item => item.SectionName == section16Details.Split('^')[5].Trim())].SectionID;
             double amount = !(section16Details.Split('^')[6] == "") ? Convert.ToDouble(section16Details.Split('^')[6]) : 0.0;
-            return new av<int, int, int, double>(count, salarydetailid, sectionId, amount);
+            return new Section16Row<int, int, int, double>(count, salarydetailid, sectionId, amount);
         }
     }
 
-    private sealed class bc
+    private sealed class SalaryRowBuilder
     {
-        public ba amy;
-        public ax amz;
+        public SalarySectionRowBuilder sectionRows;
+        public SalaryRowContext context;
         public bool Fvu_6point4;
 
-        public bc()
+        public SalaryRowBuilder()
         {
         }
 
@@ -307,11 +307,11 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
         /// Builds one Chapter VI-A deduction row and returns three amounts: fields 7 and 8 in the
         /// 6.4 format, each falling back to field 6, then field 6 itself.
         /// </summary>
-        public aw<int, int, int, double, double, double> ana(string chapterVIADetails, at<string, int> row)
+        public ChapterVIARow<int, int, int, double, double, double> CreateChapterVIARow(string chapterVIADetails, SalaryDetailKey<string, int> row)
         {
-            int count = this.amz.count++;
+            int count = this.context.count++;
             int salarydetailid = row.SALARYDETAILID;
-            int salarySectionId = this.amz.alo.GetSalarySectionID(chapterVIADetails.Split('^')[5].Trim());
+            int salarySectionId = this.context.page.GetSalarySectionID(chapterVIADetails.Split('^')[5].Trim());
             double amountFromField7;
             // Before the 6.4 format the line has no separate fields 7 and 8, so all three amounts
             // come from field 6.
@@ -354,19 +354,19 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
             double firstValue = amountFromField7;
             double secondValue = amountFromField8;
             double thirdValue = amountFromField6;
-            return new aw<int, int, int, double, double, double>(count, salarydetailid, salarySectionId, firstValue, secondValue, thirdValue);
+            return new ChapterVIARow<int, int, int, double, double, double>(count, salarydetailid, salarySectionId, firstValue, secondValue, thirdValue);
         }
     }
 
-    private sealed class bg
+    private sealed class ReturnRowContext
     {
         public bool _newFVU;
         public bool _newFVU5_4;
         public List<TaxSections> sections;
         public int count;
-        public ImportExport_ImportFVU aql;
+        public ImportExport_ImportFVU page;
 
-        public bg()
+        public ReturnRowContext()
         {
         }
 
@@ -374,20 +374,20 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
         /// Returns field 3 and, for new-format lines, the section name from field 33; the older
         /// format gives an empty section name.
         /// </summary>
-        public y<string, string> aqm(string lines)
+        public DeducteeSection<string, string> GetDeducteeTaxName(string lines)
         {
             string field3Text = lines.Split('^')[3].Trim();
             string field33Text = this._newFVU ? lines.Split('^')[33].Trim() : "";
-            return new y<string, string>(field3Text, field33Text);
+            return new DeducteeSection<string, string>(field3Text, field33Text);
         }
     }
 
-    private sealed class bh
+    private sealed class DeducteeRowBuilder
     {
-        public bg aqn;
+        public ReturnRowContext context;
         public int serialNo;
 
-        public bh()
+        public DeducteeRowBuilder()
         {
         }
 
@@ -395,16 +395,16 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
         /// Post-increments the shared serial number and sets the deductee id from the matched
         /// deductee and the code from the grouped row.
         /// </summary>
-        public r<int, int, int, int, int, int, int> aqo(
-            q<o<string, string, int, string>, NonEmp> c,
-            n<string, string, int, string, int> nonemps)
+        public NonEmployeeRow<int, int, int, int, int, int, int> CreateNonEmployeeRow(
+            DeducteeMatch<LineDeductee<string, string, int, string>, NonEmp> c,
+            StoredDeductee<string, string, int, string, int> nonemps)
         {
             int serial = this.serialNo++;
-            return new r<int, int, int, int, int, int, int>(serial, 1, nonemps.DeducteeID, c.row.DEDUCTEECODE, 1, 1, 0);
+            return new NonEmployeeRow<int, int, int, int, int, int, int>(serial, 1, nonemps.DeducteeID, c.row.DEDUCTEECODE, 1, 1, 0);
         }
 
-        public u<int, int, int, string, DateTime, DateTime, Gender, bool>
-        aqp(
+        public EmployeeRow<int, int, int, string, DateTime, DateTime, Gender, bool>
+        CreateEmployeeRow(
             NonEmp c,
             Employee emps)
         {
@@ -417,19 +417,19 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
             DateTime toDate = new DateTime(Common.ConvertToInt(SessionHelper.Current.FinYear) + 1, 3, 31);
             // new Gender() is the enum's zero value, not a value read from the file.
             Gender gender = new Gender();
-            return new u<int, int, int, string, DateTime, DateTime, Gender, bool>(serial, 1, deducteeId, blankText, fromDate, toDate, gender, false);
+            return new EmployeeRow<int, int, int, string, DateTime, DateTime, Gender, bool>(serial, 1, deducteeId, blankText, fromDate, toDate, gender, false);
         }
     }
 
-    private sealed partial class bi
+    private sealed partial class ReturnRowBuilder
     {
-        public bh aqq;
-        public bg aqr;
+        public DeducteeRowBuilder deducteeRows;
+        public ReturnRowContext context;
         public int challanSerialNo;
         public int deductionSerialNo;
         public int partPaymentID;
 
-        public bi()
+        public ReturnRowBuilder()
         {
         }
     }

@@ -96,12 +96,12 @@ public partial class ImportExport_ImportFVU : BasePage
         //Check for license access end here.
         Response.Cache.SetMaxAge(new System.TimeSpan(7, 00, 00));
         hdnFinYear.Value = SessionHelper.Current.FinYear;
-        _formType = ddlForm.SelectedValue == "1" ? FormType.Form024Q :
-                ddlForm.SelectedValue == "2" ? FormType.Form026Q :
-                ddlForm.SelectedValue == "3" ? FormType.Form027Q : FormType.Form027EQ;
-        _quarter = (ddlQuarter.SelectedValue == "1" ? Quarter.Quarter1 :
-                ddlQuarter.SelectedValue == "2" ? Quarter.Quarter2 :
-                ddlQuarter.SelectedValue == "3" ? Quarter.Quarter3 : Quarter.Quarter4);
+        _formType = ddlForm.SelectedValue == "1" ? FormType.Form24Q :
+                ddlForm.SelectedValue == "2" ? FormType.Form26Q :
+                ddlForm.SelectedValue == "3" ? FormType.Form27Q : FormType.Form27EQ;
+        _quarter = (ddlQuarter.SelectedValue == "1" ? Quarter.Q1 :
+                ddlQuarter.SelectedValue == "2" ? Quarter.Q2 :
+                ddlQuarter.SelectedValue == "3" ? Quarter.Q3 : Quarter.Q4);
 
         LoadQuarter();
     }
