@@ -9,7 +9,7 @@ public partial class ImportExport_ImportFVU : BasePage {
 
     /// <summary>
     /// Builds one deductee row from a caret-delimited line. The line must have at least 30 fields,
-    /// or 43 for foreign-vendor rows when _newFVU5_4 is set; a shorter line throws
+    /// or 43 for Form 27Q rows when _newFVU5_4 is set; a shorter line throws
     /// IndexOutOfRangeException. challans is read only when _newFVU is false.
     /// </summary>
     private object Deductee(string ded, DataRow deds, string challans, ref int rowCounter, ref int deductionSerialNo, ref int partPaymentID)
@@ -115,7 +115,7 @@ public partial class ImportExport_ImportFVU : BasePage {
         // means the flag is absent or does not apply.
         char monetaryAmountFlag = _newFVU && _formType == FormType.Form27Q && ded.Split('^')[35].Trim().Length > 0 ? Convert.ToChar(ded.Split('^')[35].Trim()) : ' ';
         string poNo = _newFVU && _formType == FormType.Form27Q ? ded.Split('^')[37].Trim() : string.Empty;
-        // -1 marks a start or end period that does not apply outside the new foreign-vendor
+        // -1 marks a start or end period that does not apply outside the new Form 27Q
         // layout.
         int startDate = _newFVU && _formType == FormType.Form27Q ? Common.ConvertToInt(ded.Split('^')[36].Trim()) : -1;
         int endDate = _newFVU && _formType == FormType.Form27Q ? Common.ConvertToInt(ded.Split('^')[38].Trim()) : -1;
@@ -125,7 +125,7 @@ public partial class ImportExport_ImportFVU : BasePage {
         string natureOfRemittance = string.Empty;
         double? totalValueOfWhatsoever = this.GetNullableDouble(null);
         double? amountOfTaxWhatsoever = this.GetNullableDouble(null);
-        // Fields 39 to 42 exist only in the 5.4 layout for foreign-vendor returns; otherwise they
+        // Fields 39 to 42 exist only in the 5.4 layout for Form 27Q returns; otherwise they
         // are left empty.
         string fveBsrCode = _newFVU5_4 && _formType == FormType.Form27Q ? ded.Split('^')[39].Trim() : string.Empty;
         string acknowledgementNoOfFVEForm15CA = _newFVU5_4 && _formType == FormType.Form27Q ? ded.Split('^')[40].Trim() : string.Empty;

@@ -23,7 +23,7 @@ public partial class ImportExport_ImportFVU : BasePage, System.Web.SessionState.
                 /// '^'-delimited string and c.deds is its DataRow. Fields are read by fixed index,
                 /// so a record with fewer fields than the highest index read throws
                 /// IndexOutOfRangeException. On older files that index is 29; on newer files it is
-                /// 34, or 38 and 42 for NONSALARY_DIRECTORS. The tuple's argument order must match
+                /// 34, or 38 and 42 for Form 27Q. The tuple's argument order must match
                 /// its type parameters exactly, because several neighbouring slots share a type and
                 /// a swap would still compile.
                 /// </summary>
@@ -476,7 +476,7 @@ public partial class ImportExport_ImportFVU : BasePage, System.Web.SessionState.
                         })[34].Trim();
                     }
                     char column35;
-                    // Only newer NONSALARY_DIRECTORS files read fields 35 to 38. For other forms
+                    // Only newer Form 27Q files read fields 35 to 38. For other forms
                     // the character becomes a space and the integers become -1.
                     if (this.context._newFVU && this.context.page._formType == FormType.Form27Q)
                     {
@@ -552,7 +552,7 @@ public partial class ImportExport_ImportFVU : BasePage, System.Web.SessionState.
                     double? nullableDouble3 = this.context.page.GetNullableDouble(default(double?));
                     double? nullableDouble4 = this.context.page.GetNullableDouble(default(double?));
                     string column39;
-                    // Fields 39 to 42 exist only for _newFVU5_4 files of type NONSALARY_DIRECTORS.
+                    // Fields 39 to 42 exist only for _newFVU5_4 files of Form 27Q.
                     // Every other case gets empty strings. This check is written as the negated
                     // form of the three checks after it, but it means the same thing.
                     if (!this.context._newFVU5_4 || this.context.page._formType != FormType.Form27Q)

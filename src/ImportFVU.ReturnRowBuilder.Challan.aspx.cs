@@ -69,8 +69,8 @@ public partial class ImportExport_ImportFVU : BasePage
             // deductionSerialNo is bumped before use, so the first entry is 1 more than the
             // starting value, while partPaymentID and context.count are post-incremented. Every index
             // is a fixed position in c.ded, so a short line throws IndexOutOfRangeException.
-            // Fields 37 and 38 are read only for the newer layout with form 24Q, and fields 39 to
-            // 42 only for the 5.4 layout with 24Q.
+            // Fields 37 and 38 are read only for the newer layout with Form 27Q, and fields 39 to
+            // 42 only for the 5.4 layout with 27Q.
             return new DeductionRow<int, int, int, int, int, int, int, string, string, string, string, string, double, double, double, double, double, DateTime?, DateTime?, int, double, double, double, double, int, int, int, string, int, int, double, double, double, double, double, int, string, int, int?, int?, int?, bool?, int?, int?, int?, int?, double?, DateTime?, DateTime?, int?, int, int, int?, int, double?, double?, string, DateTime?, string, char, string, int, int, int?, int, char, string, double?, double?, string, string, string, string>(
                 deductionSerialNo = deductionSerialNo + 1,
                 context.count++,

@@ -170,7 +170,7 @@ public partial class ImportExport_ImportFVU : BasePage
             string apporRemarks;
             // Remarks exist only in newer files; older files get an empty string, never null.
             apporRemarks = !this.context._newFVU ? "" : record.ded.Split(new[] {'^'})[34].Trim();
-            // Read only for newer files on Salary forms; otherwise a space. Convert.ToChar throws
+            // Read only for newer files of Form 27Q; otherwise a space. Convert.ToChar throws
             // if the trimmed field is longer than one character.
             var apporChequeOrDDorderType = !this.context._newFVU || this.context.page._formType != FormType.Form27Q
                     ? ' '
@@ -180,7 +180,7 @@ public partial class ImportExport_ImportFVU : BasePage
             var apporDTAA = !this.context._newFVU || this.context.page._formType != FormType.Form27Q
                     ? ""
                     : record.ded.Split(new[] {'^'})[37].Trim();
-            // -1 marks "not applicable" when the file is older or the form is not Salary, so zero
+            // -1 marks "not applicable" when the file is older or the form is not 27Q, so zero
             // stays a readable value.
             var apporDTCC = !this.context._newFVU || this.context.page._formType != FormType.Form27Q
                     ? -1
@@ -195,7 +195,7 @@ public partial class ImportExport_ImportFVU : BasePage
             var apporDeductorBranch = "";
             var apporDeductorCity = this.context.page.GetNullableDouble(null);
             var apporTransferVoucher = this.context.page.GetNullableDouble(null);
-            // Fields 39-42 are read only for the newest layout on Salary forms, so such lines must
+            // Fields 39-42 are read only for the newest layout of Form 27Q, so such lines must
             // hold at least 43 '^'-separated fields. In every other case these four values are
             // empty strings.
             var apporChallanTaxEntity = !(this.context._newFVU5_4) || this.context.page._formType != FormType.Form27Q

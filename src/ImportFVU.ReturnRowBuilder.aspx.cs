@@ -337,7 +337,7 @@ public partial class ImportExport_ImportFVU : BasePage, global::System.Web.Sessi
       }
 
       char field35;
-      // The fields from index 35 on exist only in new-format files for the ThreeC form type. Every
+      // The fields from index 35 on exist only in new-format files of Form 27Q. Every
       // other file gets a blank char or the sentinel -1, so these indexes are never touched there.
       if (!context._newFVU || context.page._formType != global::Jalsano.Framework.FormType.Form27Q)
       {
@@ -397,7 +397,7 @@ public partial class ImportExport_ImportFVU : BasePage, global::System.Web.Sessi
       var nullDouble4 = context.page.GetNullableDouble(default(global::System.Nullable<double>));
       string field39;
       // Fields 39 to 42 depend on the separate _newFVU5_4 flag, not on _newFVU. Both that flag and
-      // ThreeC are needed before indexes 39 to 42 are read.
+      // Form 27Q are needed before indexes 39 to 42 are read.
       if (!context._newFVU5_4 || context.page._formType != global::Jalsano.Framework.FormType.Form27Q)
       {
         field39 = string.Empty;

@@ -166,7 +166,7 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
             else
                 field34Text = c.ded.Split('^')[34].Trim();
             char field35Char;
-            // Fields 35 to 38 are read only for new-format lines of FormType27; otherwise the char
+            // Fields 35 to 38 are read only for new-format lines of Form 27Q; otherwise the char
             // is a space, the text is empty and the numbers are -1.
             if (!this.context._newFVU || this.context.page._formType != FormType.Form27Q)
                 field35Char = ' ';
@@ -193,7 +193,7 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
             int field3Number = Common.ConvertToInt(c.ded.Split('^')[3]);
             double? nullableContributionByDeducteeAtETFRate = this.context.page.GetNullableDouble();
             double? nullableContributionToPensionFundEmployee = this.context.page.GetNullableDouble();
-            // Fields 39 to 42 need both the 5.4-format flag and FormType27; otherwise they become
+            // Fields 39 to 42 need both the 5.4-format flag and Form 27Q; otherwise they become
             // empty strings without reading the line.
             string epfno3 = !this.context._newFVU5_4 || this.context.page._formType != FormType.Form27Q ? string.Empty : c.ded.Split('^')[39].Trim();
             string ratetaxEmployees3 = !this.context._newFVU5_4 || this.context.page._formType != FormType.Form27Q ? string.Empty : c.ded.Split('^')[40].Trim();

@@ -3,7 +3,7 @@ using Xunit;
 
 public class ImportTests
 {
-    [Fact] // J2, then J4's "return already filed"
+    [Fact] // a second upload of the same quarter: "return already filed"
     public void ARegular26QFileIsImportedOnce()
     {
         Site.Run(typeof(ImportTests), nameof(ImportIn));
@@ -25,7 +25,7 @@ public class ImportTests
         Assert.Equal("Regular / Correction return filed .TDS Import is not allowed.", Web.Upload("26Q_Q1.tds", Tds.File()));
     }
 
-    [Theory] // J4
+    [Theory]
     [InlineData("FH", 3, "C", "Upload valid regular file")]
     [InlineData("BH", 16, "201820", "Uploaded file Finacial year is not matching;")]
     [InlineData("BH", 4, "24Q", "Uploaded file FormType is not matching;")]
@@ -36,7 +36,7 @@ public class ImportTests
         Site.Run(typeof(ImportTests), nameof(RefusedIn), "", record, field, value, alert);
     }
 
-    [Theory] // J4: the database says no
+    [Theory] // the database says no
     [InlineData("INSERT INTO quarterlock VALUES (1, 2, 1)", "Respective Quarter details has locked in Bulk Challan. Cannot Upload")]
     [InlineData("INSERT INTO deductor (branchid, formid, quarterid, tan) VALUES (1, 2, 1, 'PNEB99999C')", "TAN is not matching with Deductor TAN of current Branch and Quarter;")]
     [InlineData("INSERT INTO deductor (branchid, formid, quarterid, tan) VALUES (2, 2, 1, 'MUMA12345B')", "Given TAN already exists in other Branch.\\nCannot Import data.")]

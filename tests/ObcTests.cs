@@ -3,7 +3,7 @@ using System.Linq;
 using Xunit;
 
 /// <summary>
-/// J5: ImportFileForObc, the import for a TCS-licensed client, called behind the licence. It reads
+/// ImportFileForObc, the import for a TCS-licensed client, called behind the licence. It reads
 /// the lines into its own row shapes; the tests check what it stores.
 /// </summary>
 public class ObcTests

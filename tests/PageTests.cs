@@ -13,7 +13,7 @@ public class PageTests
         public int? Amount { get; set; }
     }
 
-    [Fact] // J6
+    [Fact]
     public void AListBecomesATableWithAColumnPerPropertyAndARowPerItem()
     {
         var items = new List<Item> { new Item { Name = "A", Amount = 5 }, new Item { Name = "B" } };
@@ -26,7 +26,7 @@ public class PageTests
         }
     }
 
-    [Fact] // J1
+    [Fact]
     public void OpeningThePageRedirectsHomeAsTheLicenceRefuses()
     {
         Assert.Equal("302 /Shared/Home.aspx", Site.Get("/ImportExport/ImportFVU.aspx"));

@@ -10,7 +10,7 @@ using Jalsano.TDS.BusinessObjects;
 using Jalsano.TDS.BusinessObjects.EReturn;
 using Xunit;
 
-/// <summary>btnUpload_Click: zipped returns (J3), refusals and checks not covered in ImportTests.</summary>
+/// <summary>btnUpload_Click: zipped returns, refusals and checks not covered in ImportTests.</summary>
 public class UploadTests
 {
     /// <summary>Where the upload of branch 1, FY 2019-20, Q1 is saved.</summary>
@@ -37,7 +37,7 @@ public class UploadTests
         }
     }
 
-    [Fact] // J3
+    [Fact]
     public void AZippedReturnIsUnpackedAndImported()
     {
         Site.Run(typeof(UploadTests), nameof(ZipIn));
@@ -52,7 +52,7 @@ public class UploadTests
         Assert.False(File.Exists(Path.Combine(Folder, "26Q_Q1.tds"))); // unpacked, read and deleted
     }
 
-    [Fact] // J3: anything but a zip of one .tds/.fvu file
+    [Fact] // anything but a zip of one .tds/.fvu file
     public void AZipThatIsNotOneReturnFileIsRefused()
     {
         Site.Run(typeof(UploadTests), nameof(BadZipIn));
@@ -67,7 +67,7 @@ public class UploadTests
         Assert.Equal(0L, Challans());
     }
 
-    [Fact] // J4
+    [Fact]
     public void AnEncryptedFileIsRefused()
     {
         Site.Run(typeof(UploadTests), nameof(EncryptedIn));
