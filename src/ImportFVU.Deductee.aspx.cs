@@ -25,8 +25,7 @@ public partial class ImportExport_ImportFVU : BasePage {
         int branchID = SessionHelper.Current.SelectedBranchID;
         FormType formType = _formType;
         int deducteeID = deds.Field<int>("DEDUCTEEID");
-        string ded2 = ded;
-        int PanJurISDCode = Common.ConvertToInt(ded2.Split('^')[4]);
+        int PanJurISDCode = Common.ConvertToInt(ded.Split('^')[4]);
         string deducteeCode = "";
         // This and panPANHolderReferenceNumber both read field 9, so they always hold the same
         // text.

@@ -18,13 +18,9 @@ public partial class ImportExport_ImportFVU : global::BasePage, global::System.W
             // than the starting value.
             int fvuDedCounter = this.deductionSerialNo = this.deductionSerialNo + 1;
             ImportExport_ImportFVU importFvu = this.context.page;
-            int currentCount = this.context.count;
-
             // Row numbers are taken before the count is raised, so they start at the count's
             // initial value while the serial starts one above its own.
-            this.context.count = currentCount + 1;
-
-            int rowNumber = currentCount;
+            int rowNumber = this.context.count++;
             Jalsano.Framework.Quarter quarter = this.context.page._quarter;
             int branchID = SessionHelper.Current.SelectedBranchID;
             Jalsano.Framework.FormType formType = this.context.page._formType;
@@ -78,9 +74,7 @@ public partial class ImportExport_ImportFVU : global::BasePage, global::System.W
             decimal partTotalTax = Convert.ToDecimal(partTotalTaxText);
             // Post-increment: this record gets the current counter and the next record gets one
             // more, e.g. 5 here leaves 6 for the following call.
-            int nextPartPaymentID = this.partPaymentID++;
-
-            int partPaymentNo = nextPartPaymentID;
+            int partPaymentNo = this.partPaymentID++;
             decimal partAmountPaid = (!(c.ded.Split('^')[21] != "") ? new decimal() : Convert.ToDecimal(c.ded.Split('^')[21]));
             string blankText6 = "";
             int twoValue1 = 2;

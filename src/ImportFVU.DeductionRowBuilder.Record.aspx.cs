@@ -31,7 +31,7 @@ public partial class ImportExport_ImportFVU : BasePage
             System.Nullable<double> noDouble = null;
             System.Nullable<System.DateTime> noDate = null;
 
-            int deducteeRecordNo = Common.ConvertToInt((object)fields[4]);
+            int deducteeRecordNo = Common.ConvertToInt(fields[4]);
             string pan = fields[9];
 
             double tds = ToAmount(fields[13]);
@@ -103,10 +103,10 @@ public partial class ImportExport_ImportFVU : BasePage
                 taxRateType = Convert.ToChar(fields[35].Trim());
 
             string acknowledgementNo = isForm27Q ? fields[37].Trim() : string.Empty;
-            int remittanceNature = isForm27Q ? Common.ConvertToInt((object)fields[36].Trim()) : -1;
-            int countryCode = isForm27Q ? Common.ConvertToInt((object)fields[38].Trim()) : -1;
+            int remittanceNature = isForm27Q ? Common.ConvertToInt(fields[36].Trim()) : -1;
+            int countryCode = isForm27Q ? Common.ConvertToInt(fields[38].Trim()) : -1;
 
-            int challanRecordNo = Common.ConvertToInt((object)fields[3]);
+            int challanRecordNo = Common.ConvertToInt(fields[3]);
 
             string email = isForm27QVersion54 ? fields[39].Trim() : string.Empty;
             string contactNo = isForm27QVersion54 ? fields[40].Trim() : string.Empty;
@@ -140,9 +140,9 @@ public partial class ImportExport_ImportFVU : BasePage
             // Dates in the file are eight digits, day then month then year: "05062019" gives day
             // 5, month 6, year 2019. A value shorter than eight characters throws from Substring,
             // and an impossible day or month throws from the DateTime constructor.
-            int year = Common.ConvertToInt((object)value.Substring(4));
-            int month = Common.ConvertToInt((object)value.Substring(2, 2));
-            int day = Common.ConvertToInt((object)value.Substring(0, 2));
+            int year = Common.ConvertToInt(value.Substring(4));
+            int month = Common.ConvertToInt(value.Substring(2, 2));
+            int day = Common.ConvertToInt(value.Substring(0, 2));
             return context.page.GetNullableDate(new System.Nullable<System.DateTime>(new DateTime(year, month, day)));
         }
 

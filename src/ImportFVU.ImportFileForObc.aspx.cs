@@ -50,7 +50,7 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
                 string[] validRows = null;
                 string[] deducteesNonEmpRecords = null;
                 //Start Importing data.
-                partAllRows = partAllRows.Skip(2).Take(Convert.ToInt32(partAllRows.Count() - 2)).ToArray<string>();
+                partAllRows = partAllRows.Skip(2).Take(partAllRows.Count() - 2).ToArray<string>();
                 var count = partAllRows.Count();
                 if (count > 0)
                 {
@@ -1004,8 +1004,8 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
                     Acknowledgement ack = new Acknowledgement();
                     ack.AckID = -1;
                     ack.BranchID = SessionHelper.Current.SelectedBranchID;
-                    ack.FormID = (int)Convert.ToInt16(this._formType);
-                    ack.QuarterID = (int)Convert.ToInt16(this._quarter);
+                    ack.FormID = (int)this._formType;
+                    ack.QuarterID = (int)this._quarter;
                     ack.EReturnGeneratedDate = System.DateTime.Now;
                     ack.IsValid = true;
                     ack.IsNillReturn = false;

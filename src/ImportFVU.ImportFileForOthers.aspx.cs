@@ -75,7 +75,7 @@ public partial class ImportExport_ImportFVU : BasePage
                 string[] arrTempPanList = null;
                 // Drops the header and deductor rows. Every index used from here on counts from
                 // the first record row.
-                partAllRows = partAllRows.Skip(2).Take(Convert.ToInt32(partAllRows.Count() - 2)).ToArray();// To Delete Header and Deductor Rows from Array
+                partAllRows = partAllRows.Skip(2).Take(partAllRows.Count() - 2).ToArray();// To Delete Header and Deductor Rows from Array
                 #endregion
 
                 int intAllRecordscount = partAllRows.Count();
@@ -84,9 +84,9 @@ public partial class ImportExport_ImportFVU : BasePage
                     // The batch count is the row count divided by the batch size, rounded up. For
                     // example, 12001 rows give 2 full batches and a remainder of 2001, so 3
                     // batches run. With 0 rows the count stays 0 and the loop body never runs.
-                    int intRows = (int)(intAllRecordscount % intNoOfRecordsForLoopCount);
+                    int intRows = intAllRecordscount % intNoOfRecordsForLoopCount;
 
-                    intAllRecordscount = Convert.ToInt32(intAllRecordscount / intNoOfRecordsForLoopCount);
+                    intAllRecordscount = intAllRecordscount / intNoOfRecordsForLoopCount;
 
                     if (intRows > 0)
                     {

@@ -28,21 +28,19 @@ public partial class ImportExport_ImportFVU : BasePage
             // Pre-increment, so the first record gets the counter's previous value plus one.
             // Serial numbers follow the order in which records are passed in.
             var serialNo = ++this.deductionSerialNo;
-            var owner = this.context;
-            // Post-increment, so the log ID is the owner's count before this record. The counter
-            // sits on the owner, so every record built through it shares one numbering.
-            var logID = owner.count++;
+            // Post-increment, so the row number is the context's count before this record. The
+            // counter sits on the context, so every record built through it shares one numbering.
+            var rowNo = this.context.count++;
             var quarter = this.context.page._quarter;
-            var tanNumber = SessionHelper.Current.SelectedBranchID;
+            var branchID = SessionHelper.Current.SelectedBranchID;
             var formType = this.context.page._formType;
-            var deducteeID = System.Data.DataRowExtensions.Field<int>(record.deds, "DEDUCTEEID");
-            var _deducteeReferenceNumber = record.ded;
+            var deducteeID = record.deds.Field<int>("DEDUCTEEID");
             var separator = new[] {'^'};
             // Fields are '^'-separated. A line with too few fields throws IndexOutOfRangeException
             // here or at any later index.
-            var deducteeReferenceNumber = Common.ConvertToInt((object) _deducteeReferenceNumber.Split(separator)[4]);
-            var deducteeGSTIN = "";
-            var deducteeGSTIN1 = record.ded.Split(new[] {'^'})[9];
+            var deducteeReferenceNumber = Common.ConvertToInt(record.ded.Split(separator)[4]);
+            var deducteeCode = "";
+            var pan = record.ded.Split(new[] {'^'})[9];
             var lowerDeductionCertificateNumber = "";
             var category = "";
             var panStatusFlag = "";
@@ -190,7 +188,7 @@ public partial class ImportExport_ImportFVU : BasePage
                     : Common.ConvertToInt(record.ded.Split(new[] {'^'})[38].Trim());
 
             var apporOtherReference = this.context.page.GetNullableInt(null);
-            var tan = Common.ConvertToInt(record.ded.Split(new[] {'^'})[3]);
+            var challanRecordNo = Common.ConvertToInt(record.ded.Split(new[] {'^'})[3]);
             var apporTransferVoucherType = '0';
             var apporDeductorBranch = "";
             var apporDeductorCity = this.context.page.GetNullableDouble(null);
@@ -221,8 +219,8 @@ public partial class ImportExport_ImportFVU : BasePage
                 int, int, string, int, int, double, double, double, double, int, double, string, int, int?, int?,
                 int?, bool?, int?, int?, int?, int?, double?, System.DateTime?, System.DateTime?, int?, int, int,
                 int?, int, double?, double?, string, System.DateTime?, string, char, string, int, int, int?, int, char,
-                string, double?, double?, string, string, string, string>(serialNo, logID, (int) quarter, tanNumber,
-                (int) formType, deducteeID, deducteeReferenceNumber, deducteeGSTIN, deducteeGSTIN1,
+                string, double?, double?, string, string, string, string>(serialNo, rowNo, (int) quarter, branchID,
+                (int) formType, deducteeID, deducteeReferenceNumber, deducteeCode, pan,
                 lowerDeductionCertificateNumber, category, panStatusFlag, createTDSRate, ratecode, certDeductionRate,
                 certDeductionAmount, createTDSTotalTDSDeposit, deductionDate, depositDate, sectionID, amountPaid,
                 interest, fees, amountForwardedForDeduction, certDeductionType, isUnderBSR, isUnderPolicy,
@@ -233,7 +231,7 @@ public partial class ImportExport_ImportFVU : BasePage
                 apporChequeOrDDBranch, apporChequeOrDDCity, apporExcessPaymentCodeAdjusted, apporChequeOrDDAmount,
                 apporChequeOrDDDate, apporPRANDate, apporBankCode, apporBankCodeType, apporBankCodeApplicable,
                 apporChallanNumber, apporIsChallanAdjusted, apporChequeNumber, apporAmountPaidByChallan, apporUnderPolicy, apporDatefOfChallan, apporRemarks,
-                apporChequeOrDDorderType, apporDTAA, apporDTCC, apporTDSRemitanceLocationType, apporOtherReference, tan,
+                apporChequeOrDDorderType, apporDTAA, apporDTCC, apporTDSRemitanceLocationType, apporOtherReference, challanRecordNo,
                 apporTransferVoucherType, apporDeductorBranch, apporDeductorCity,
                 apporTransferVoucher, apporChallanTaxEntity, apporChallanTaxHead, apporChallanTaxTxnId,
                 apporChallanTaxTxnResStatus);

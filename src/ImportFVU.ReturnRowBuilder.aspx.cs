@@ -9,11 +9,9 @@ public partial class ImportExport_ImportFVU : BasePage, global::System.Web.Sessi
       // The serial counter is incremented before use, so the first record of a run gets the stored
       // value plus one. The field keeps the new value for the next call.
       var serialNo = this.deductionSerialNo = this.deductionSerialNo + 1;
-      var counter = this.context;
       // rowNo takes the count before the increment, so rows are numbered from the counter's
       // starting value. The counter object is shared, so every call advances it.
-      var rowNo = counter.count;
-      counter.count = rowNo + 1;
+      var rowNo = this.context.count++;
       var quarter = context.page._quarter;
       var branchId = SessionHelper.Current.SelectedBranchID;
       var formType = context.page._formType;
@@ -270,8 +268,7 @@ public partial class ImportExport_ImportFVU : BasePage, global::System.Web.Sessi
       var amount16Copy = global::System.Convert.ToDouble(amount16CopyText);
       // The part-payment number, like rowNo, takes the value before the increment, while serialNo
       // takes the value after it.
-      var partPaymentNo = this.partPaymentID;
-      this.partPaymentID = partPaymentNo + 1;
+      var partPaymentNo = this.partPaymentID++;
       double amount21Copy;
       if (c.ded.Split('^')[21] != "")
       {

@@ -32,7 +32,7 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
             Quarter quarter = this.context.page._quarter;
             int branchID = SessionHelper.Current.SelectedBranchID;
             FormType formType = this.context.page._formType;
-            int deducteeId = System.Data.DataRowExtensions.Field<int>(c.deds, "DEDUCTEEID");
+            int deducteeId = c.deds.Field<int>("DEDUCTEEID");
             string ded = c.ded;
             char[] separator = new char[1] {
                 '^'
@@ -221,7 +221,7 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
         public Section10Row<int, int, int, double, string> CreateLeaveTravelConcessionRow(SalaryLine<string, DataRow> c)
         {
             int newId = -1;
-            int salaryDetailId = System.Data.DataRowExtensions.Field<int>(c.salaryDetail, "SALARYDETAILID");
+            int salaryDetailId = c.salaryDetail.Field<int>("SALARYDETAILID");
             // If no section named "10(5)" is in the list, FindIndex returns -1 and the indexer
             // throws ArgumentOutOfRangeException.
             int sectionId = this.salarySections[this.salarySections.FindIndex(item => item.SectionName == "10(5)")].SectionID;
@@ -235,7 +235,7 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
         public Section10Row<int, int, int, double, string> CreateGratuityRow(SalaryLine<string, DataRow> c)
         {
             int newId = -1;
-            int salaryDetailId = System.Data.DataRowExtensions.Field<int>(c.salaryDetail, "SALARYDETAILID");
+            int salaryDetailId = c.salaryDetail.Field<int>("SALARYDETAILID");
             int sectionId = this.salarySections[this.salarySections.FindIndex(item => item.SectionName == "10(10)")].SectionID;
             double amount = !(c.row.Split('^')[71] == "") ? Common.ConvertToDouble(c.row.Split('^')[71].Trim()) : 0.0;
             return new Section10Row<int, int, int, double, string>(newId, salaryDetailId, sectionId, amount, "Death-cum-retirement gratuity received");
@@ -244,7 +244,7 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
         public Section10Row<int, int, int, double, string> CreateCommutedPensionRow(SalaryLine<string, DataRow> c)
         {
             int newId = -1;
-            int salaryDetailId = System.Data.DataRowExtensions.Field<int>(c.salaryDetail, "SALARYDETAILID");
+            int salaryDetailId = c.salaryDetail.Field<int>("SALARYDETAILID");
             // From here on the section name is upper-cased before comparing, so a list entry
             // "10(10a)" still matches; the two lookups above compare the name exactly.
             int sectionId = this.salarySections[this.salarySections.FindIndex(item => item.SectionName.ToUpper() == "10(10A)")].SectionID;
@@ -255,7 +255,7 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
         public Section10Row<int, int, int, double, string> CreateLeaveEncashmentRow(SalaryLine<string, DataRow> c)
         {
             int newId = -1;
-            int salaryDetailId = System.Data.DataRowExtensions.Field<int>(c.salaryDetail, "SALARYDETAILID");
+            int salaryDetailId = c.salaryDetail.Field<int>("SALARYDETAILID");
             int sectionId = this.salarySections[this.salarySections.FindIndex(item => item.SectionName.ToUpper() == "10(10AA)")].SectionID;
             double amount = !(c.row.Split('^')[73] == "") ? Common.ConvertToDouble(c.row.Split('^')[73].Trim()) : 0.0;
             return new Section10Row<int, int, int, double, string>(newId, salaryDetailId, sectionId, amount, "Earned leave encashment");
@@ -264,7 +264,7 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
         public Section10Row<int, int, int, double, string> CreateHouseRentAllowanceRow(SalaryLine<string, DataRow> c)
         {
             int newId = -1;
-            int salaryDetailId = System.Data.DataRowExtensions.Field<int>(c.salaryDetail, "SALARYDETAILID");
+            int salaryDetailId = c.salaryDetail.Field<int>("SALARYDETAILID");
             int sectionId = this.salarySections[this.salarySections.FindIndex(item => item.SectionName.ToUpper() == "10(13A)")].SectionID;
             double amount = !(c.row.Split('^')[74] == "") ? Common.ConvertToDouble(c.row.Split('^')[74].Trim()) : 0.0;
             return new Section10Row<int, int, int, double, string>(newId, salaryDetailId, sectionId, amount, "House Rent Allowance");
@@ -273,7 +273,7 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
         public Section10Row<int, int, int, double, string> CreateOtherExemptionRow(SalaryLine<string, DataRow> c)
         {
             int newId = -1;
-            int salaryDetailId = System.Data.DataRowExtensions.Field<int>(c.salaryDetail, "SALARYDETAILID");
+            int salaryDetailId = c.salaryDetail.Field<int>("SALARYDETAILID");
             int sectionId = this.salarySections[this.salarySections.FindIndex(item => item.SectionName.ToUpper() == "10OTHERS")].SectionID;
             double amount = !(c.row.Split('^')[75] == "") ? Common.ConvertToDouble(c.row.Split('^')[75].Trim()) : 0.0;
             return new Section10Row<int, int, int, double, string>(newId, salaryDetailId, sectionId, amount, "Any Other");
@@ -351,10 +351,7 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
             }
 
             double amountFromField6 = !(chapterVIADetails.Split('^')[6].Trim() == "") ? Convert.ToDouble(chapterVIADetails.Split('^')[6].Trim()) : 0.0;
-            double firstValue = amountFromField7;
-            double secondValue = amountFromField8;
-            double thirdValue = amountFromField6;
-            return new ChapterVIARow<int, int, int, double, double, double>(count, salarydetailid, salarySectionId, firstValue, secondValue, thirdValue);
+            return new ChapterVIARow<int, int, int, double, double, double>(count, salarydetailid, salarySectionId, amountFromField7, amountFromField8, amountFromField6);
         }
     }
 
