@@ -37,7 +37,7 @@ public partial class ImportExport_ImportFVU : BasePage
                 columns = objectListRow[currentRowIndex].Split('^');
                 // Column 0 is not read. Column 1 holds the record type, and the fields follow in
                 // fixed positions, so every columnIndex++ must stay in step with the file layout.
-                if (columns[1].ToString().Equals("DD"))
+                if (columns[1].Equals("DD"))
                 {
                     deductee = new eReturnDeductee();
                     columnIndex = 0;
@@ -87,14 +87,14 @@ public partial class ImportExport_ImportFVU : BasePage
                     columnIndex++; //Payment/credit Date
                     // Dates are ddMMyyyy. For "15062023", Substring(4,4)=2023, (2,2)=06 and
                     // (0,2)=15. An empty field gives Common.DefaultDate.
-                    deductee.PaymentDate = columns[columnIndex] != "" ? new DateTime(Common.ConvertToInt(columns[columnIndex].ToString().Substring(4, 4)), Common.ConvertToInt(columns[columnIndex].ToString().Substring(2, 2)), Common.ConvertToInt(columns[columnIndex].ToString().Substring(0, 2))) : Common.DefaultDate;
+                    deductee.PaymentDate = columns[columnIndex] != "" ? new DateTime(Common.ConvertToInt(columns[columnIndex].Substring(4, 4)), Common.ConvertToInt(columns[columnIndex].Substring(2, 2)), Common.ConvertToInt(columns[columnIndex].Substring(0, 2))) : Common.DefaultDate;
 
                     columnIndex++; //Tax Deducted Date
                     // Only this date is trimmed before the empty check, so a field holding only
                     // spaces gives the default date here but not for the payment or deposit dates.
-                    deductee.TaxDeductedDate = columns[columnIndex].Trim() != "" ? new DateTime(Common.ConvertToInt(columns[columnIndex].ToString().Substring(4, 4)), Common.ConvertToInt(columns[columnIndex].ToString().Substring(2, 2)), Common.ConvertToInt(columns[columnIndex].ToString().Substring(0, 2))) : Common.DefaultDate;
+                    deductee.TaxDeductedDate = columns[columnIndex].Trim() != "" ? new DateTime(Common.ConvertToInt(columns[columnIndex].Substring(4, 4)), Common.ConvertToInt(columns[columnIndex].Substring(2, 2)), Common.ConvertToInt(columns[columnIndex].Substring(0, 2))) : Common.DefaultDate;
                     columnIndex++; //Date of Deposit
-                    deductee.DateOfDeposit = columns[columnIndex] != "" ? new DateTime(Common.ConvertToInt(columns[columnIndex].ToString().Substring(4, 4)), Common.ConvertToInt(columns[columnIndex].ToString().Substring(2, 2)), Common.ConvertToInt(columns[columnIndex].ToString().Substring(0, 2))) : Common.DefaultDate;
+                    deductee.DateOfDeposit = columns[columnIndex] != "" ? new DateTime(Common.ConvertToInt(columns[columnIndex].Substring(4, 4)), Common.ConvertToInt(columns[columnIndex].Substring(2, 2)), Common.ConvertToInt(columns[columnIndex].Substring(0, 2))) : Common.DefaultDate;
                     columnIndex++; //Tax Deducted Rate
                     deductee.TaxDeductedRate = Common.ConvertToDouble(columns[columnIndex]);
                     columnIndex++; //Grossing Up Indicator
@@ -207,7 +207,7 @@ public partial class ImportExport_ImportFVU : BasePage
                 // totals are assigned.
                 if ((columns[1] == "S16") || (columns[1] == "C6A") || (columns[1] == "SD"))
                 {
-                    if (columns[1].ToString().Equals("S16"))
+                    if (columns[1].Equals("S16"))
                     {
                         columnIndex = 0;
                         eReturnSection16 salary16 = new eReturnSection16();
@@ -232,7 +232,7 @@ public partial class ImportExport_ImportFVU : BasePage
 
                         salary16List.Add(salary16);
                     }
-                    if (columns[1].ToString().Equals("C6A"))
+                    if (columns[1].Equals("C6A"))
                     {
                         columnIndex = 0;
                         eReturnChapterVIA c6A = new eReturnChapterVIA();
@@ -262,7 +262,7 @@ public partial class ImportExport_ImportFVU : BasePage
                         chapterVIAList.Add(c6A);
                     }
 
-                    if (columns[1].ToString().Equals("SD"))
+                    if (columns[1].Equals("SD"))
                     {
                         // This steps back onto the row before the SD row, the same way as in
                         // GetDeductees, so the next salary detail starts on that SD row.

@@ -144,7 +144,7 @@ public partial class ImportExport_ImportFVU : BasePage
                                              PanReference = lines.Split('^')[7].Trim()
                                          }).Distinct().ToList();//from salary rows
 
-                    // Only for ThirteenAPartB in quarter 4 are people who appear only on salary
+                    // Only for Form 24Q in quarter 4 are people who appear only on salary
                     // rows registered too. Otherwise salary-only people must already exist.
                     if (_formType == FormType.Form24Q && _quarter == Quarter.Q4)
                     {
@@ -165,7 +165,7 @@ public partial class ImportExport_ImportFVU : BasePage
                     // returns -1 and Substring(0) leaves the empty string.
                     strPanList = strPanList.Substring(strPanList.IndexOf(',') + 1);
                     WriteToFile("*******PanList Prepared********");
-                    // For forms other than ThirteenAPartB the flag is true. It picks the records
+                    // For forms other than 24Q the flag is true. It picks the records
                     // that GetDeducteeDetailForTdsImport, GetSerialNo and GetDeducteeID work on.
                     if (_formType != FormType.Form24Q)
                     {

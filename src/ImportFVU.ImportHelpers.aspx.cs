@@ -37,10 +37,10 @@ public partial class ImportExport_ImportFVU : BasePage
         }
         else
         {
-            // First() throws when no section exists for the form type, even for form 1, which goes
-            // on to use the deductor status instead.
+            // First() throws when no section exists for the form type, even for Form 24Q, which
+            // goes on to use the deductor status instead.
             tax = sections.Where(item => item.FormType == (FormType)formID).First();
-            SectionID = (formID == 1) ? DefaultSectionID : tax.SectionId;
+            SectionID = ((FormType)formID == FormType.Form24Q) ? DefaultSectionID : tax.SectionId;
         }
         return SectionID;
     }

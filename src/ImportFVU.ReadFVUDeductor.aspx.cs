@@ -329,7 +329,7 @@ public partial class ImportExport_ImportFVU : BasePage
                         }
                         numberOfAttributes++;
 
-                        batchHeader.ResponsiblePersons.STDCode = Detail[numberOfAttributes].ToString().Trim();
+                        batchHeader.ResponsiblePersons.STDCode = Detail[numberOfAttributes].Trim();
                         numberOfAttributes++;
 
                         batchHeader.ResponsiblePersons.PhoneNumber = Detail[numberOfAttributes].Trim();

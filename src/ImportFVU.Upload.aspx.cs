@@ -291,33 +291,33 @@ public partial class ImportExport_ImportFVU : BasePage
 
         string[] headerRow = filetoCheck[0].Split('^');
         string[] contentRows = filetoCheck[1].Split('^');
-        if (headerRow[3].ToString().Equals("R"))
+        if (headerRow[3].Equals("R"))
         {
             //Retrieving deductor detail from database.
             Deductor dbDeductor = null;
             dbDeductor = new DeductorFacade().GetDeductorDetail(SessionHelper.Current.SelectedBranchID, (int)_formType, _quarter);
-            if (!contentRows[16].ToString().Substring(0, 4).Equals(hdnFinYear.Value))
+            if (!contentRows[16].Substring(0, 4).Equals(hdnFinYear.Value))
             {
                 errorMessage = "Uploaded file Finacial year is not matching;";
             }
-            else if (!contentRows[4].ToString().Equals(formType))
+            else if (!contentRows[4].Equals(formType))
             {
                 errorMessage = "Uploaded file FormType is not matching;";
             }
-            else if (!contentRows[17].ToString().Equals("Q" + Common.ConvertToShort(ddlQuarter.SelectedValue)))
+            else if (!contentRows[17].Equals("Q" + Common.ConvertToShort(ddlQuarter.SelectedValue)))
             {
                 errorMessage = "Quarter is not matching;";
             }
             else if (dbDeductor.TAN != null)
             {
-                if (!contentRows[12].ToString().Equals(dbDeductor.TAN))
+                if (!contentRows[12].Equals(dbDeductor.TAN))
                 {
                     errorMessage = "TAN is not matching with Deductor TAN of current Branch and Quarter;";
                 }
             }
-            else if (!contentRows[12].ToString().Trim().ToUpper().Equals("TANAPPLIED"))
+            else if (!contentRows[12].Trim().ToUpper().Equals("TANAPPLIED"))
             {
-                bool isTAN = new DeductorFacade().IsTANAlreadyExists(contentRows[12].ToString().Trim().ToUpper(), SessionHelper.Current.SelectedBranchID);
+                bool isTAN = new DeductorFacade().IsTANAlreadyExists(contentRows[12].Trim().ToUpper(), SessionHelper.Current.SelectedBranchID);
                 if (isTAN)
                 {
                     errorMessage = "Given TAN already exists in other Branch.\\nCannot Import data.";
