@@ -143,7 +143,7 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
                     WriteToFile("After GetDeducteeDetail(true) Method");
                     // Values are trimmed and upper-cased the same way as the database rows below,
                     // so that Except compares like with like.
-                    var customserList = allDeds.Select(lines => new NonEmp()
+                    var deducteeList = allDeds.Select(lines => new NonEmp()
                     {
                         DeducteeName = lines.DeducteeName.Trim(),
                         PAN = lines.PanNo.Trim().ToUpper(),
@@ -162,7 +162,7 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
                     // Deductees in the file that the branch does not already have. The result
                     // depends on how NonEmp defines equality. Except also removes duplicates
                     // within the file list.
-                    var NonEmpNotExisted = customserList.Except(NonEmpExisted1);
+                    var NonEmpNotExisted = deducteeList.Except(NonEmpExisted1);
                     var NonEmployeeNotExisted = NonEmpNotExisted;
                     WriteToFile("Before CreateDeducteeTable() if()");
                     if (NonEmployeeNotExisted.Count() > 0)
@@ -775,10 +775,10 @@ public partial class ImportExport_ImportFVU : BasePage, IRequiresSessionState
                         // Challans and deductions are bulk inserted together as one DataSet. The
                         // linking call below only runs after this insert succeeds, because it
                         // works on the rows just written.
-                        var salesmaster = new DataSet();
-                        salesmaster.Tables.Add(challanmain);
-                        salesmaster.Tables.Add(dedDetail);
-                        if (DB.BulkInsert(salesmaster))
+                        var challansAndDeductions = new DataSet();
+                        challansAndDeductions.Tables.Add(challanmain);
+                        challansAndDeductions.Tables.Add(dedDetail);
+                        if (DB.BulkInsert(challansAndDeductions))
                         {
                             partNONEMP = null; tempDed = null;
                             WriteToFile("Bulk insert done");

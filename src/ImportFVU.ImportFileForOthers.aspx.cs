@@ -45,7 +45,7 @@ public partial class ImportExport_ImportFVU : BasePage
         var allBanks = new BankFacade().GetBanksDetail();
         WriteToFile("After GetBanksDetail() Method");
         DataTable dttemp = new DataTable();
-        bool booIsSalaryDeduction = false;
+        bool isNonEmployee = false;
 
         #region Reading Deductor details        
         // Rows 0 and 1 are read here as the header and the deductor, so at least two rows must be
@@ -169,16 +169,16 @@ public partial class ImportExport_ImportFVU : BasePage
                     // that GetDeducteeDetailForTdsImport, GetSerialNo and GetDeducteeID work on.
                     if (_formType != FormType.Form24Q)
                     {
-                        booIsSalaryDeduction = true;
+                        isNonEmployee = true;
                     }
                     else
                     {
-                        booIsSalaryDeduction = false;
+                        isNonEmployee = false;
                     }
                     WriteToFile("Before GetDeducteeDetail(true) Method");
                     // The true argument fetches the people already stored, so that only those
                     // missing from the database are created.
-                    dt = new ImportFVUFacade().GetDeducteeDetailForTdsImport(SessionHelper.Current.SelectedBranchID, booIsSalaryDeduction, true, strPanList);
+                    dt = new ImportFVUFacade().GetDeducteeDetailForTdsImport(SessionHelper.Current.SelectedBranchID, isNonEmployee, true, strPanList);
 
                     WriteToFile("After GetDeducteeDetail(true) Method");
 
@@ -213,7 +213,7 @@ public partial class ImportExport_ImportFVU : BasePage
                         WriteToFile("Before CreateDeducteeTable() inside if()");
                         // A failure here stops the deductee, challan and deduction steps for this
                         // batch through val, but the loop still moves on to the next batch.
-                        if (!CreateDeducteeTable(noEmps, neweReturnBatchHeader.StateID, booIsSalaryDeduction))
+                        if (!CreateDeducteeTable(noEmps, neweReturnBatchHeader.StateID, isNonEmployee))
                             val = false;
                         WriteToFile("After CreateDeducteeTable() Method");
                     }
@@ -221,11 +221,11 @@ public partial class ImportExport_ImportFVU : BasePage
                     WriteToFile("After GetDeducteeDetail(false) Method");
                     // The lookup runs again after the missing people are created, so the new rows
                     // are present with their DEDUCTEEID.
-                    dt = new ImportFVUFacade().GetDeducteeDetailForTdsImport(SessionHelper.Current.SelectedBranchID, booIsSalaryDeduction, false, strPanList);
+                    dt = new ImportFVUFacade().GetDeducteeDetailForTdsImport(SessionHelper.Current.SelectedBranchID, isNonEmployee, false, strPanList);
                     WriteToFile("After GetDeducteeDetail(false) Method and Before GetSerialNo() Method");
                     // One serial number is fetched per batch and shared by every row created in
                     // that batch.
-                    var iSerialNo = new ImportFVUFacade().GetSerialNo(SessionHelper.Current.SelectedBranchID, booIsSalaryDeduction);
+                    var iSerialNo = new ImportFVUFacade().GetSerialNo(SessionHelper.Current.SelectedBranchID, isNonEmployee);
                     WriteToFile("After GetSerialNo() Method");
                     if (val)
                     {
@@ -389,7 +389,7 @@ public partial class ImportExport_ImportFVU : BasePage
 
                         // Deductee IDs are fetched after any new people were created, so the
                         // deduction join finds them.
-                        dt = new ImportFVUFacade().GetDeducteeID(SessionHelper.Current.SelectedBranchID, booIsSalaryDeduction, strPanList);
+                        dt = new ImportFVUFacade().GetDeducteeID(SessionHelper.Current.SelectedBranchID, isNonEmployee, strPanList);
 
                         #region Getting Maximum of Deduction Serial No
                         // The last deduction serial number and the next part payment ID are read
@@ -463,17 +463,17 @@ public partial class ImportExport_ImportFVU : BasePage
                             // rows' serial numbers.
                             if (new ImportFVUFacade().IsSequenceCorrect())
                             {
-                                var headDeduction16Department = (from c in deducteeDeductions
+                                var deductionList = (from c in deducteeDeductions
                                                                  join challans in enumerable3 on c.ded.Split('^')[3] equals challans.Split('^')[3]
                                                                  select CreateDeductionRow(c.ded, c.deds, challans, sections, objChallanSerialNo, objDeductionSerialNo, lngPartPaymentId, boVersionStatus, boVersionStatus5_4)).ToList();
-                                table = ToNullDataTable(headDeduction16Department);
+                                table = ToNullDataTable(deductionList);
                             }
                             else
                             {
-                                var headDeduction16Department = (from c in deducteeDeductions
+                                var deductionList = (from c in deducteeDeductions
                                                                  join challans in enumerable3 on c.ded.Split('^')[3] equals challans.Split('^')[3]
                                                                  select CreateDeductionRow(c.ded, c.deds, challans, sections, objChallanSerialNo, objDeductionSerialNo, lngPartPaymentId, boVersionStatus, boVersionStatus5_4)).ToList();
-                                table = ToNullDataTable(headDeduction16Department);
+                                table = ToNullDataTable(deductionList);
                             }
                             table.TableName = "DEDUCTIONDETAIL";
                         }
@@ -509,7 +509,7 @@ public partial class ImportExport_ImportFVU : BasePage
                 #region Salary Rows SectionWise
 
                 // The return value of this call is not used.
-                new ImportFVUFacade().GetSerialNo(SessionHelper.Current.SelectedBranchID, booIsSalaryDeduction);
+                new ImportFVUFacade().GetSerialNo(SessionHelper.Current.SelectedBranchID, isNonEmployee);
 
                 // Salary handling runs once, after all batches, over the whole file rather than
                 // per batch.

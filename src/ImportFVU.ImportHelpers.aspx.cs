@@ -16,7 +16,8 @@ public partial class ImportExport_ImportFVU : BasePage
     private string BranchFolder = "";
     private string filePath = "";
     /// <summary>
-    /// The counter of this request's page. It is cleared at the start of each deductee import.
+    /// The last PAN reference this page handed out. It is cleared at the start of each deductee
+    /// import.
     /// </summary>
     private string panRef = "";
     private int GetSectionID(string taxName, int formID, bool IsChallan, List<TaxSections> sections)
